@@ -1,0 +1,9 @@
+namespace Agenda.Agency.Upgrades
+{
+    /// <summary>
+    /// 
+    /// </summary>
+    public class AgencyUpgradeModifierExposureGain : AgencyUpgradeModifierPerLevel
+    {
+    }
+}

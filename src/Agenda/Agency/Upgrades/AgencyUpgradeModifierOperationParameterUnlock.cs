@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Agenda.Agency.Upgrades
+{
+    /// <summary>
+    /// 
+    /// </summary>
+    public class AgencyUpgradeModifierOperationParameterUnlock : AgencyUpgrade
+    {
+        /// <summary>
+        /// 
+        /// </summary>
+		[Header("Unlock Tags")]
+        public List<string> Tags = new List<string>();
+    }
+}

@@ -1,0 +1,16 @@
+using Agenda.Utilities;
+
+namespace Agenda.Aspects
+{
+    /// <summary>
+    /// Keeps the two aspect types in the order given, as First and Second.
+    /// </summary>
+    public class AspectTypePair : Pair<AspectType, AspectType>
+    {
+        public AspectTypePair(AspectType t, AspectType u)
+        {
+            First = t;
+            Second = u;
+        }
+    }
+}

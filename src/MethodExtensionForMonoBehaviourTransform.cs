@@ -1,0 +1,20 @@
+using UnityEngine;
+using Agenda.Localization;
+using UnityEngine.EventSystems;
+
+public static class MethodExtensionForMonoBehaviourTransform
+{
+    /// <summary>
+    /// Returns the existing component of type T on the same GameObject, or adds one if none exists.
+    /// It never adds a second component.
+    /// </summary>
+    public static T GetOrAddComponent<T>(this Component child) where T : Component
+    {
+        T result = child.GetComponent<T>();
+        if (result == null)
+        {
+            result = child.gameObject.AddComponent<T>();
+        }
+        return result;
+    }
+}
