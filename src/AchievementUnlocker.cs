@@ -329,10 +329,6 @@ public class AchievementUnlocker : MonoBehaviour {
         {
             Unlock(AchievementType.professor);
         }
-        else if (upgrade.AspectType == AspectType.Conspiracy && upgradedForOperation[(int)AspectType.Conspiracy])
-        {
-            Unlock(AchievementType.bigboss);
-        }
         else if (upgrade.AspectType == AspectType.Politics && upgradedForOperation[(int)AspectType.Politics])
         {
             Unlock(AchievementType.president);

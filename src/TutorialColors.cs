@@ -1,4 +1,3 @@
-using Advance.Localization;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Advance.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using Advance.Unity.GoTweenExtension;
 using Agenda.Gameplay;
-using Agenda.Gameplay.MainMenuScene;
 using UnityEngine;
 
 namespace Advance.Utilities

@@ -5,8 +5,6 @@ using Advance.Unity.Utilities;
 using Agenda.Regions;
 using Agenda.Agency.Upgrades;
 using Agenda.WorldActivity;
-using Agenda.WorldActivity.Events;
-using Agenda.Operation;
 using Agenda.Map;
 using Agenda.Simulation;
 

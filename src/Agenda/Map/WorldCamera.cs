@@ -6,19 +6,13 @@ using System.Collections;
 using Advance.Utilities;
 using Agenda.Map.Windows;
 using Agenda.Regions;
-using Agenda.Isometric;
 using Agenda.Views;
 using Agenda.WorldActivity;
 using Agenda.Timing;
 using System.Collections.Generic;
 using Agenda.Map.Props;
-using Agenda.Prestige;
 using UnityEngine.UI;
-using Agenda.RegionDetail.Villagers;
-using Agenda.Levels.Types;
 using UnityEngine.EventSystems;
-using Agenda.Teams;
-using Agenda.Data;
 
 namespace Agenda.Map
 {

@@ -204,7 +204,7 @@ namespace Agenda.Operations
 	        for (var loop = 0; loop < SelectedOutcome.Modifiers.Count; loop++)
 	        {
 	            var current = SelectedOutcome.Modifiers[loop];
-	            if (current.Data != AspectModifierType.Influence)
+	            if (current.Data != AspectDataType.Influence)
 	                continue;
 
 	            return current.TotalChangeRange.Average;

@@ -1,6 +1,4 @@
 using System.Collections;
-using Agenda.Utils;
-using Agenda.Utils.Confirm;
 using Agenda.Views;
 using Agenda.Views.WorldView;
 using Agenda.Map;
@@ -8,7 +6,6 @@ using Agenda.Timing;
 using UnityEngine;
 using UnityEngine.UI;
 using Advance.Utilities.ShowableElement;
-using Agenda.Map.UI;
 using System.Collections.Generic;
 
 namespace Agenda.Views

@@ -112,7 +112,7 @@ namespace Agenda.Views
 				SliderVolumeSoundEffects.value = SoundManager.Instance.EffectsVolume;
 			}
 
-			OnShow(this);
+			OnShow.Invoke(this);
 
 			yield break;
 		}
@@ -122,14 +122,14 @@ namespace Agenda.Views
 			// Must stay paired with the RemoveListener in Close, or repeated opens stack duplicate
 			// handlers.
 			Locale.Instance.OnLanguageChanged.AddListener(OnLanguageChanged);
-			OnOpen(this);
+			OnOpen.Invoke(this);
 			yield break;
 		}
 
 		public override IEnumerator Hide()
 		{
 			HideElementsTimed();
-			OnHide(this);
+			OnHide.Invoke(this);
 			yield break;
 		}
 
@@ -139,7 +139,7 @@ namespace Agenda.Views
 			HideElementsTimed();
 			// OnClose is reported only after this delay, giving the timed hide time to play.
 			yield return new WaitForSeconds(ShowableElementsHideTime);
-			OnClose(this);
+			OnClose.Invoke(this);
 		}
 
 		#endregion

@@ -56,21 +56,21 @@ namespace Agenda.Views
 				SliderVolumeSoundEffects.value = SoundManager.Instance.EffectsVolume;
 			}
 
-			OnShow(this);
+			OnShow.Invoke(this);
 
 			yield break;
 		}
 
 		public override IEnumerator Open()
 		{
-			OnOpen(this);
+			OnOpen.Invoke(this);
 			yield break;
 		}
 
 		public override IEnumerator Hide()
 		{
 			HideElementsTimed();
-			OnHide(this);
+			OnHide.Invoke(this);
 			yield break;
 		}
 
@@ -79,7 +79,7 @@ namespace Agenda.Views
 			HideElementsTimed();
 			// OnClose waits ShowableElementsHideTime seconds so the timed hide can play first.
 			yield return new WaitForSeconds(ShowableElementsHideTime);
-			OnClose(this);
+			OnClose.Invoke(this);
 		}
 
 		#endregion

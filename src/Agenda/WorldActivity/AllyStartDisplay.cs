@@ -1,5 +1,6 @@
 using Advance.Unity.GoTweenExtension;
 using Advance.Utilities;
+using Advance.Utilities.ShowableElement;
 using Agenda.Ally;
 using Agenda.Map;
 using Agenda.Regions;
@@ -12,7 +13,7 @@ namespace Agenda.WorldActivity
 	public class AllyStartDisplay : MonoBehaviour
 	{
 		[Header( "UI elements" )]
-		public ShowableElement.ShowableElementScale ScaleElement;
+		public ShowableElementScale ScaleElement;
 		public GoTweenSimpleColorGraphic            ButtonColorTween;
 		public Image                                Cross;
 
@@ -130,7 +131,7 @@ namespace Agenda.WorldActivity
 				return;
 			}
 
-			if( Interface.Instance.Stack.Count == 0 && (ScaleElement.State != ShowableElement.ShowableElementState.Showing && ScaleElement.State != ShowableElement.ShowableElementState.Visible)  )
+			if( Interface.Instance.Stack.Count == 0 && (ScaleElement.State != ShowableElementState.Showing && ScaleElement.State != ShowableElementState.Shown)  )
 			{
 				ButtonColorTween.StartTween( null );
 				ScaleElement.ShowTimed();
@@ -144,7 +145,7 @@ namespace Agenda.WorldActivity
 				return;
 			}
 
-			if( ScaleElement.State != ShowableElement.ShowableElementState.Hidden && ScaleElement.State != ShowableElement.ShowableElementState.Hiding )
+			if( ScaleElement.State != ShowableElementState.Hidden && ScaleElement.State != ShowableElementState.Hiding )
 			{
 				ButtonColorTween.StopTween();
 				ScaleElement.HideTimed();

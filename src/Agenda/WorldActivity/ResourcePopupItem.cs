@@ -6,7 +6,6 @@ using Agenda.Agency;
 using Agenda.Agency.Upgrades;
 using Agenda.Aspects;
 using Agenda.Map;
-using Agenda.Tiles;
 using Agenda.Timing;
 using Agenda.Views;
 using UnityEngine;

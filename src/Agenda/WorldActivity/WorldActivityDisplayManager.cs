@@ -5,7 +5,6 @@ using Advance.Utilities;
 using Advance.Utilities.ShowableElement;
 using Agenda.Operations;
 using Agenda.Regions;
-using Agenda.StringKeys;
 using Agenda.Views;
 using Agenda.Map;
 using Agenda.Aspects;

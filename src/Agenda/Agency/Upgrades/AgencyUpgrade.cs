@@ -1,5 +1,4 @@
 using Advance.Utilities;
-using Agenda.Achievements;
 using Agenda.Aspects;
 using Agenda.Localization;
 using System;

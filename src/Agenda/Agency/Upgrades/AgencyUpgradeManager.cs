@@ -1,5 +1,4 @@
 using Advance.Utilities;
-using Agenda.Achievements;
 using Agenda.Agency;
 using Agenda.Aspects;
 using System.Collections.Generic;

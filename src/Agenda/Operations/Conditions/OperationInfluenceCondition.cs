@@ -1,6 +1,5 @@
 using System;
 using Agenda.Aspects;
-using Agenda.Data;
 using Agenda.Localization;
 using Agenda.Regions;
 using UnityEngine;

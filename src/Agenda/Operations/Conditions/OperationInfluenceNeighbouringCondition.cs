@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Agenda.Aspects;
-using Agenda.Data;
 using Agenda.Localization;
 using Agenda.Map;
 using Agenda.Regions;

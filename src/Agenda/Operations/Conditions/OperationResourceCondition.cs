@@ -1,7 +1,6 @@
 using System;
 using Agenda.Agency;
 using Agenda.Aspects;
-using Agenda.Data;
 using Agenda.Localization;
 using Agenda.Regions;
 using UnityEngine;

@@ -6,19 +6,14 @@ using UnityEngine.UI;
 
 using Advance.Utilities;
 using Advance.Unity.UI.Theme;
-using Advance.Integration.Localization;
 using Advance.Unity.GoTweenExtension;
 
 using Agenda.Aspects;
 using Agenda.Agency;
 using Agenda.Map;
-using Agenda.Characters;
 using Agenda.Operations;
 using Agenda.Operations.Conditions;
-using Agenda.Operations.Effects;
-using Agenda.Operations.Requirements;
 using Agenda.WorldActivity;
-using Agenda.Versus;
 using Agenda.Views.RegionView;
 namespace Agenda.Views.OperationSelect
 {

@@ -2,10 +2,6 @@ using Agenda.Regions;
 using UnityEngine;
 using UnityEngine.UI;
 using Agenda.Sound;
-using Agenda.UI.Buttons;
-using Agenda.Views.Boons;
-using Agenda.Views.Boons.Models;
-using Agenda.Views.OperationSetup;
 using Agenda.Views.WorldView;
 using System;
 

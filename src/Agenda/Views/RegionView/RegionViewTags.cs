@@ -1,18 +1,10 @@
 using System.Collections.Generic;
-using Agenda.Views.OperationSetup;
 using Agenda.Map;
-using Agenda.Views.Boons.Models;
-using Agenda.Map.Travel;
-using Agenda.Map.Objectives;
-using Agenda.Map.Tours;
-using Agenda.Map.Tiles;
 using Agenda.Map.Windows;
 using UnityEngine;
 using UnityEngine.UI;
-using Agenda.Regions.Destabilization;
 using Agenda.Saving;
 using Agenda.Gameplay;
-using Agenda.Map.Paths;
 using Agenda.Regions;
 
 namespace Agenda.Views.RegionView

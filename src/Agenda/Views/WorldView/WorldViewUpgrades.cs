@@ -1,5 +1,6 @@
 using Agenda.Agency.Upgrades;
 using Agenda.Map;
+using Agenda.Map.Windows;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,7 +27,7 @@ namespace Agenda.Views.WorldView
 		{
 			button.onClick.AddListener(() =>
 			{
-				if( WorldCamera.Instance.CurrentWindow.Type == WorldCameraWindow.WindowType.WorldView )
+				if( WorldCamera.Instance.CurrentWindow.Type == CameraWindowType.Map )
 				{
 					Interface.Instance.UpgradeView();
 				}

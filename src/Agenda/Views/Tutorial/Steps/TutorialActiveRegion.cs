@@ -1,6 +1,4 @@
 using Advance.Utilities.ShowableElement;
-using Agenda.UI;
-using Agenda.UI.Buttons;
 using Agenda.Sound;
 using UnityEngine.UI;
 using Advance;
