@@ -29,8 +29,8 @@ namespace Agenda.Aspects
 
         /// <summary>
         /// False until FirstTick resolves Aspect from Region. The parameterised constructor sets it
-        /// true without resolving Aspect or setting Active, so SetAspect has to run before Tick on
-        /// such instances.
+        /// and Active true without resolving Aspect, so SetAspect has to run before Tick on such
+        /// instances.
         /// </summary>
         private bool initialized;
 
@@ -121,6 +121,7 @@ namespace Agenda.Aspects
             Type = type;
             Data = data;
             initialized = true;
+            Active = true;
             Duration = duration;
             currentDuration = expiredDuration;
             TotalChangeRange = new RangeFloat(minChangeRange, maxChangeRange);

@@ -171,10 +171,13 @@ namespace Agenda.Localization {
         #region language preferences
 
         private void LoadLanguagePreferences() {
-            //we have to assign a default language, to trigger the language preferences if the prefs are default
+            // Without a saved preference the default language is set, and the preference that
+            // SetLanguage saves is removed again, so the first-run language screen can still open.
+            bool hadPreference = HasLanguagePreference();
             string key = PlayerPrefs.GetString(PlayerPrefsLanguageKey, LanguageDataList[0].Key);
 
             SetLanguage(key);
+            if (!hadPreference) ClearLanguagePrefs();
         }
 
         private void SaveLanguagePreferences() {
@@ -206,8 +209,8 @@ namespace Agenda.Localization {
         }
 
         /// <summary>
-        /// The event fires only on an actual change, but the preference is saved every time, which
-        /// creates the PlayerPrefs entry on first run.
+        /// The event fires only on an actual change, but the preference is saved every time.
+        /// LoadLanguagePreferences removes it again when no preference existed before.
         /// </summary>
         public void SetLanguage(string key) {
             LanguageData languageData = LanguageDataDictionary[key];

@@ -579,7 +579,7 @@ namespace Agenda.Map
         {
             // The target is the midpoint of the two spawn points, but the zoom fits only region1's
             // mesh bounds, in the mesh's local units. GetZoomToFit is positive, so it is negated.
-            desiredPosition = (region1.OperationSpawnPointPosition + region2.OperationSpawnPointPosition) * 0.5f + CustomMoveToRegionOffset;
+            desiredPosition = (Vector2)((region1.OperationSpawnPointPosition + region2.OperationSpawnPointPosition) * 0.5f) + CustomMoveToRegionOffset;
             desiredZoom = -GetZoomToFit(region1.MyMeshFilter.sharedMesh.bounds);
             desiredZoom += RegionSelectZoomOffset;
             desiredZoom = ClampZoom(desiredZoom);

@@ -210,6 +210,7 @@ namespace Agenda.Timing
 			DateTime = DateTime.AddDays(fract);
 			if(Date.Day != previousDate.Day)
 				OnDayTick.Invoke();
+			LastUpdateDateTime = DateTime;
 		}
 	}
 }

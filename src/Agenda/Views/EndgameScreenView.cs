@@ -169,10 +169,6 @@ namespace Agenda.Views
 				}
 			}
 			months--;
-			if(months == 0) {
-				months = 12;
-				years--;
-			}
 			years--;
 			//1, 1, 1
 			return years + " " + Locale.Get(TimePlayedYearsKey) + ", " + months + " " + Locale.Get(TimePlayedMonthsKey) + ", " + days + " " + Locale.Get(TimePlayedDaysKey);

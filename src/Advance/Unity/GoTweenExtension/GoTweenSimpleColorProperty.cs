@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+
+namespace Advance.Unity.GoTweenExtension
+{
+    /// <summary>
+    /// Tweens RendererColor between ColorData.From and ColorData.To; each value is also given to
+    /// the material of MyRenderer when one is set. Callers may sample RendererColor while it runs.
+    /// </summary>
+    public class GoTweenSimpleColorProperty : GoTweenSimple
+    {
+        public ColorData ColorData = new ColorData();
+        public Renderer MyRenderer;
+
+        private Color _rendererColor;
+
+        public Color RendererColor
+        {
+            get { return _rendererColor; }
+            set
+            {
+                _rendererColor = value;
+                if (MyRenderer != null)
+                    MyRenderer.material.color = value;
+            }
+        }
+
+        public override void StartTween(Action<AbstractGoTween> onComplete = null)
+        {
+            StartTweenForward(onComplete);
+        }
+
+        /// <summary>
+        /// From ColorData.From to ColorData.To.
+        /// </summary>
+        public void StartTweenForward(Action<AbstractGoTween> onComplete)
+        {
+            Play(this, new GoTweenConfig().colorProp("RendererColor", ColorData.To), ColorData, () => RendererColor = ColorData.From, onComplete);
+        }
+
+        /// <summary>
+        /// From ColorData.To back to ColorData.From.
+        /// </summary>
+        public void StartTweenReversed(Action<AbstractGoTween> onComplete)
+        {
+            Play(this, new GoTweenConfig().colorProp("RendererColor", ColorData.From), ColorData, () => RendererColor = ColorData.To, onComplete);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Agenda.Map.Windows
+{
+    public enum CameraWindowType
+    {
+        Map,
+        RegionView,
+        Upgrades
+    }
+}

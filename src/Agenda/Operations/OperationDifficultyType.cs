@@ -1,0 +1,12 @@
+namespace Agenda.Operations
+{
+    /// <summary>
+    /// Indexes OperationManager.OperationDataPerOperationDifficultyType, so the order must match it.
+    /// </summary>
+    public enum OperationDifficultyType
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+
+/// <summary>
+/// One entry of a production: a drawing command, or a call of the rule named NonTerminatingSign.
+/// </summary>
+[Serializable]
+public class RightSideData
+{
+    public enum RightSideCommand
+    {
+        NonTerminatingCall,
+        Line,
+        TurnLeft,
+        TurnRight,
+        Circle
+    }
+
+    public RightSideCommand Command;
+    public string NonTerminatingSign = string.Empty;
+
+    public RightSideData()
+    {
+    }
+
+    /// <summary>
+    /// A call of the rule whose left side is nonTerminatingSign.
+    /// </summary>
+    public RightSideData(string nonTerminatingSign)
+    {
+        Command = RightSideCommand.NonTerminatingCall;
+        NonTerminatingSign = nonTerminatingSign;
+    }
+
+    public override string ToString()
+    {
+        return Command == RightSideCommand.NonTerminatingCall ? Command + " " + NonTerminatingSign : Command.ToString();
+    }
+}
