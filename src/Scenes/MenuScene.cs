@@ -1,0 +1,9 @@
+namespace Agenda.Scenes
+{
+    public static class MenuScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

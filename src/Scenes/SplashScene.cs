@@ -1,0 +1,9 @@
+namespace Agenda.Scenes
+{
+    public static class SplashScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}
