@@ -283,7 +283,9 @@ namespace UnityEngine.StandIn
             foreach (GameObject go in s_Objects.ToArray())
                 foreach (Component c in go.m_Components.ToArray())
                     if (c.Info.OnApplicationQuit != null && c.m_Awoken && !c.m_Destroyed && go.activeInHierarchy) Send(c, c.Info.OnApplicationQuit, null);
-            foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyTree(go);
+            // The scene's objects go first, the DontDestroyOnLoad ones (Locale, GameLogic, ...) last.
+            foreach (bool kept in new[] { false, true })
+                foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed && go.transform.m_Parent == null && go.m_DontDestroy == kept) DestroyTree(go);
             QuitRequested = true;
         }
 

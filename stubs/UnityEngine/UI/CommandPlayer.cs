@@ -188,7 +188,7 @@ namespace UnityEngine.StandIn
 
         /// <summary>The active object whose name is nameOrPath or whose path ("Root/Parent/Child") ends with it; of several,
         /// a visible one before one under an enabled canvas before any other, then the front-most (overlay canvases, higher
-        /// sorting order, later in the hierarchy).</summary>
+        /// sorting order, later in the hierarchy). Failing that, a shown button or toggle labelled nameOrPath.</summary>
         public static GameObject Find(string nameOrPath)
         {
             string key = (nameOrPath ?? "").Trim().Trim('/');
@@ -205,6 +205,11 @@ namespace UnityEngine.StandIn
                 var rank = (Shown(t) ? 1 : 0, c != null && c.isActiveAndEnabled ? 1 : 0, root != null && root.IsOverlay ? 1 : 0,
                             c == null ? int.MinValue : c.EffectiveSortingOrder, i);
                 if (best == null || rank.CompareTo(bestRank) > 0) { best = t.gameObject; bestRank = rank; }
+            }
+            // Else a shown button or toggle whose label is that text (copies of one prefab share a name), the last one.
+            for (int i = all.Count - 1; best == null && i >= 0; i--)
+            {
+                if (all[i].GetComponent<Selectable>() is Button or Toggle && Shown(all[i]) && all[i].GetComponentInChildren<Text>()?.text == key) best = all[i].gameObject;
             }
             return best;
         }

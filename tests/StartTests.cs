@@ -1,0 +1,174 @@
+using System.IO;
+using Agenda.Aspects;
+using Agenda.Gameplay;
+using Agenda.Localization;
+using Agenda.Map;
+using Agenda.Regions;
+using Agenda.Sound;
+using Agenda.Timing;
+using Agenda.Views;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Agenda.Tests
+{
+    /// <summary>The start: boot, first-run language, options, a new game, quit.</summary>
+    public class StartTests : GameTest
+    {
+        static string Label(string name)
+        {
+            return CommandPlayer.Find(name).GetComponentInChildren<Text>().text;
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Boot_ReachesMainMenu_LoadOnlyWithSave_QuitEnds(bool withSave)
+        {
+            PlayerPrefs.SetString("PPKey_Language", "language.english");
+            if (withSave)
+            {
+                File.WriteAllText(Path.Combine(DataPath, "save_0.xml"), "");
+            }
+            Boot();
+            Play("wait 5");
+            Assert.Equal("splash", Application.loadedLevelName);
+            Assert.Contains("\"presents\"", CommandPlayer.DescribeScreen());
+            Play("wait 8");
+
+            Assert.Equal((int)ELevels.Mainmenu, Application.loadedLevel);
+            Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
+            Assert.Equal(withSave, CommandPlayer.Find("LoadGameButton").GetComponent<Button>().interactable);
+            Assert.NotNull(GameLogic.Instance);
+            Assert.Single(Object.FindObjectsOfType<Locale>());
+            Assert.False(CommandPlayer.Execute("click QuitGameButton"));
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void FirstRun_LanguageScreenFirst_ChoiceSticks()
+        {
+            Boot();
+            Play("wait 11");
+            Assert.IsType<LanguageOptionsScreen>(Interface.Instance.CurrentScreen);
+            Assert.False(Locale.Instance.HasLanguagePreference());
+
+            Play("click german\nwait 2");
+            Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
+            Assert.Equal("Neues Spiel", Label("NewGameButton"));
+
+            Restart();
+            Boot();
+            Play("wait 13");
+            Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
+            Assert.Equal("german", Locale.Instance.GetCurrentLanguage().LanguageFolderName);
+            Assert.Equal("Neues Spiel", Label("NewGameButton"));
+        }
+
+        [Fact]
+        public void Options_LanguageVolumeAndTips_NewRunKeepsThem()
+        {
+            BootToMainMenu();
+            Play("click OptionsButton\nwait 1");
+            Assert.IsType<OptionsScreen>(Interface.Instance.CurrentScreen);
+
+            Play("click Français\nslider MusicSlider 0.2\nslider EffectsSlider 0.7\nclick GameplayTipsToggle");
+            Assert.Equal("Retour", Label("OptionsScreen/Panel/BackButton"));
+            Assert.Equal("Nouvelle partie", Label("NewGameButton"));
+            Assert.Equal(0.2f, SoundManager.Instance.MusicVolume, 3);
+            Assert.Equal(0.2f, SoundManager.Instance.AudioSourceMusic.volume, 3);
+            Assert.Equal(0.7f, SoundManager.Instance.EffectsVolume, 3);
+            Assert.False(GameLogic.Instance.IsShowingTutorial);
+
+            Play("click OptionsScreen/Panel/BackButton\nwait 1");
+            Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
+            Play("quit");
+
+            Restart();
+            BootToMainMenu();
+            Assert.Equal(0.2f, SoundManager.Instance.MusicVolume, 3);
+            Assert.Equal(0.7f, SoundManager.Instance.EffectsVolume, 3);
+            Assert.Equal("Nouvelle partie", Label("NewGameButton"));
+            Play("click OptionsButton\nwait 1");
+            Assert.False(CommandPlayer.Find("GameplayTipsToggle").GetComponent<Toggle>().isOn);
+        }
+
+        [Fact]
+        public void NewGame_BackReturnsToTheScreenBefore()
+        {
+            BootToMainMenu();
+            Play("click NewGameButton\nwait 1\nclick DifficultyToggle_1");
+            Assert.Equal(GameplayDifficulty.Normal, GameLogic.Instance.StartingDifficulty);
+            Assert.Equal("Normal", CommandPlayer.Find("DifficultyName").GetComponent<Text>().text);
+            Play("click NextButton\nwait 1");
+            Assert.IsType<NewGameViewScreen>(Interface.Instance.CurrentScreen);
+
+            Play("click NewGameViewScreen/Panel/BackButton\nwait 1");
+            Assert.IsType<DifficultyChoiceScreen>(Interface.Instance.CurrentScreen);
+            Play("click DifficultyChoiceScreen/Panel/BackButton\nwait 1");
+            Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
+        }
+
+        [Fact]
+        public void NewGame_StartsWithDifficultyFocusAndBranch()
+        {
+            BootToMainMenu();
+            StartNewGame(GameplayDifficulty.Hard, AspectType.Science, closeIntro: false);
+
+            Assert.Equal((int)ELevels.Gameplay, Application.loadedLevel);
+            Assert.Equal("IntroBox", Interface.Instance.CurrentScreen.name);
+            DifficultyData hard = DifficultySetupInvoker.Instance.DifficultyDataList[(int)GameplayDifficulty.Hard];
+            Assert.Same(hard, DifficultySetupInvoker.Instance.CurrentDifficultyData);
+            Assert.Equal(hard.ExposureMediaAwarenessFactor, Simulation.Simulation.Instance.ExposureMediaAwarenessFactor);
+            Assert.Equal(hard.MaximumActiveOperationsPerRegion, Agency.Agency.Instance.MaximumActiveOperationsPerRegion);
+            Assert.Equal(hard.InitialResourceAmount, Agency.Agency.Instance.GetResource(AspectType.Media));
+            Assert.Equal(AspectType.Science, Agency.Agency.Instance.Profile);
+            Region start = WorldMap.Instance.GetRegion(Agency.Agency.Instance.CustomStartingRegion);
+            Assert.Contains(AspectType.Science, start.Profiles);
+            Assert.True(start.Branch);
+            Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
+
+            Play("click IntroBox/Panel/OkButton\nwait 2");
+            Assert.True(Interface.Instance.IsStackEmpty);
+            Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
+            Assert.True(TimeManager.Instance.Date > TimeManager.Instance.InitialDate);
+        }
+
+        [Fact]
+        public void TimeButtons_RecordAndApplyThePlayersSpeed()
+        {
+            BootToMainMenu();
+            StartNewGame(GameplayDifficulty.Normal, AspectType.Economy);
+
+            Play("click TimeFastButton");
+            Assert.Equal(TimeScale.Fast, TimeManager.Instance.PlayerSpeedChoice);
+            Assert.Equal(3f, TimeManager.Instance.TimeFactor);
+            Play("click TimePausedButton");
+            System.DateTime date = TimeManager.Instance.DateTime;
+            Play("wait 2");
+            Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
+            Assert.Equal(date, TimeManager.Instance.DateTime);
+            Play("click TimeNormalButton\nwait 2");
+            Assert.InRange((TimeManager.Instance.DateTime - date).TotalDays, 1.9, 2.1);
+        }
+
+        [Fact]
+        public void TutorialFlag_FromNewGameToggle_InGameStartsOrShutsTheTutorial()
+        {
+            BootToMainMenu();
+            StartNewGame(GameplayDifficulty.Easy, AspectType.Media, tips: false);
+            Assert.False(GameLogic.Instance.IsShowingTutorial);
+            GameObject steps = Views.Tutorial.Tutorial.Instance.StepSequenceParentObject;
+            Assert.False(steps.activeSelf);
+
+            GameLogic.Instance.SetTutorialFlag(true);
+            Assert.True(steps.activeSelf);
+            GameLogic.Instance.SetTutorialFlag(false);
+            Play("wait 1");
+            Assert.False(steps.activeSelf);
+            Assert.False(GameLogic.Instance.IsShowingTutorial);
+        }
+    }
+}
