@@ -16,7 +16,8 @@ namespace Agenda.Tests
 {
     /// <summary>
     /// Each test starts from a reset world with a fresh data folder and no store client, the scenes
-    /// registered as the player registers them, and the game's log captured.
+    /// registered as the player registers them, the game's log captured, and the same random numbers
+    /// on every run.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -29,6 +30,7 @@ namespace Agenda.Tests
             Environment.SetEnvironmentVariable("AGENDA_DATA", DataPath);
             Environment.SetEnvironmentVariable("STEAM_STANDIN", null);
             Engine.Reset();
+            UnityEngine.Random.InitState(1);
             Engine.Out = Log;
             SceneList.Register();
         }
@@ -44,6 +46,7 @@ namespace Agenda.Tests
         protected void Restart()
         {
             Engine.Reset();
+            UnityEngine.Random.InitState(1);
             Engine.Out = Log;
             SceneList.Register();
         }

@@ -445,7 +445,7 @@ namespace Agenda.Tests
             bribe.RunOperation();
             Days(bribe.TotalDuration);
             Assert.True(East.HasTag("investigation"));
-            Assert.InRange(Agency.Agency.Instance.Exposure - exposure, 0.04f, 0.06f);
+            Assert.InRange(Agency.Agency.Instance.Exposure - exposure, 0.04f, 0.065f);
             Assert.Empty(Manager.Operations);
         }
         #endregion

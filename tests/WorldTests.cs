@@ -201,6 +201,32 @@ namespace Agenda.Tests
         }
 
         [Fact]
+        public void Camera_FollowsAOneFingerPan_AndZoomsOnATwoFingerPinch()
+        {
+            NewGame();
+            Vector2 position = WorldCamera.Instance.Position;
+            float zoom = WorldCamera.Instance.Zoom;
+            for (int i = 0; i <= 10; i++)
+            {
+                InputDevice.SetTouches(new Touch { position = new Vector2(640f - 20f * i, 360f), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+                Engine.Step();
+            }
+            InputDevice.SetTouches(new Touch { position = new Vector2(440f, 360f), phase = TouchPhase.Ended });
+            Play("wait 1");
+            Assert.True(WorldCamera.Instance.Position.x > position.x + 0.5f);
+            Assert.Null(WorldMap.Instance.SelectedRegion);
+
+            for (int i = 0; i <= 10; i++)
+            {
+                TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+                InputDevice.SetTouches(new Touch { position = new Vector2(600f - 10f * i, 360f), phase = phase }, new Touch { position = new Vector2(680f + 10f * i, 360f), phase = phase });
+                Engine.Step();
+            }
+            Play("wait 1");
+            Assert.True(WorldCamera.Instance.Zoom > zoom + 0.2f);
+        }
+
+        [Fact]
         public void Popup_ClickCollectsItsReward()
         {
             NewGame();

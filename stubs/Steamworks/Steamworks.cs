@@ -40,15 +40,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ClearAchievement(string name)
-        {
-            if (!StandInStore.Load())
-                return false;
-            if (StandInStore.Achievements.Remove(name))
-                StandInStore.Save("[store] achievement cleared: " + name);
-            return true;
-        }
-
         public static bool GetStat(string name, out int data)
         {
             data = 0;
@@ -118,15 +109,6 @@ namespace Steamworks
         public static int GetFileSize(string name)
         {
             return FileExists(name) ? (int)new FileInfo(StandInStore.CloudPath(name)).Length : 0;
-        }
-
-        public static bool FileDelete(string name)
-        {
-            if (!FileExists(name))
-                return false;
-            File.Delete(StandInStore.CloudPath(name));
-            Debug.Log("[store] cloud file deleted: " + name);
-            return true;
         }
     }
 

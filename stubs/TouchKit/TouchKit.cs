@@ -123,13 +123,12 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
 }
 
 /// <summary>
-/// Recognizes one or more moving touches (between minimumNumberOfTouches and
-/// maximumNumberOfTouches) once they have moved minPanDistance pixels, then every frame they move;
+/// Recognizes one or more moving touches (up to maximumNumberOfTouches) once they have moved
+/// minPanDistance pixels, then every frame they move;
 /// deltaTranslation is this frame's movement of their centre in pixels.
 /// </summary>
 public class TKPanRecognizer : TKAbstractGestureRecognizer
 {
-    public int minimumNumberOfTouches = 1;
     public int maximumNumberOfTouches = 2;
     public Vector2 deltaTranslation;
     public event Action<TKPanRecognizer> gestureRecognizedEvent;
@@ -144,15 +143,10 @@ public class TKPanRecognizer : TKAbstractGestureRecognizer
         _minPanDistance = minPanDistance;
     }
 
-    public Vector2 touchLocation()
-    {
-        return _last;
-    }
-
     internal override void Process(Touch[] touches)
     {
         int count = Array.FindAll(touches, t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled).Length;
-        if (count < minimumNumberOfTouches || count > maximumNumberOfTouches)
+        if (count < 1 || count > maximumNumberOfTouches)
         {
             _count = 0;
             _recognized = false;

@@ -15,18 +15,17 @@ namespace UnityEngine.StandIn
         internal static readonly List<(string Name, Action Build)> s_Scenes = new List<(string, Action)>();
         public static void AddScene(string name, Action build) { s_Scenes.Add((name, build)); }
         public static void Clear() { s_Scenes.Clear(); }
-        public static int sceneCount { get { return s_Scenes.Count; } }
         internal static int IndexOf(string name) { return s_Scenes.FindIndex(s => s.Name == name); }
     }
 
     /// <summary>
     /// The host's handle on the engine stand-in. One frame (Step) runs, in this order: input edges set since the
     /// last frame become visible; Start of every enabled behaviour not yet started (creation order); Update;
-    /// coroutines waiting for the next frame, for game time or for a custom condition; due Invokes; LateUpdate;
+    /// coroutines waiting for the next frame or for game time; due Invokes; LateUpdate;
     /// WaitForEndOfFrame coroutines; due deferred Destroys; a pending scene load (destroy what is not
     /// DontDestroyOnLoad, run the builder, Awake/OnEnable of the new objects, OnLevelWasLoaded to every live behaviour
-    /// except on the first load); a pending Application.Quit; then time advances by 1/30 s (times timeScale for game
-    /// time) and one-frame input (key/button edges, scroll) is cleared.
+    /// except on the first load); a pending Application.Quit; then time advances by 1/30 s and one-frame input
+    /// (key/button edges, scroll) is cleared.
     /// </summary>
     public static class Engine
     {
@@ -47,7 +46,7 @@ namespace UnityEngine.StandIn
         internal static int s_Suspend, s_PendingScene = -1, s_LoadedLevel = -1;
         static bool s_InFrame, s_QuitPending;
 
-        internal sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time, Repeat; public int Frame; }
+        internal sealed class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; public int Frame; }
 
         internal sealed class ScriptInfo
         {
@@ -259,7 +258,6 @@ namespace UnityEngine.StandIn
             s_PendingDestroy.RemoveAll(p => p.Obj == null);
             bool first = s_LoadedLevel < 0;
             s_LoadedLevel = index;
-            Time.s_LevelLoad = Time.s_Time;
             s_Suspend++;
             try { BuildSettings.s_Scenes[index].Build(); }
             catch (Exception e) { Debug.LogException(e); }
@@ -316,7 +314,6 @@ namespace UnityEngine.StandIn
                 {
                     case WaitForSeconds s: co.m_Wait = Coroutine.Wait.GameTime; co.m_Until = Time.time + s.m_Seconds; return;
                     case WaitForEndOfFrame: co.m_Wait = Coroutine.Wait.EndOfFrame; return;
-                    case CustomYieldInstruction c: co.m_Wait = Coroutine.Wait.Custom; co.m_Custom = c; return;
                     case Coroutine c: child = c; break;
                     case IEnumerator e: child = co.m_Owner.StartCoroutine(e); break;
                     default: co.m_Wait = Coroutine.Wait.NextFrame; return;
@@ -335,8 +332,7 @@ namespace UnityEngine.StandIn
                 if (co.m_Done) continue;
                 bool due = endOfFrame ? co.m_Wait == Coroutine.Wait.EndOfFrame
                     : co.m_Frame < Time.frameCount && (co.m_Wait == Coroutine.Wait.NextFrame
-                        || co.m_Wait == Coroutine.Wait.GameTime && Time.time >= co.m_Until - 1e-4f
-                        || co.m_Wait == Coroutine.Wait.Custom && !co.m_Custom.keepWaiting);
+                        || co.m_Wait == Coroutine.Wait.GameTime && Time.time >= co.m_Until - 1e-4f);
                 if (due) Resume(co);
             }
         }
@@ -351,8 +347,8 @@ namespace UnityEngine.StandIn
             foreach (InvokeEntry e in s_Invokes.ToArray())
             {
                 if (!s_Invokes.Contains(e) || e.Frame >= Time.frameCount || Time.time < e.Time - 1e-4f) continue;
-                if (e.Repeat > 0f) e.Time += e.Repeat; else s_Invokes.Remove(e);
-                if (e.Owner.m_Destroyed) { s_Invokes.Remove(e); continue; }
+                s_Invokes.Remove(e);
+                if (e.Owner.m_Destroyed) continue;
                 MethodInfo m = FindMethod(e.Owner.GetType(), e.Method, ps => ps.Length == 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");
                 else Send(e.Owner, m, null);

@@ -12,9 +12,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true, m_DontDestroy;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
-
         public GameObject(string name)
         {
             m_Name = name;
@@ -24,7 +21,6 @@ namespace UnityEngine
             Engine.s_Objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)m_Components[0]; } }
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
@@ -48,8 +44,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = AddComponentRaw(componentType);
             Serializer.FillDefaults(c, 0);
             if (c is not Transform) Engine.RefreshComponent(c, true);
@@ -78,10 +73,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default; }
         public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
-        public Component GetComponent(string type) { foreach (Component c in m_Components) if (c.GetType().Name == type && !c.m_Destroyed) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) results.Add(t); }
-        public Component[] GetComponents(Type type) { return m_Components.FindAll(c => type.IsInstanceOfType(c) && !c.m_Destroyed).ToArray(); }
 
         /// <summary>Depth-first over this object and its children; inactive objects (and what is below them) are skipped unless includeInactive.</summary>
         void Collect(Type type, bool includeInactive, List<Component> results, bool firstOnly)
@@ -98,7 +91,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { var l = new List<Component>(); Collect(type, includeInactive, l, true); return l.Count > 0 ? l[0] : null; }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
@@ -110,7 +102,6 @@ namespace UnityEngine
             results.Clear();
             foreach (Component c in l) results.Add((T)(object)c);
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, includeInactive, l, false); return l.ToArray(); }
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component GetComponentInParent(Type type)
@@ -119,32 +110,12 @@ namespace UnityEngine
             for (Transform t = transform; t != null; t = t.m_Parent) { Component c = t.m_GameObject.GetComponent(type); if (c != null) return c; }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy) l.AddRange(t.m_GameObject.GetComponents<T>());
-            return l.ToArray();
-        }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        /// <summary>Calls the method with that name (private too; no parameter or one taking value) on every MonoBehaviour here.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        /// <summary>Calls the method with that name (private too) on every MonoBehaviour here.</summary>
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
-            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+            if (!Deliver(methodName, null) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            var l = new List<Component>();
-            Collect(typeof(Transform), false, l, false);
-            foreach (Component t in l) any |= t.m_GameObject.Deliver(methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         bool Deliver(string methodName, object value)
@@ -161,23 +132,5 @@ namespace UnityEngine
             }
             return any;
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-                if (go.activeInHierarchy && Matches(go, name)) return go;
-            return null;
-        }
-        /// <summary>A plain name, a path ending "Parent/Child", or a full path "/Root/Child".</summary>
-        internal static bool Matches(GameObject go, string name)
-        {
-            if (!name.Contains('/')) return go.m_Name == name;
-            string path = go.transform.GetPath();
-            return name.StartsWith("/") ? path == name : path.EndsWith("/" + name);
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { foreach (GameObject go in Engine.LiveObjects()) if (go.activeInHierarchy && go.m_Tag == tag) return go; return null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().FindAll(go => go.activeInHierarchy && go.m_Tag == tag).ToArray(); }
     }
 }

@@ -29,12 +29,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -42,20 +37,12 @@ namespace UnityEngine
     {
         public static bool GetKey(KeyCode key) { return InputDevice.s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return InputDevice.s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return InputDevice.s_Up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool anyKey { get { return InputDevice.s_Held.Count > 0; } }
-        public static bool anyKeyDown { get { return InputDevice.s_Down.Count > 0; } }
         public static Vector3 mousePosition { get { return InputDevice.s_MousePosition; } }
         public static Vector2 mouseScrollDelta { get { return InputDevice.s_Scroll; } }
-        public static bool mousePresent { get { return true; } }
         public static int touchCount { get { return InputDevice.s_Touches.Count; } }
-        public static Touch[] touches { get { return InputDevice.s_Touches.ToArray(); } }
         public static Touch GetTouch(int index) { return InputDevice.s_Touches[index]; }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
     }
 }
@@ -64,13 +51,13 @@ namespace UnityEngine.StandIn
 {
     /// <summary>
     /// The stand-in's input device. Calls between frames take effect at the start of the next Engine.Step:
-    /// PressKey/PressMouseButton are down (and held) for that one frame and up in the frame after; HoldKey/
-    /// HoldMouseButton press or release until told otherwise; SetScroll lasts one frame; touches stay until
-    /// replaced, and after each frame Began/Moved turn Stationary and Ended/Canceled touches are lifted.
+    /// PressKey/PressMouseButton are down (and held) for that one frame and up in the frame after; HoldKey
+    /// presses or releases until told otherwise; SetScroll lasts one frame; touches stay until replaced, and
+    /// after each frame Began/Moved turn Stationary and Ended/Canceled touches are lifted.
     /// </summary>
     public static class InputDevice
     {
-        internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>(), s_PendingUp = new HashSet<KeyCode>(), s_ReleaseAfterFrame = new HashSet<KeyCode>();
         internal static Vector3 s_MousePosition;
         internal static Vector2 s_Scroll;
@@ -85,15 +72,14 @@ namespace UnityEngine.StandIn
             else if (!s_PendingDown.Remove(key)) s_PendingUp.Add(key);
         }
         public static void PressMouseButton(int button) { PressKey(KeyCode.Mouse0 + button); }
-        public static void HoldMouseButton(int button, bool down) { HoldKey(KeyCode.Mouse0 + button, down); }
         public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
         public static void SetScroll(Vector2 delta) { s_PendingScroll = delta; }
-        public static void SetTouches(params Touch[] touches) { s_Touches = new List<Touch>(touches ?? new Touch[0]); }
+        public static void SetTouches(params Touch[] touches) { s_Touches = new List<Touch>(touches); }
 
         internal static void BeginFrame()
         {
-            s_Down.Clear(); s_Up.Clear();
-            foreach (KeyCode k in s_PendingUp) if (s_Held.Remove(k)) s_Up.Add(k);
+            s_Down.Clear();
+            foreach (KeyCode k in s_PendingUp) s_Held.Remove(k);
             foreach (KeyCode k in s_PendingDown) if (s_Held.Add(k)) s_Down.Add(k);
             s_PendingUp.Clear(); s_PendingDown.Clear();
             s_Scroll = s_PendingScroll; s_PendingScroll = Vector2.zero;
@@ -101,7 +87,7 @@ namespace UnityEngine.StandIn
 
         internal static void EndFrame()
         {
-            s_Down.Clear(); s_Up.Clear(); s_Scroll = Vector2.zero;
+            s_Down.Clear(); s_Scroll = Vector2.zero;
             foreach (KeyCode k in s_ReleaseAfterFrame) if (s_Held.Contains(k)) s_PendingUp.Add(k);
             s_ReleaseAfterFrame.RemoveWhere(k => s_Held.Contains(k));
             var next = new List<Touch>();
@@ -110,7 +96,6 @@ namespace UnityEngine.StandIn
                 if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
                 Touch n = t;
                 n.phase = TouchPhase.Stationary;
-                n.deltaPosition = Vector2.zero;
                 next.Add(n);
             }
             s_Touches = next;
@@ -118,7 +103,7 @@ namespace UnityEngine.StandIn
 
         internal static void Reset()
         {
-            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear(); s_ReleaseAfterFrame.Clear();
+            s_Held.Clear(); s_Down.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear(); s_ReleaseAfterFrame.Clear();
             s_MousePosition = Vector3.zero; s_Scroll = s_PendingScroll = Vector2.zero; s_Touches = new List<Touch>();
         }
     }

@@ -13,28 +13,10 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    /// <summary>Resumes after this many seconds of unscaled time.</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> m_P; public WaitUntil(Func<bool> predicate) { m_P = predicate; } public override bool keepWaiting { get { return !m_P(); } } }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> m_P; public WaitWhile(Func<bool> predicate) { m_P = predicate; } public override bool keepWaiting { get { return m_P(); } } }
-
     /// <summary>A running coroutine: its iterator, owner and what it waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { NextFrame, GameTime, EndOfFrame, Routine, Custom }
+        internal enum Wait { NextFrame, GameTime, EndOfFrame, Routine }
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
         internal string m_MethodName;
@@ -43,16 +25,11 @@ namespace UnityEngine
         internal float m_Until;
         internal int m_Frame;
         internal Coroutine m_Waiter;
-        internal CustomYieldInstruction m_Custom;
         internal Coroutine() { }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) { Debug.Log(message); }
-
         /// <summary>Runs the routine to its first yield now; stops when this object is destroyed or deactivated.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -87,19 +64,10 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.m_Owner == this && c.m_Routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine && c.m_Owner == this); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.m_Owner == this && c.m_MethodName == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(c => c.m_Owner == this); }
 
         /// <summary>Calls the method (private too) with that name after time seconds of game time.</summary>
-        public void Invoke(string methodName, float time) { Engine.s_Invokes.Add(new Engine.InvokeEntry { Owner = this, Method = methodName, Time = Time.time + time, Frame = Engine.FrameStamp, Repeat = -1f }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.s_Invokes.Add(new Engine.InvokeEntry { Owner = this, Method = methodName, Time = Time.time + time, Frame = Engine.FrameStamp, Repeat = repeatRate }); }
-        public void CancelInvoke() { Engine.s_Invokes.RemoveAll(i => i.Owner == (object)this); }
-        public void CancelInvoke(string methodName) { Engine.s_Invokes.RemoveAll(i => i.Owner == (object)this && i.Method == methodName); }
-        public bool IsInvoking() { return Engine.s_Invokes.Exists(i => i.Owner == (object)this); }
-        public bool IsInvoking(string methodName) { return Engine.s_Invokes.Exists(i => i.Owner == (object)this && i.Method == methodName); }
+        public void Invoke(string methodName, float time) { Engine.s_Invokes.Add(new Engine.InvokeEntry { Owner = this, Method = methodName, Time = Time.time + time, Frame = Engine.FrameStamp }); }
     }
 }

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine.StandIn;
 
@@ -13,49 +12,36 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_Unscaled, s_LevelLoad;
+        internal static double s_Time, s_Unscaled;
         static int s_Frame;
-        static float s_Scale = 1f;
-        internal static void Reset() { s_Time = s_Unscaled = s_LevelLoad = 0; s_Frame = 0; s_Scale = 1f; fixedDeltaTime = 0.02f; }
+        internal static void Reset() { s_Time = s_Unscaled = 0; s_Frame = 0; }
         internal static void Advance() { s_Time += deltaTime; s_Unscaled += Engine.FrameTime; s_Frame++; }
 
         /// <summary>Game time at the start of this frame.</summary>
         public static float time { get { return (float)s_Time; } }
-        public static float deltaTime { get { return Engine.FrameTime * s_Scale; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float deltaTime { get { return Engine.FrameTime; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
         /// <summary>Unscaled time of the simulated frames (the frames run faster than real time here).</summary>
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoad); } }
         public static int frameCount { get { return s_Frame; } }
-        public static float timeScale { get { return s_Scale; } set { s_Scale = Math.Max(0f, value); } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
-
-    public struct Resolution { public int width, height, refreshRate; public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; } }
 
     public static class Screen
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
     }
 
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         internal static Texture2D s_Texture;
         internal static Vector2 s_Hotspot;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { s_Texture = texture; s_Hotspot = hotspot; }
-        internal static void Reset() { visible = true; lockState = CursorLockMode.None; s_Texture = null; s_Hotspot = Vector2.zero; }
+        internal static void Reset() { visible = true; s_Texture = null; s_Hotspot = Vector2.zero; }
     }
 
     /// <summary>Kept in "PlayerPrefs.txt" under Application.persistentDataPath, written on every change, read at Engine.Reset.</summary>
@@ -114,7 +100,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
@@ -122,7 +107,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
         /// <summary>The folder named by AGENDA_DATA, else "agenda" under the user's local data folder (created on demand).</summary>
         public static string persistentDataPath
@@ -137,27 +121,19 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform { get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static string version { get { return (Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Version?.ToString(3) ?? ""; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static int loadedLevel { get { return Engine.s_LoadedLevel; } }
         public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
-        public static int levelCount { get { return BuildSettings.sceneCount; } }
 
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         /// <summary>OnApplicationQuit to every live behaviour, then every object is destroyed and Engine.QuitRequested is set
         /// (at the end of the frame when called during one).</summary>
         public static void Quit() { Engine.RequestQuit(); }
-        public static void OpenURL(string url) { Engine.Out.WriteLine("[open url] " + url); }
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(string prefix, object message)
         {
             string text;
@@ -180,15 +156,8 @@ namespace UnityEngine
             lines.RemoveAll(l => l.Contains(" System.Reflection.") || l.Contains("InvokeStub_"));
             return string.Join("\n", lines);
         }
-        public static void LogFormat(string format, params object[] args) { Write("", Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("[warning] ", Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("[error] ", Format(format, args)); }
-        static string Format(string format, object[] args) { try { return string.Format(format, args); } catch (FormatException) { return format; } }
-        public static void Assert(bool condition) { if (!condition) Write("[assert] ", "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("[assert] ", message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 
     /// <summary>Assets by path. Unity reads them from Resources folders; here scene code registers them.</summary>
@@ -210,17 +179,7 @@ namespace UnityEngine
             s_Assets[path] = asset;
         }
 
-        public static Object Load(string path) { return s_Assets.TryGetValue(path, out Object o) && o != null ? o : null; }
-        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = new List<T>();
-            string prefix = path.Length == 0 ? "" : path.TrimEnd('/') + "/";
-            foreach (var kv in s_Assets) if ((kv.Key == path || kv.Key.StartsWith(prefix)) && kv.Value is T t && t != null) l.Add(t);
-            return l.ToArray();
-        }
-        public static void UnloadUnusedAssets() { }
+        public static T Load<T>(string path) where T : Object { return s_Assets.TryGetValue(path, out Object o) && o != null ? o as T : null; }
     }
 
     /// <summary>Reads file:// URLs and plain paths at once with System.IO (other URLs fail with an error).</summary>
@@ -228,9 +187,6 @@ namespace UnityEngine
     {
         public string url { get; }
         public byte[] bytes { get; }
-        public string error { get; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
@@ -242,7 +198,7 @@ namespace UnityEngine
                 if (path.Contains("://")) throw new IOException("network access is not available");
                 bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e) { error = e.Message; bytes = new byte[0]; }
+            catch (Exception) { bytes = new byte[0]; }
         }
         public void Dispose() { }
     }
@@ -250,27 +206,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-    public struct Scene
-    {
-        internal int m_Index;
-        public int buildIndex { get { return m_Index; } }
-        public string name { get { return m_Index >= 0 && m_Index < BuildSettings.s_Scenes.Count ? BuildSettings.s_Scenes[m_Index].Name : null; } }
-        public bool isLoaded { get { return m_Index >= 0 && m_Index == Engine.s_LoadedLevel; } }
-        public bool IsValid() { return m_Index >= 0; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_Index == b.m_Index; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Index != b.m_Index; }
-        public override bool Equals(object o) { return o is Scene s && s == this; }
-        public override int GetHashCode() { return m_Index; }
-    }
-
     /// <summary>Loads happen at the end of the frame (Engine.Step), from the builders registered in BuildSettings.</summary>
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings { get { return BuildSettings.sceneCount; } }
-        public static Scene GetActiveScene() { return new Scene { m_Index = Engine.s_LoadedLevel }; }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene { m_Index = buildIndex < BuildSettings.sceneCount ? buildIndex : -1 }; }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex); }
         public static void LoadScene(string sceneName)
         {

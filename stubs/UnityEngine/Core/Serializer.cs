@@ -119,10 +119,10 @@ namespace UnityEngine
         /// <summary>
         /// Unity's Instantiate: a new GameObject per object of the original's hierarchy and a new component per component,
         /// each component's state copied by its CopyFrom hook with references into the hierarchy pointed at the copies;
-        /// name + "(Clone)", parented as asked (root: a dormant original, i.e. a prefab, keeps its local pose; a live
-        /// one its world pose); then Awake/OnEnable at once when active. Assets are shallow copies (CloneAsset).
+        /// name + "(Clone)", a root (a dormant original, i.e. a prefab, keeps its local pose; a live one its world
+        /// pose); then Awake/OnEnable at once when active. Assets are shallow copies (CloneAsset).
         /// </summary>
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, (Vector3 Pos, Quaternion Rot)? pose)
+        internal static Object Instantiate(Object original, (Vector3 Pos, Quaternion Rot)? pose)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -143,14 +143,11 @@ namespace UnityEngine
                     }
                 root.m_Name = src.m_Name + "(Clone)";
                 Transform t = root.transform, st = src.transform;
-                if (parent != null) t.SetParentRaw(parent);
-                if (parent != null && !worldStays && t is RectTransform rt && st is RectTransform srt) rt.anchoredPosition = srt.anchoredPosition;
-                if (parent != null ? worldStays : src.activeInHierarchy)
+                if (src.activeInHierarchy)
                 {
                     t.position = st.position;
                     t.rotation = st.rotation;
-                    Vector3 s = st.lossyScale, ps = parent != null ? parent.lossyScale : Vector3.one;
-                    t.localScale = new Vector3(ps.x == 0 ? 0 : s.x / ps.x, ps.y == 0 ? 0 : s.y / ps.y, ps.z == 0 ? 0 : s.z / ps.z);
+                    t.localScale = st.lossyScale;
                 }
                 if (pose.HasValue) { t.position = pose.Value.Pos; t.rotation = pose.Value.Rot; }
             }

@@ -89,7 +89,7 @@ namespace UnityEngine.StandIn
             return false;
         }
 
-        /// <summary>A left mouse click on a UI object: pointer down, up and click through ExecuteEvents at the centre of its
+        /// <summary>A left mouse click on a UI object: a pointer click through ExecuteEvents at the centre of its
         /// screen rectangle (the mouse moves there), then one frame. A click on an object not visible is made, with a note.</summary>
         private static void Click(string arg)
         {
@@ -98,12 +98,7 @@ namespace UnityEngine.StandIn
             if (!Shown(go.transform)) Engine.Out.WriteLine("note: " + arg + " is not visible");
             Vector2 pos = ScreenCentre(go);
             InputDevice.SetMousePosition(pos);
-            var ev = new PointerEventData(EventSystem.current)
-            {
-                position = pos, pressPosition = pos, button = PointerEventData.InputButton.Left, clickCount = 1, eligibleForClick = true, pointerEnter = go
-            };
-            ev.pointerPress = ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerUpHandler);
+            var ev = new PointerEventData(EventSystem.current) { position = pos, button = PointerEventData.InputButton.Left };
             ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerClickHandler);
             Engine.Step();
         }
@@ -136,7 +131,7 @@ namespace UnityEngine.StandIn
             if (go == null) { Engine.Out.WriteLine("not found: " + arg); return; }
             Vector2 pos = ScreenCentre(go);
             InputDevice.SetMousePosition(pos);
-            var ev = new PointerEventData(EventSystem.current) { position = pos, pointerEnter = go };
+            var ev = new PointerEventData(EventSystem.current) { position = pos };
             if (s_Hovered != go)
             {
                 if (s_Hovered != null) ExecuteEvents.ExecuteHierarchy(s_Hovered, ev, ExecuteEvents.pointerExitHandler);

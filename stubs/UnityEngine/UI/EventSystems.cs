@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine's UnityEngine.EventSystems: UIBehaviour, EventSystem, event data, RaycastResult,
 // raycasters (GraphicRaycaster hit-tests graphics by their rectangles), ExecuteEvents, the pointer handler
-// interfaces, EventTrigger and the input module components (which do no processing: CommandPlayer sends clicks).
+// interfaces and the input module components (which do no processing: CommandPlayer sends clicks).
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -21,25 +20,11 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
     public class BaseEventData
     {
-        private readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public void Reset() { used = false; }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -48,18 +33,7 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool eligibleForClick { get; set; }
         public InputButton button { get; set; }
     }
 
@@ -70,21 +44,14 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
 
-        public bool isValid { get { return module != null && gameObject != null; } }
-        public void Clear() { this = default(RaycastResult); }
         public override string ToString() { return "Name: " + gameObject + ", module: " + module + ", depth: " + depth + ", sortingOrder: " + sortingOrder; }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
     {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-        public abstract Camera eventCamera { get; }
         /// <summary>Stand-in: overlay raycasters come before camera ones in EventSystem.RaycastAll.</summary>
         internal virtual bool IsOverlay { get { return false; } }
     }
@@ -92,18 +59,13 @@ namespace UnityEngine.EventSystems
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
-
-        [field: SerializeField] public bool ignoreReversedGraphics { get; set; } = true;
-        [field: SerializeField] public BlockingObjects blockingObjects { get; set; }
-
         private Canvas canvas { get { return GetComponent<Canvas>(); } }
-        public override Camera eventCamera { get { Canvas c = canvas; return c == null || c.rootCanvas.IsOverlay ? null : c.rootCanvas.EventCamera; } }
+        private Camera eventCamera { get { Canvas c = canvas; return c == null || c.rootCanvas.IsOverlay ? null : c.rootCanvas.EventCamera; } }
         internal override bool IsOverlay { get { Canvas c = canvas; return c != null && c.rootCanvas.IsOverlay; } }
 
         /// <summary>Appends every active, enabled raycast-target Graphic of this canvas (not of nested canvases)
-        /// whose screen quad holds the point and whose canvas groups block raycasts: front-most (later in the
-        /// hierarchy) first. Masks clip; graphics facing away are skipped when ignoreReversedGraphics.</summary>
+        /// whose screen quad holds the point: front-most (later in the hierarchy) first; graphics facing away are
+        /// skipped.</summary>
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             Canvas c = canvas;
@@ -121,14 +83,12 @@ namespace UnityEngine.EventSystems
                 Graphic g = graphics[i];
                 if (!g.isActiveAndEnabled || !g.raycastTarget || g.canvas != c) continue;
                 if (!g.rectTransform.GetScreenCorners(corners, root) || !InQuad(corners, point)) continue;
-                if (ignoreReversedGraphics && Vector3.Dot(facing, g.transform.forward) <= 0f) continue;
-                if (!CanvasGroup.Allows(g.transform, cg => cg.blocksRaycasts) || !InMasks(g.transform, point)) continue;
+                if (Vector3.Dot(facing, g.transform.forward) <= 0f) continue;
                 float distance = cam == null ? 0f : Vector3.Dot(g.transform.position - cam.transform.position, facing);
                 hits.Add(new RaycastResult
                 {
                     gameObject = g.gameObject, module = this, distance = distance, depth = i,
-                    sortingOrder = c.EffectiveSortingOrder, screenPosition = point,
-                    worldPosition = cam == null ? (Vector3)point : g.transform.position, worldNormal = -g.transform.forward
+                    sortingOrder = c.EffectiveSortingOrder
                 });
             }
             for (int i = hits.Count - 1; i >= 0; i--)
@@ -137,21 +97,6 @@ namespace UnityEngine.EventSystems
                 r.index = resultAppendList.Count;
                 resultAppendList.Add(r);
             }
-        }
-
-        private static bool InMasks(Transform t, Vector2 point)
-        {
-            var corners = new Vector3[4];
-            for (; t != null; t = t.parent)
-            {
-                Behaviour m = t.GetComponent<Mask>();
-                if (m == null) m = t.GetComponent<RectMask2D>();
-                if (m != null && m.enabled && t is RectTransform rt && !(rt.GetScreenCorners(corners) && InQuad(corners, point)))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         /// <summary>Stand-in: is the point inside the (convex, non-degenerate) quad, either winding.</summary>
@@ -175,21 +120,14 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem s_Current;
-        private GameObject m_CurrentSelected;
 
         /// <summary>The last EventSystem enabled.</summary>
-        public static EventSystem current { get { return s_Current; } set { s_Current = value; } }
-        public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-        [field: SerializeField] public GameObject firstSelectedGameObject { get; set; }
+        public static EventSystem current { get { return s_Current; } }
+        public GameObject currentSelectedGameObject { get; private set; }
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            m_CurrentSelected = selected;
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            m_CurrentSelected = selected;
+            currentSelectedGameObject = selected;
         }
 
         /// <summary>Clears the list, asks every enabled raycaster, and sorts front-most first: overlay canvases,
@@ -219,18 +157,11 @@ namespace UnityEngine.EventSystems
             return results.Count > 0;
         }
 
-        public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
-
         protected override void OnEnable() { s_Current = this; }
 
         protected override void OnDisable()
         {
             if (s_Current == this) s_Current = null;
-        }
-
-        private void Start()
-        {
-            if (firstSelectedGameObject != null) SetSelectedGameObject(firstSelectedGameObject);
         }
     }
 
@@ -249,8 +180,6 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
 
         private static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
@@ -292,52 +221,5 @@ namespace UnityEngine.EventSystems
             }
             return null;
         }
-
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-        {
-            return Handlers<T>(go).Count > 0;
-        }
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-            {
-                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
-            }
-            return null;
-        }
-    }
-
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
-
-    /// <summary>Invokes the entries whose eventID matches a pointer event it receives.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
-
-        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
-
-        private void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (Entry e in m_Delegates.ToArray())
-            {
-                if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
-            }
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 }

@@ -30,28 +30,6 @@ namespace UnityEngine
             set { Vector2 r = AnchorReference(); localPosition = new Vector3(r.x + value.x, r.y + value.y, value.z); }
         }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y); }
-            set
-            {
-                Vector2 d = value - offsetMin;
-                sizeDelta = m_SizeDelta - d;
-                anchoredPosition += new Vector2(d.x * (1f - m_Pivot.x), d.y * (1f - m_Pivot.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y)); }
-            set
-            {
-                Vector2 d = value - offsetMax;
-                sizeDelta = m_SizeDelta + d;
-                anchoredPosition += new Vector2(d.x * m_Pivot.x, d.y * m_Pivot.y);
-            }
-        }
-
         /// <summary>The local rectangle: its size from the parent's size, the anchors and sizeDelta; (0,0) is the pivot.</summary>
         public Rect rect
         {

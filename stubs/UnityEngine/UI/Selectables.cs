@@ -35,23 +35,17 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
         [SerializeField] private bool m_Interactable = true;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         [field: SerializeField] public Graphic targetGraphic { get; set; }
-        [field: SerializeField] public Transition transition { get; set; } = Transition.ColorTint;
         [field: SerializeField] public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        protected bool isPointerInside { get; private set; }
-        protected bool isPointerDown { get; private set; }
 
-        /// <summary>Interactable itself and not turned off by an enclosing CanvasGroup.</summary>
         public virtual bool IsInteractable()
         {
-            return m_Interactable && CanvasGroup.Allows(transform, g => g.interactable);
+            return m_Interactable;
         }
 
         public virtual void Select()
@@ -61,21 +55,6 @@ namespace UnityEngine.UI
                 EventSystem.current.SetSelectedGameObject(gameObject);
             }
         }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable()) Select();
-            isPointerDown = true;
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left) isPointerDown = false;
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -84,7 +63,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -97,10 +76,8 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         /// <summary>Shown (renderer alpha 1) while on, hidden (0) while off.</summary>
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -133,11 +110,11 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>A click flips the toggle; a group without allowSwitchOff refuses turning its active toggle off.</summary>
+        /// <summary>A click flips the toggle; a group refuses turning its active toggle off.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
-            if (m_IsOn && m_Group != null && m_Group.isActiveAndEnabled && !m_Group.allowSwitchOff) return;
+            if (m_IsOn && m_Group != null && m_Group.isActiveAndEnabled) return;
             isOn = !m_IsOn;
         }
 
@@ -160,7 +137,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [field: SerializeField] public bool allowSwitchOff { get; set; }
         private List<Toggle> m_Toggles = new List<Toggle>();
 
         private List<Toggle> Toggles { get { return m_Toggles ??= new List<Toggle>(); } }
@@ -188,46 +164,31 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn() { return Toggles.Exists(t => t.isOn); }
         public IEnumerable<Toggle> ActiveToggles() { return Toggles.FindAll(t => t.isOn); }
-
-        public void SetAllTogglesOff()
-        {
-            foreach (Toggle t in Toggles.ToArray()) t.isOn = false;
-        }
     }
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         [field: SerializeField] public RectTransform fillRect { get; set; }
         [field: SerializeField] public RectTransform handleRect { get; set; }
-        [field: SerializeField] public Direction direction { get; set; }
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
-        /// <summary>Clamped to [minValue, maxValue] (rounded with wholeNumbers); onValueChanged fires only on a change.</summary>
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
+        /// <summary>Clamped to the slider's range [0, 1]; onValueChanged fires only on a change.</summary>
         public virtual float value { get { return m_Value; } set { Set(value); } }
 
         public float normalizedValue
         {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+            get { return m_Value; }
+            set { this.value = value; }
         }
 
         private void Set(float input)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
+            float v = Mathf.Clamp01(input);
             if (m_Value == v) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
@@ -236,17 +197,12 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-        [field: SerializeField] public RectTransform handleRect { get; set; }
-        [field: SerializeField] public Direction direction { get; set; }
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
+        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } }
 
         /// <summary>Clamped to [0, 1]; onValueChanged fires only on a change.</summary>
         public float value
@@ -262,49 +218,32 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Holds the scroll position (1 = top / left... as in Unity) and mirrors it to and from its scrollbars;
+    /// <summary>Holds the vertical scroll position (1 = top, as in Unity) and mirrors it to and from its scrollbar;
     /// the content is not moved.</summary>
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-
-        [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
-        [SerializeField] private Scrollbar m_HorizontalScrollbar;
+        [SerializeField] private float m_VerticalPosition = 1f;
         [SerializeField] private Scrollbar m_VerticalScrollbar;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         [field: SerializeField] public RectTransform content { get; set; }
-        [field: SerializeField] public RectTransform viewport { get; set; }
-        [field: SerializeField] public bool horizontal { get; set; } = true;
-        [field: SerializeField] public bool vertical { get; set; } = true;
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { Wire(false); m_HorizontalScrollbar = value; Wire(true); } }
         public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { Wire(false); m_VerticalScrollbar = value; Wire(true); } }
-        public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { SetPosition(0, value); } }
-        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { SetPosition(1, value); } }
 
-        public Vector2 normalizedPosition
+        public float verticalNormalizedPosition
         {
-            get { return m_NormalizedPosition; }
-            set { SetPosition(0, value.x); SetPosition(1, value.y); }
+            get { return m_VerticalPosition; }
+            set
+            {
+                if (m_VerticalPosition == value) return;
+                m_VerticalPosition = value;
+                if (m_VerticalScrollbar != null) m_VerticalScrollbar.value = value;
+            }
         }
 
-        private void SetPosition(int axis, float v)
-        {
-            if ((axis == 0 ? m_NormalizedPosition.x : m_NormalizedPosition.y) == v) return;
-            m_NormalizedPosition = axis == 0 ? new Vector2(v, m_NormalizedPosition.y) : new Vector2(m_NormalizedPosition.x, v);
-            Scrollbar bar = axis == 0 ? m_HorizontalScrollbar : m_VerticalScrollbar;
-            if (bar != null) bar.value = v;
-            m_OnValueChanged.Invoke(m_NormalizedPosition);
-        }
-
-        private void SetHorizontal(float v) { SetPosition(0, v); }
-        private void SetVertical(float v) { SetPosition(1, v); }
+        private void SetVertical(float v) { verticalNormalizedPosition = v; }
 
         private void Wire(bool on)
         {
             if (on && !isActiveAndEnabled) return;
-            if (m_HorizontalScrollbar != null) { m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontal); if (on) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontal); }
             if (m_VerticalScrollbar != null) { m_VerticalScrollbar.onValueChanged.RemoveListener(SetVertical); if (on) m_VerticalScrollbar.onValueChanged.AddListener(SetVertical); }
         }
 
