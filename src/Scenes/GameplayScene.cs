@@ -19,7 +19,7 @@ namespace Agenda.Scenes
         /// <summary>Inactive holder of this scene's prefabs.</summary>
         Transform prefabs;
 
-        /// <summary>The screen stack, on a full-screen RectTransform of the interface canvas.</summary>
+        /// <summary>The screen stack, on the interface canvas (its GraphicRaycaster is what WorldCamera reads).</summary>
         Interface ui;
 
         /// <summary>Full-screen root of the world view's HUD, on a canvas behind the interface.</summary>
@@ -28,7 +28,7 @@ namespace Agenda.Scenes
         /// <summary>Parent of the manager objects.</summary>
         Transform managers;
 
-        /// <summary>The tutorial, on its canvas; its InitialSequence is an empty placeholder until BuildTutorial sets the sequences.</summary>
+        /// <summary>The tutorial, on its canvas, with the object of its first sequence; BuildTutorial fills the sequences.</summary>
         Tutorial tutorial;
 
         public void Build()
@@ -95,7 +95,7 @@ namespace Agenda.Scenes
 
             BuildTopBar(time);
 
-            // The tutorial's canvas; an empty first sequence, so a new game with tips on starts cleanly.
+            // The tutorial's canvas and the object of its first sequence (StartupTutorial reads its ID).
             Canvas tutorialCanvas = SceneKit.OverlayCanvas("Canvas_Tutorial", 20);
             tutorial = tutorialCanvas.gameObject.AddComponent<Tutorial>();
             tutorial.StepSequenceParentObject = SceneKit.Stretch("StepSequences", tutorialCanvas.transform).gameObject;
