@@ -6,14 +6,11 @@ using Agenda.Aspects;
 using Agenda.Gameplay;
 using Agenda.Localization;
 using Agenda.Map;
-using Agenda.Operations;
 using Agenda.Regions;
 using Agenda.Timing;
 using Agenda.Views;
-using Agenda.WorldActivity;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Agenda.Tests
@@ -32,10 +29,7 @@ namespace Agenda.Tests
             StartNewGame(GameplayDifficulty.Normal, AspectType.Economy);
             Play("click TimePausedButton");
             Region branch = WorldMap.Instance.Regions.First(r => r.Branch);
-            Operation market = OperationManager.Instance.SpawnOperation(OperationManager.Instance.OperationTemplates.Single(o => o.name == "MarketManipulation"));
-            market.Region = branch;
-            WorldActivityDisplayManager.Instance.CreateActivityDisplay(market);
-            market.RunOperation();
+            RunOperation("MarketManipulation", branch);
             AgencyWeaponsManager.Instance.ActivateWeapon(AgencyWeaponsManager.Instance.AgencyWeapons[2]);
             Play("click ActivateWeaponButton");
             TimeManager.Instance.SetDateTime(TimeManager.Instance.InitialDate.AddDays(10));
@@ -125,7 +119,7 @@ namespace Agenda.Tests
             Play("wait 13");
             Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
             Assert.Equal("german", Locale.Instance.GetCurrentLanguage().LanguageFolderName);
-            Assert.Equal("Neues Spiel", CommandPlayer.Find("NewGameButton").GetComponentInChildren<Text>().text);
+            Assert.Equal("Neues Spiel", Label("NewGameButton"));
         }
     }
 }

@@ -1,9 +1,15 @@
 using System;
 using System.IO;
+using System.Linq;
 using Agenda.Aspects;
 using Agenda.Gameplay;
+using Agenda.Operations;
+using Agenda.Regions;
 using Agenda.Scenes;
+using Agenda.Timing;
 using Agenda.Views;
+using Agenda.WorldActivity;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -29,10 +35,7 @@ namespace Agenda.Tests
             DataPath = Path.Combine(Path.GetTempPath(), "agenda-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("AGENDA_DATA", DataPath);
             Environment.SetEnvironmentVariable("STEAM_STANDIN", null);
-            Engine.Reset();
-            UnityEngine.Random.InitState(1);
-            Engine.Out = Log;
-            SceneList.Register();
+            Restart();
         }
 
         /// <summary>Loads scene 0, as the player does.</summary>
@@ -75,7 +78,7 @@ namespace Agenda.Tests
         protected void StartNewGame(GameplayDifficulty difficulty, AspectType aspect, bool tips = false, bool closeIntro = true)
         {
             Play("click NewGameButton\nwait 1\nclick DifficultyToggle_" + (int)difficulty + "\nclick NextButton\nwait 1\nclick AspectToggle_" + (int)aspect);
-            if (CommandPlayer.Find("TutorialToggle").GetComponent<Toggle>().isOn != tips)
+            if (Find<Toggle>("TutorialToggle").isOn != tips)
             {
                 Play("click TutorialToggle");
             }
@@ -93,6 +96,47 @@ namespace Agenda.Tests
             {
                 CommandPlayer.Execute(line.Trim());
             }
+        }
+
+        /// <summary>The component T of the object the player would click by that name or path.</summary>
+        protected static T Find<T>(string name) where T : Component
+        {
+            return CommandPlayer.Find(name).GetComponent<T>();
+        }
+
+        /// <summary>The label of that button or toggle.</summary>
+        protected static string Label(string name)
+        {
+            return CommandPlayer.Find(name).GetComponentInChildren<Text>().text;
+        }
+
+        /// <summary>Whether that button can be clicked.</summary>
+        protected static bool Interactable(string name)
+        {
+            return Find<Button>(name).interactable;
+        }
+
+        /// <summary>Adds whole days to the date, each with its day and month ticks.</summary>
+        protected static void Days(int days)
+        {
+            TimeManager.Instance.AddDays(days);
+        }
+
+        /// <summary>The operation template of that name (OperationManager.OperationTemplates).</summary>
+        protected static Operation Template(string name)
+        {
+            return OperationManager.Instance.OperationTemplates.Single(t => t.name == name);
+        }
+
+        /// <summary>Runs a copy of the template in the region, with its map marker, as the region view's start button does.</summary>
+        protected static Operation RunOperation(string template, Region region, Action<Operation> setup = null)
+        {
+            Operation operation = OperationManager.Instance.SpawnOperation(Template(template));
+            operation.Region = region;
+            setup?.Invoke(operation);
+            WorldActivityDisplayManager.Instance.CreateActivityDisplay(operation);
+            operation.RunOperation();
+            return operation;
         }
 
         public void Dispose()

@@ -52,24 +52,9 @@ namespace Agenda.Tests
             return Manager.Operations.Last();
         }
 
-        static T Find<T>(string name) where T : Component
-        {
-            return CommandPlayer.Find(name).GetComponent<T>();
-        }
-
-        static Operation Template(string name)
-        {
-            return Manager.OperationTemplates.Single(t => t.name == name);
-        }
-
         static string[] Listed()
         {
             return Interface.Instance.OperationSelectScreenInstance.OperationsList.GetComponentsInChildren<OperationSelectItem>().Select(i => i.name).ToArray();
-        }
-
-        static void Days(int days)
-        {
-            TimeManager.Instance.AddDays(days);
         }
 
         static float Resource(AspectType type)
@@ -350,10 +335,7 @@ namespace Agenda.Tests
         /// <summary>Runs a copy of a template in Eastern Europe to its end and returns the chosen outcome.</summary>
         OperationOutcome Outcome(string template, System.Action<Operation> setup)
         {
-            Operation operation = Manager.SpawnOperation(Template(template));
-            operation.Region = East;
-            setup(operation);
-            operation.RunOperation();
+            Operation operation = RunOperation(template, East, setup);
             Days(operation.TotalDuration);
             Assert.True(operation.IsFinished);
             return operation.SelectedOutcome;
@@ -426,9 +408,7 @@ namespace Agenda.Tests
             NewGame();
             Agency.Agency.Instance.SetResource(AspectType.Military, 100f);
             Agency.Agency.Instance.SetResource(AspectType.Economy, 100f);
-            Operation militia = Manager.SpawnOperation(Template("ArmMilitia"));
-            militia.Region = East;
-            militia.RunOperation();
+            Operation militia = RunOperation("ArmMilitia", East);
             Days(militia.TotalDuration);
             int modifiers = East.AspectModifiers.Count;
             militia.Resolve();
@@ -438,11 +418,8 @@ namespace Agenda.Tests
             Assert.Empty(Manager.Operations);
 
             Manager.ShouldOperationsSucceed = false;
-            Operation bribe = Manager.SpawnOperation(Template("BribeOfficials"));
-            bribe.Region = East;
-            bribe.IsAutoresolving = true;
             float exposure = Agency.Agency.Instance.Exposure;
-            bribe.RunOperation();
+            Operation bribe = RunOperation("BribeOfficials", East, o => o.IsAutoresolving = true);
             Days(bribe.TotalDuration);
             Assert.True(East.HasTag("investigation"));
             Assert.InRange(Agency.Agency.Instance.Exposure - exposure, 0.04f, 0.065f);

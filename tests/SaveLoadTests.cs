@@ -11,10 +11,8 @@ using Agenda.Saving;
 using Agenda.Sound;
 using Agenda.Timing;
 using Agenda.Views;
-using Agenda.WorldActivity;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Agenda.Tests
@@ -26,11 +24,6 @@ namespace Agenda.Tests
         static string Snapshot()
         {
             return Regex.Replace(SaveData.Create().GetSerializedXML(), "<FileTimestamp>.*</FileTimestamp>", "");
-        }
-
-        static bool Interactable(string name)
-        {
-            return CommandPlayer.Find(name).GetComponent<Button>().interactable;
         }
 
         /// <summary>
@@ -48,13 +41,9 @@ namespace Agenda.Tests
             AgencyUpgradeManager upgrades = AgencyUpgradeManager.Instance;
             upgrades.IncreaseLevel(upgrades.Upgrades.Single(u => u.Identifier == "training"), false);
             WorldMap.Instance.SelectedRegion = east;
-            Operation bribe = OperationManager.Instance.SpawnOperation(OperationManager.Instance.OperationTemplates.Single(o => o.name == "BribeOfficials"));
-            bribe.Parameters[0].SelectedIndex = 1;
-            bribe.Region = east;
-            WorldActivityDisplayManager.Instance.CreateActivityDisplay(bribe);
-            bribe.RunOperation();
+            Operation bribe = RunOperation("BribeOfficials", east, o => o.Parameters[0].SelectedIndex = 1);
             Agency.Agency.Instance.Exposure = 0.2f;
-            TimeManager.Instance.AddDays(2);
+            Days(2);
             Assert.True(east.IsAlly);
             Assert.NotEmpty(east.Tags);
             return bribe;

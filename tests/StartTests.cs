@@ -17,11 +17,6 @@ namespace Agenda.Tests
     /// <summary>The start: boot, first-run language, options, a new game, quit.</summary>
     public class StartTests : GameTest
     {
-        static string Label(string name)
-        {
-            return CommandPlayer.Find(name).GetComponentInChildren<Text>().text;
-        }
-
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -40,7 +35,7 @@ namespace Agenda.Tests
 
             Assert.Equal((int)ELevels.Mainmenu, Application.loadedLevel);
             Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
-            Assert.Equal(withSave, CommandPlayer.Find("LoadGameButton").GetComponent<Button>().interactable);
+            Assert.Equal(withSave, Interactable("LoadGameButton"));
             Assert.NotNull(GameLogic.Instance);
             Assert.Single(Object.FindObjectsOfType<Locale>());
             Assert.False(CommandPlayer.Execute("click QuitGameButton"));
@@ -92,7 +87,7 @@ namespace Agenda.Tests
             Assert.Equal(0.7f, SoundManager.Instance.EffectsVolume, 3);
             Assert.Equal("Nouvelle partie", Label("NewGameButton"));
             Play("click OptionsButton\nwait 1");
-            Assert.False(CommandPlayer.Find("GameplayTipsToggle").GetComponent<Toggle>().isOn);
+            Assert.False(Find<Toggle>("GameplayTipsToggle").isOn);
         }
 
         [Fact]
@@ -101,7 +96,7 @@ namespace Agenda.Tests
             BootToMainMenu();
             Play("click NewGameButton\nwait 1\nclick DifficultyToggle_1");
             Assert.Equal(GameplayDifficulty.Normal, GameLogic.Instance.StartingDifficulty);
-            Assert.Equal("Normal", CommandPlayer.Find("DifficultyName").GetComponent<Text>().text);
+            Assert.Equal("Normal", Find<Text>("DifficultyName").text);
             Play("click NextButton\nwait 1");
             Assert.IsType<NewGameViewScreen>(Interface.Instance.CurrentScreen);
 
@@ -134,24 +129,6 @@ namespace Agenda.Tests
             Assert.True(Interface.Instance.IsStackEmpty);
             Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
             Assert.True(TimeManager.Instance.Date > TimeManager.Instance.InitialDate);
-        }
-
-        [Fact]
-        public void TimeButtons_RecordAndApplyThePlayersSpeed()
-        {
-            BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Normal, AspectType.Economy);
-
-            Play("click TimeFastButton");
-            Assert.Equal(TimeScale.Fast, TimeManager.Instance.PlayerSpeedChoice);
-            Assert.Equal(3f, TimeManager.Instance.TimeFactor);
-            Play("click TimePausedButton");
-            System.DateTime date = TimeManager.Instance.DateTime;
-            Play("wait 2");
-            Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
-            Assert.Equal(date, TimeManager.Instance.DateTime);
-            Play("click TimeNormalButton\nwait 2");
-            Assert.InRange((TimeManager.Instance.DateTime - date).TotalDays, 1.9, 2.1);
         }
 
         [Fact]

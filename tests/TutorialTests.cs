@@ -22,11 +22,6 @@ namespace Agenda.Tests
             get { return Tut.CurrentlyActiveSequence.Steps[Tut.CurrentlyActiveSequence.CurrentStep]; }
         }
 
-        static bool Interactable(string name)
-        {
-            return CommandPlayer.Find(name).GetComponent<Button>().interactable;
-        }
-
         /// <summary>A new game without the tips, paused; then the options' gameplay tips turned on.</summary>
         void NewGameTipsFromOptions(GameplayDifficulty difficulty = GameplayDifficulty.Easy, AspectType aspect = AspectType.Economy)
         {
@@ -104,7 +99,7 @@ namespace Agenda.Tests
             Assert.Null(Tut.CurrentlyActiveSequence);
 
             Play("click BackButton\nwait 1.5\nclick SettingsButton\nwait 1\nclick OptionsButton\nwait 1");
-            Assert.False(CommandPlayer.Find("GameplayTipsToggle").GetComponent<Toggle>().isOn);
+            Assert.False(Find<Toggle>("GameplayTipsToggle").isOn);
             Play("click GameplayTipsToggle\nclick OptionsScreen/Panel/BackButton\nwait 1\nclick ResumeButton\nwait 1\nclickat NorthAmerica\nwait 1.5");
             Assert.True(GameLogic.Instance.IsShowingTutorial);
             Assert.Same(Tut.RegionViewSequence, Tut.CurrentlyActiveSequence);

@@ -110,7 +110,7 @@ namespace Agenda.Tests
             UpgradeViewScreen view = Assert.IsType<UpgradeViewScreen>(Interface.Instance.CurrentScreen);
             Assert.Equal(CameraWindowType.Upgrades, WorldCamera.Instance.CurrentWindow.Type);
             Assert.Equal(6, UpgradeTree.Instance.GetComponentsInChildren<UpgradeTreeNode>().Length);
-            Assert.Equal("Locked", CommandPlayer.Find("Upgrade_propaganda").GetComponent<UpgradeTreeNode>().StateText.text);
+            Assert.Equal("Locked", Find<UpgradeTreeNode>("Upgrade_propaganda").StateText.text);
             Assert.Equal("Upgrade points: 2", view.PointsText.text);
             Assert.False(view.BuyButton.interactable);
 

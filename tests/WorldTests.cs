@@ -42,11 +42,6 @@ namespace Agenda.Tests
             return region.GetAspect(type).Data;
         }
 
-        static void Days(int days)
-        {
-            TimeManager.Instance.AddDays(days);
-        }
-
         static int Count(string name)
         {
             return Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
@@ -175,12 +170,12 @@ namespace Agenda.Tests
         {
             NewGame();
             Play("click MapOverlayButton\nwait 1");
-            Assert.Equal("Influence", CommandPlayer.Find("MapOverlayName").GetComponent<Text>().text);
+            Assert.Equal("Influence", Find<Text>("MapOverlayName").text);
             Assert.True(WorldMap.Instance.IsRegionColoringCustom);
             Play("click MapOverlayButton\nwait 1");
-            Assert.Equal("Power", CommandPlayer.Find("MapOverlayName").GetComponent<Text>().text);
+            Assert.Equal("Power", Find<Text>("MapOverlayName").text);
             Play("click MapOverlayButton\nwait 1");
-            Assert.Equal("Branches", CommandPlayer.Find("MapOverlayName").GetComponent<Text>().text);
+            Assert.Equal("Branches", Find<Text>("MapOverlayName").text);
             Assert.False(WorldMap.Instance.IsRegionColoringCustom);
             Assert.Equal(WorldMap.Instance.BranchRegionColor.FillColor, East.Color);
         }

@@ -27,7 +27,7 @@ public class AdvancePool : MonoBehaviour
         Transform clone = clones.Find(c => !c.gameObject.activeSelf);
         if (clone == null)
         {
-            clone = (Transform)Instantiate(prefab, position, rotation);
+            clone = Instantiate(prefab, position, rotation);
             clones.Add(clone);
         }
         clone.position = position;

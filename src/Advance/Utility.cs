@@ -8,13 +8,7 @@ public static class Utility
     /// </summary>
     public static T FindUpwards<T>(Transform transform) where T : Component
     {
-        for (Transform current = transform; current != null; current = current.parent)
-        {
-            T found = current.GetComponent<T>();
-            if (found != null)
-                return found;
-        }
-        return null;
+        return transform.GetComponentInParent<T>();
     }
 
     /// <summary>

@@ -27,11 +27,11 @@ namespace Agenda.Scenes
         partial void BuildOperations()
         {
             OperationManager manager = SceneKit.Add<OperationManager>("OperationManager", managers);
-            manager.ResolveAllButton = OpButton(hud, "ResolveAllButton", "hud.resolve_all", new Vector2(540f, -320f), new Vector2(180f, 40f));
+            manager.ResolveAllButton = MenuScreens.Button(hud, "ResolveAllButton", "hud.resolve_all", new Vector2(540f, -320f), new Vector2(180f, 40f));
             manager.ResolveAllButton.interactable = false;
             SceneKit.Wire(manager.ResolveAllButton.onClick, manager.ResolveAllOperations);
             OpTip(manager.ResolveAllButton.gameObject, "tooltip.resolve_all");
-            OpenInfoScreenOnClick info = OpButton(hud, "InfoButton", "hud.info", new Vector2(540f, -200f), new Vector2(180f, 40f)).gameObject.AddComponent<OpenInfoScreenOnClick>();
+            OpenInfoScreenOnClick info = MenuScreens.Button(hud, "InfoButton", "hud.info", new Vector2(540f, -200f), new Vector2(180f, 40f)).gameObject.AddComponent<OpenInfoScreenOnClick>();
             info.Button = info.GetComponent<Button>();
             info.TopicType = InfoTopicType.Influence;
             OpTip(info.gameObject, "tooltip.info");
@@ -201,9 +201,9 @@ namespace Agenda.Scenes
             tags.TagPrefab = tag.gameObject;
             view.Tags = tags;
 
-            view.BackButton = OpButton(panel, "BackButton", "region_view.back", new Vector2(-130f, -320f), new Vector2(120f, 40f));
-            view.PreviousRegionButton = OpButton(panel, "PreviousRegionButton", "region_view.previous", new Vector2(0f, -320f), new Vector2(120f, 40f));
-            view.NextRegionButton = OpButton(panel, "NextRegionButton", "region_view.next", new Vector2(130f, -320f), new Vector2(120f, 40f));
+            view.BackButton = MenuScreens.Button(panel, "BackButton", "region_view.back", new Vector2(-130f, -320f), new Vector2(120f, 40f));
+            view.PreviousRegionButton = MenuScreens.Button(panel, "PreviousRegionButton", "region_view.previous", new Vector2(0f, -320f), new Vector2(120f, 40f));
+            view.NextRegionButton = MenuScreens.Button(panel, "NextRegionButton", "region_view.next", new Vector2(130f, -320f), new Vector2(120f, 40f));
 
             RectTransform operations = SceneKit.Stretch("OperationSelect", root);
             select.Content = operations.gameObject;
@@ -242,7 +242,7 @@ namespace Agenda.Scenes
             scroll.content = (RectTransform)select.OperationsList.transform;
             select.OperationsScroll = scroll;
             select.ListItemPrefab = OpListItemPrefab();
-            view.ResolveRegionOperationsButton = OpButton(list.transform, "ResolveRegionOperationsButton", "region_view.resolve_all", new Vector2(0f, -295f), new Vector2(300f, 40f));
+            view.ResolveRegionOperationsButton = MenuScreens.Button(list.transform, "ResolveRegionOperationsButton", "region_view.resolve_all", new Vector2(0f, -295f), new Vector2(300f, 40f));
             view.RegionPartsPerType.Add(list.gameObject);
             return root.gameObject;
         }
@@ -320,7 +320,7 @@ namespace Agenda.Scenes
             optionPlacement.IndexPrefix = "Option_";
             setup.ParameterItemPrefab.OptionPrefab = option.gameObject;
 
-            setup.StartOperationButton = OpButton(panel, "StartOperationButton", "region_view.start", new Vector2(0f, -280f), new Vector2(240f, 44f));
+            setup.StartOperationButton = MenuScreens.Button(panel, "StartOperationButton", "region_view.start", new Vector2(0f, -280f), new Vector2(240f, 44f));
             return setup;
         }
 
@@ -368,7 +368,7 @@ namespace Agenda.Scenes
             running.Progress.interactable = false;
             running.TickingOperationData.SetActive(false);
             running.ResolveParent = SceneKit.Ui("ResolveParent", slide, new Vector2(115f, -24f), new Vector2(120f, 30f)).gameObject;
-            running.ResolveButton = OpButton(running.ResolveParent.transform, "ResolveButton", "region_view.resolve", Vector2.zero, new Vector2(110f, 28f));
+            running.ResolveButton = MenuScreens.Button(running.ResolveParent.transform, "ResolveButton", "region_view.resolve", Vector2.zero, new Vector2(110f, 28f));
             running.ResolveParent.SetActive(false);
             return root.gameObject;
         }
@@ -404,15 +404,8 @@ namespace Agenda.Scenes
                 part.SetActive(false);
                 screen.InfoParts.Add(new InfoContainer { Type = topic, Button = button, TopicInfoParent = part, TitleKey = key + ".title" });
             }
-            screen.BackButton = OpButton(panel, "InfoBackButton", "info.back", new Vector2(-380f, -250f), new Vector2(200f, 44f));
+            screen.BackButton = MenuScreens.Button(panel, "InfoBackButton", "info.back", new Vector2(-380f, -250f), new Vector2(200f, 44f));
             return root.gameObject;
-        }
-
-        static Button OpButton(Transform parent, string name, string key, Vector2 at, Vector2 size)
-        {
-            Button button = SceneKit.Button(parent, name, "", at, size);
-            MenuScreens.Localize(button.GetComponentInChildren<Text>(true), key);
-            return button;
         }
 
         static void OpTip(GameObject target, string key)

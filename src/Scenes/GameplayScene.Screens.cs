@@ -15,8 +15,6 @@ namespace Agenda.Scenes
     /// </summary>
     public partial class GameplayScene
     {
-        static readonly string[] StatAspectKeys = { "economy", "politics", "military", "science", "media" };
-
         /// <summary>The clip every button and toggle of these screens plays when clicked.</summary>
         AudioClip clickClip;
 
@@ -85,9 +83,9 @@ namespace Agenda.Scenes
             end.TimePlayedText = SceneKit.Text(panel, "TimePlayed", "", new Vector2(-150f, 265f), new Vector2(360f, 30f));
 
             StatLabel(panel, "endgame.total", -280f, 220f, 100f);
-            for (int i = 0; i < StatAspectKeys.Length; i++)
+            for (int i = 0; i < AspectKeys.Length; i++)
             {
-                StatLabel(panel, "aspect." + StatAspectKeys[i] + ".name", -150f + 130f * i, 220f, 120f);
+                StatLabel(panel, "aspect." + AspectKeys[i] + ".name", -150f + 130f * i, 220f, 120f);
             }
             end.OperationStartedTotal = AspectRow(panel, "endgame.operations_started", "OperationsStarted", 185f, "", end.OperationStartedPerAspect);
             end.OperationSuccessfulPercentageTotal = AspectRow(panel, "endgame.operations_successful", "OperationsSuccessful", 150f, "%", end.OperationSuccessfulPercentagePerAspect);
@@ -126,9 +124,9 @@ namespace Agenda.Scenes
         static TextTimedUpdate AspectRow(Transform panel, string key, string name, float y, string suffix, List<TextTimedUpdate> perAspect)
         {
             StatLabel(panel, key, -480f, y);
-            for (int i = 0; i < StatAspectKeys.Length; i++)
+            for (int i = 0; i < AspectKeys.Length; i++)
             {
-                perAspect.Add(Counter(panel, name + "_" + StatAspectKeys[i], -150f + 130f * i, y, suffix));
+                perAspect.Add(Counter(panel, name + "_" + AspectKeys[i], -150f + 130f * i, y, suffix));
             }
             return Counter(panel, name + "Total", -280f, y, suffix);
         }
@@ -152,8 +150,7 @@ namespace Agenda.Scenes
 
         Button ScreenButton(Transform panel, string name, string key, Vector2 at)
         {
-            Button button = SceneKit.Button(panel, name, "", at, new Vector2(260f, 44f));
-            MenuScreens.Localize(button.GetComponentInChildren<Text>(true), key);
+            Button button = MenuScreens.Button(panel, name, key, at, new Vector2(260f, 44f));
             button.gameObject.AddComponent<PlaySoundEffectOnButtonClick>().Clip = clickClip;
             return button;
         }

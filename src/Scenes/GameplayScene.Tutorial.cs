@@ -80,11 +80,9 @@ namespace Agenda.Scenes
             TutorialStepSequence end = tutorial.TutorialEndSequence = Sequence(15, "TutorialEnd");
             TutorialInstantShow last = Step<TutorialInstantShow>(end, "TutorialEnd", TimeScale.Paused, true, false);
             last.ContinueTimeAfterClose = true;
-            Button resume = SceneKit.Button(last.Box.transform, "TutorialContinueButton", "", new Vector2(-120f, -50f), new Vector2(200f, 40f));
-            MenuScreens.Localize(resume.GetComponentInChildren<Text>(true), "tutorial.continue");
+            Button resume = MenuScreens.Button(last.Box.transform, "TutorialContinueButton", "tutorial.continue", new Vector2(-120f, -50f), new Vector2(200f, 40f));
             SceneKit.Wire(resume.onClick, tutorial.NextStep);
-            Button finish = SceneKit.Button(last.Box.transform, "TutorialFinishButton", "", new Vector2(120f, -50f), new Vector2(200f, 40f));
-            MenuScreens.Localize(finish.GetComponentInChildren<Text>(true), "tutorial.finish");
+            Button finish = MenuScreens.Button(last.Box.transform, "TutorialFinishButton", "tutorial.finish", new Vector2(120f, -50f), new Vector2(200f, 40f));
             SceneKit.Wire(finish.onClick, tutorial.CloseAllTutorialSequences);
         }
 
@@ -132,8 +130,7 @@ namespace Agenda.Scenes
             step.Text = SceneKit.Text(box.transform, "TutorialText", "", new Vector2(0f, 25f), new Vector2(600f, 100f));
             if (ok)
             {
-                step.OkButton = SceneKit.Button(box.transform, "TutorialOkButton", "", new Vector2(230f, -50f), new Vector2(140f, 40f));
-                MenuScreens.Localize(step.OkButton.GetComponentInChildren<Text>(true), "tutorial.ok");
+                step.OkButton = MenuScreens.Button(box.transform, "TutorialOkButton", "tutorial.ok", new Vector2(230f, -50f), new Vector2(140f, 40f));
                 SceneKit.Wire(step.OkButton.onClick, tutorial.NextStep);
             }
             sequence.Steps.Add(step);

@@ -119,8 +119,8 @@ namespace Agenda.Scenes
             screen.SelectedNameText = SceneKit.Text(panel, "SelectedNameText", "", new Vector2(0f, 150f), new Vector2(340f, 36f));
             screen.SelectedDescriptionText = SceneKit.Text(panel, "SelectedDescriptionText", "", new Vector2(0f, 70f), new Vector2(340f, 110f));
             screen.SelectedLevelDescriptionText = SceneKit.Text(panel, "SelectedLevelDescriptionText", "", new Vector2(0f, -40f), new Vector2(340f, 90f));
-            screen.BuyButton = UpgradesLabelButton(panel, "BuyUpgradeButton", "upgrade_view.buy", new Vector2(0f, -160f));
-            screen.BackButton = UpgradesLabelButton(panel, "UpgradeBackButton", "upgrade_view.back", new Vector2(0f, -240f));
+            screen.BuyButton = MenuScreens.Button(panel, "BuyUpgradeButton", "upgrade_view.buy", new Vector2(0f, -160f), new Vector2(180f, 44f));
+            screen.BackButton = MenuScreens.Button(panel, "UpgradeBackButton", "upgrade_view.back", new Vector2(0f, -240f), new Vector2(180f, 44f));
             ui.UpgradePrefab = view.gameObject;
 
             RectTransform changes = SceneKit.Stretch("UpgradeChangesView", prefabs);
@@ -132,11 +132,11 @@ namespace Agenda.Scenes
             changesScreen.LevelText = SceneKit.Text(box, "LevelText", "", new Vector2(0f, 95f), new Vector2(520f, 30f));
             changesScreen.LevelDescriptionText = SceneKit.Text(box, "LevelDescriptionText", "", new Vector2(0f, 40f), new Vector2(520f, 70f));
             changesScreen.ChangesText = SceneKit.Text(box, "ChangesText", "", new Vector2(0f, -60f), new Vector2(520f, 120f));
-            changesScreen.OkButton = UpgradesLabelButton(box, "UpgradeChangesOkButton", "upgrade_changes.ok", new Vector2(0f, -170f));
+            changesScreen.OkButton = MenuScreens.Button(box, "UpgradeChangesOkButton", "upgrade_changes.ok", new Vector2(0f, -170f), new Vector2(180f, 44f));
             ui.UpgradeChangesViewPrefab = changes.gameObject;
 
             RectTransform badge = SceneKit.Ui("Upgrades", hud, new Vector2(540f, -260f), new Vector2(180f, 44f));
-            UpgradesLabelButton(badge, "UpgradesButton", "upgrade_view.open", Vector2.zero);
+            MenuScreens.Button(badge, "UpgradesButton", "upgrade_view.open", Vector2.zero, new Vector2(180f, 44f));
             Image points = SceneKit.Image(badge, "RemainingUpgradePoints", new Vector2(90f, 22f), new Vector2(30f, 30f), new Color(0.8f, 0.2f, 0.2f));
             points.raycastTarget = false;
             WorldViewUpgrades upgrades = badge.gameObject.AddComponent<WorldViewUpgrades>();
@@ -156,19 +156,19 @@ namespace Agenda.Scenes
             manager.MessageBoxImage = SceneKit.Sprite("AgencyWeaponsBoxImage");
 
             AgencyWeapon blitz = NewWeapon("media_blitz", 10, 10);
-            blitz.AspectModifiers.Add(WeaponRegionModifier(AspectType.Media, AspectDataType.Influence, 5, 0.02f, 0.04f));
+            blitz.AspectModifiers.Add(Modifier(AspectType.Media, AspectDataType.Influence, 5, 0.02f, 0.04f));
             blitz.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.UpgradeEffectIncrease, 10, 0.5f));
             AgencyWeapon flag = NewWeapon("false_flag", 15, 10);
-            flag.AspectModifiers.Add(WeaponRegionModifier(AspectType.Military, AspectDataType.Power, 3, -0.1f, -0.05f));
-            flag.AspectModifiers.Add(WeaponRegionModifier(AspectType.Politics, AspectDataType.PowerTrend, 3, 0.01f, 0.02f));
+            flag.AspectModifiers.Add(Modifier(AspectType.Military, AspectDataType.Power, 3, -0.1f, -0.05f));
+            flag.AspectModifiers.Add(Modifier(AspectType.Politics, AspectDataType.PowerTrend, 3, 0.01f, 0.02f));
             flag.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.MaximumActiveOperations, 10, 1f));
             flag.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.WarfareEntryTime, 10, -0.3f));
             AgencyWeapon crash = NewWeapon("market_crash", 20, 7);
-            crash.AspectModifiers.Add(WeaponRegionModifier(AspectType.Economy, AspectDataType.Power, 5, -0.1f, -0.05f));
+            crash.AspectModifiers.Add(Modifier(AspectType.Economy, AspectDataType.Power, 5, -0.1f, -0.05f));
             crash.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.OperationDuration, 7, -0.25f));
             crash.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.WarfarePowerDifference, 7, -0.2f));
             AgencyWeapon tank = NewWeapon("think_tank", 15, 10);
-            tank.AspectModifiers.Add(WeaponRegionModifier(AspectType.Science, AspectDataType.Influence, 5, 0.02f, 0.04f));
+            tank.AspectModifiers.Add(Modifier(AspectType.Science, AspectDataType.Influence, 5, 0.02f, 0.04f));
             tank.AgencyModifiers.Add(WeaponAgencyModifier(AgencyModifierType.UpgradeEffectReduction, 10, 0.5f));
             manager.AgencyWeapons.AddRange(new[] { blitz, flag, crash, tank });
 
@@ -224,11 +224,6 @@ namespace Agenda.Scenes
             };
         }
 
-        static AspectModifier WeaponRegionModifier(AspectType type, AspectDataType data, int days, float min, float max)
-        {
-            return new AspectModifier { Type = type, Data = data, Duration = days, TotalChangeRange = new RangeFloat(min, max) };
-        }
-
         static AgencyModifier WeaponAgencyModifier(AgencyModifierType type, int days, float value)
         {
             return new AgencyModifier { Type = type, Duration = days, TotalChangeRange = new RangeFloat(value, value) };
@@ -257,13 +252,6 @@ namespace Agenda.Scenes
             weaponToggle.UsedUpImage = SceneKit.Image(toggle.transform, "UsedUp", new Vector2(-85f, 0f), new Vector2(20f, 20f), Color.gray);
             weaponToggle.UsedUpImage.enabled = false;
             box.WeaponTogglePrefabItem = toggle.gameObject;
-        }
-
-        static Button UpgradesLabelButton(Transform parent, string name, string key, Vector2 position)
-        {
-            Button button = SceneKit.Button(parent, name, "", position, new Vector2(180f, 44f));
-            MenuScreens.Localize(button.transform.Find("Text").GetComponent<Text>(), key);
-            return button;
         }
     }
 }

@@ -547,17 +547,10 @@ namespace Agenda.Scenes
             power.PowerMinRegionColor = new Color(0.35f, 0.15f, 0.15f);
             power.PowerMaxRegionColor = new Color(0.95f, 0.8f, 0.3f);
 
-            Button button = HudButton("MapOverlayButton", "world_view.overlay.button", new Vector2(-560f, -320f));
+            Button button = MenuScreens.Button(hud, "MapOverlayButton", "world_view.overlay.button", new Vector2(-560f, -320f), new Vector2(140f, 36f));
             button.onClick.AddListener(overlays.ChangeOverlay);
             overlays.MapOverlayNameText = SceneKit.Text(hud, "MapOverlayName", "", new Vector2(-390f, -320f), new Vector2(180f, 30f));
             overlays.MapOverlayNameShowableElement = overlays.MapOverlayNameText.gameObject.AddComponent<ShowableElementScale>();
-        }
-
-        Button HudButton(string name, string key, Vector2 position)
-        {
-            Button button = SceneKit.Button(hud, name, "", position, new Vector2(140f, 36f));
-            MenuScreens.Localize(button.GetComponentInChildren<Text>(true), key);
-            return button;
         }
 
         void BuildFeedAndMusic()
@@ -605,7 +598,7 @@ namespace Agenda.Scenes
             buttons.AddExposureButton = made[8];
             buttons.TakeExposureButton = made[9];
             cheats.SimulationTestCheatBox = box.gameObject;
-            HudButton("CheatsButton", "world_view.cheats", new Vector2(-560f, -275f)).onClick.AddListener(cheats.OpenSimulationTestCheatBox);
+            MenuScreens.Button(hud, "CheatsButton", "world_view.cheats", new Vector2(-560f, -275f), new Vector2(140f, 36f)).onClick.AddListener(cheats.OpenSimulationTestCheatBox);
         }
 
         #endregion

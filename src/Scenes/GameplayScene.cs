@@ -16,6 +16,9 @@ namespace Agenda.Scenes
     /// </summary>
     public partial class GameplayScene
     {
+        /// <summary>The aspects' names in their phrase keys, in AspectType order.</summary>
+        static readonly string[] AspectKeys = { "economy", "politics", "military", "science", "media" };
+
         /// <summary>Inactive holder of this scene's prefabs.</summary>
         Transform prefabs;
 
@@ -132,20 +135,18 @@ namespace Agenda.Scenes
                 SceneKit.Text(image.transform, "Text", labels[i], Vector2.zero, new Vector2(50f, 36f));
             }
 
-            string[] aspects = { "economy", "politics", "military", "science", "media" };
-            for (int i = 0; i < aspects.Length; i++)
+            for (int i = 0; i < AspectKeys.Length; i++)
             {
                 Vector2 at = new Vector2(-250f + 95f * i, 0f);
-                MenuScreens.Localize(SceneKit.Text(t, "ResourceName_" + i, "", at + new Vector2(0f, 14f), new Vector2(90f, 20f)), "aspect." + aspects[i] + ".name");
-                agenda.ResourceTexts.Add(SceneKit.Text(t, "ResourceText_" + aspects[i], "", at + new Vector2(0f, -10f), new Vector2(90f, 24f)));
+                MenuScreens.Localize(SceneKit.Text(t, "ResourceName_" + i, "", at + new Vector2(0f, 14f), new Vector2(90f, 20f)), "aspect." + AspectKeys[i] + ".name");
+                agenda.ResourceTexts.Add(SceneKit.Text(t, "ResourceText_" + AspectKeys[i], "", at + new Vector2(0f, -10f), new Vector2(90f, 24f)));
             }
             MenuScreens.Localize(SceneKit.Text(t, "InfluenceName", "", new Vector2(300f, 14f), new Vector2(100f, 20f)), "hud.influence");
             agenda.InfluenceText = SceneKit.Text(t, "InfluenceText", "", new Vector2(300f, -10f), new Vector2(100f, 24f));
             MenuScreens.Localize(SceneKit.Text(t, "ExposureName", "", new Vector2(410f, 14f), new Vector2(100f, 20f)), "hud.exposure");
             agenda.ExposureText = SceneKit.Text(t, "ExposureText", "", new Vector2(410f, -10f), new Vector2(100f, 24f));
 
-            Button settings = SceneKit.Button(t, "SettingsButton", "", new Vector2(590f, 0f), new Vector2(90f, 40f));
-            MenuScreens.Localize(settings.GetComponentInChildren<Text>(true), "hud.settings");
+            Button settings = MenuScreens.Button(t, "SettingsButton", "hud.settings", new Vector2(590f, 0f), new Vector2(90f, 40f));
             settings.onClick.AddListener(() => ui.InGameSettingsScreen());
         }
 

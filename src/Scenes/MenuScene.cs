@@ -28,23 +28,16 @@ namespace Agenda.Scenes
             // The main menu on its own child: clearing the stack destroys its object.
             RectTransform panel = MenuScreens.Panel(ui.transform, "MainMenu", new Vector2(400f, 420f), out MainMenuViewScreen menu);
             MenuScreens.Localize(SceneKit.Text(panel, "Title", "", new Vector2(0f, 160f), new Vector2(380f, 50f)), "menu.title");
-            menu.NewGameButton = MenuButton(panel, "NewGameButton", "menus.new_game", 80f);
-            menu.LoadGameButton = MenuButton(panel, "LoadGameButton", "menus.load_game", 20f);
-            menu.OptionsButton = MenuButton(panel, "OptionsButton", "menus.options", -40f);
-            menu.QuitGameButton = MenuButton(panel, "QuitGameButton", "menus.quit", -100f);
+            menu.NewGameButton = MenuScreens.Button(panel, "NewGameButton", "menus.new_game", new Vector2(0f, 80f), new Vector2(260f, 44f));
+            menu.LoadGameButton = MenuScreens.Button(panel, "LoadGameButton", "menus.load_game", new Vector2(0f, 20f), new Vector2(260f, 44f));
+            menu.OptionsButton = MenuScreens.Button(panel, "OptionsButton", "menus.options", new Vector2(0f, -40f), new Vector2(260f, 44f));
+            menu.QuitGameButton = MenuScreens.Button(panel, "QuitGameButton", "menus.quit", new Vector2(0f, -100f), new Vector2(260f, 44f));
             menu.Scaling = panel.GetComponent<Advance.Utilities.ShowableElement.ShowableElementScale>();
             menu.MainMenuDelay = 1f;
             menu.ShouldSkipDifficulty = false;
             menu.LoadingIconPrefab = LoadingIcon(prefabs);
             menu.NewGameViewScreenPrefab = NewGame(prefabs, menu.LoadingIconPrefab);
             menu.DifficultyViewScreenPrefab = Difficulty(prefabs, menu.NewGameViewScreenPrefab);
-        }
-
-        static Button MenuButton(Transform panel, string name, string key, float y)
-        {
-            Button button = SceneKit.Button(panel, name, "", new Vector2(0f, y), new Vector2(260f, 44f));
-            MenuScreens.Localize(button.GetComponentInChildren<Text>(true), key);
-            return button;
         }
 
         static GameObject LoadingIcon(Transform prefabs)

@@ -62,6 +62,14 @@ namespace Agenda.Scenes
             return assign;
         }
 
+        /// <summary>A button whose label is kept in the current language.</summary>
+        public static Button Button(Transform parent, string name, string key, Vector2 position, Vector2 size)
+        {
+            Button button = SceneKit.Button(parent, name, "", position, size);
+            Localize(button.GetComponentInChildren<Text>(true), key);
+            return button;
+        }
+
         /// <summary>A screen root stretched over the interface, with a panel that scales in and out.</summary>
         public static RectTransform Panel<T>(Transform prefabs, string name, Vector2 size, out T screen) where T : InterfaceScreen
         {
@@ -116,8 +124,7 @@ namespace Agenda.Scenes
             load.ParentForLoads = SceneKit.Ui("Loads", panel, new Vector2(0f, 40f), new Vector2(600f, 260f));
             load.ParentForLoads.gameObject.AddComponent<VerticalLayoutGroup>();
             load.LoadButtonPrefab = SceneKit.Button(prefabs, "LoadButton", "", Vector2.zero, new Vector2(400f, 40f)).gameObject;
-            load.BackButton = SceneKit.Button(panel, "BackButton", "", new Vector2(0f, -190f), new Vector2(180f, 40f));
-            Localize(load.BackButton.GetComponentInChildren<Text>(true), "language_options.back");
+            load.BackButton = Button(panel, "BackButton", "language_options.back", new Vector2(0f, -190f), new Vector2(180f, 40f));
             load.ClickBlockerObject = SceneKit.Image(load.transform, "ClickBlocker", Vector2.zero, new Vector2(1280f, 720f), new Color(0f, 0f, 0f, 0f)).gameObject;
             load.ClickBlockerObject.SetActive(false);
             return load;

@@ -59,11 +59,10 @@ namespace Agenda.Agency
         /// </summary>
         public SafeEvent<bool> OnGameEnd = new SafeEvent<bool>();
 
-        public bool HasGameEnded { get; private set; }
-
         private readonly float[] _resourceDummies = new float[5];
         private float _lastInfluence;
         private int _lastMaximumActiveOperations;
+        private bool _hasGameEnded;
 
         #region Properties
         /// <summary>
@@ -304,11 +303,11 @@ namespace Agenda.Agency
         #region Game end
         private void EndGame(bool hasPlayerWon)
         {
-            if (HasGameEnded)
+            if (_hasGameEnded)
             {
                 return;
             }
-            HasGameEnded = true;
+            _hasGameEnded = true;
             OnGameEnd.Invoke(hasPlayerWon);
             Interface.Instance.EndgameScreenView(hasPlayerWon);
         }

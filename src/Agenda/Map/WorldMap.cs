@@ -5,9 +5,8 @@ using Agenda.Regions;
 namespace Agenda.Map
 {
     /// <summary>
-    /// The regions of the world and how they are coloured. Regions keep a stable order (saves
-    /// index it): the serialized list, or, when it is empty, the Region components under this
-    /// object in hierarchy order.
+    /// The regions of the world and how they are coloured. Regions keep a stable order, as saves
+    /// index it.
     /// </summary>
     public class WorldMap : MonoBehaviour
     {
@@ -56,10 +55,6 @@ namespace Agenda.Map
         void Awake()
         {
             Instance = this;
-            if (Regions.Count == 0)
-            {
-                Regions.AddRange(GetComponentsInChildren<Region>(true));
-            }
             foreach (Region region in Regions)
             {
                 region.OnBranchOpened.AddListener(OnBranchChanged);

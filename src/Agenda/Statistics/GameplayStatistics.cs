@@ -70,12 +70,7 @@ namespace Agenda
             WarfareManager.Instance.OnWarfareEnded.AddListener(w => Change(null));
             AllyManager.Instance.OnRegionAllyStart.AddListener(r => Change(() => AlliesCount++));
             AllyManager.Instance.OnRegionAllyStop.AddListener(r => Change(null));
-            AgencyWeaponsManager.Instance.OnAgencyWeaponActivated.AddListener(weapon => Change(() =>
-            {
-                int index = AgencyWeaponsManager.Instance.AgencyWeapons.IndexOf(weapon);
-                while (AgencyWeaponActivatedCount.Count <= index) AgencyWeaponActivatedCount.Add(0);
-                AgencyWeaponActivatedCount[index]++;
-            }));
+            AgencyWeaponsManager.Instance.OnAgencyWeaponActivated.AddListener(weapon => Change(() => AgencyWeaponActivatedCount[AgencyWeaponsManager.Instance.AgencyWeapons.IndexOf(weapon)]++));
             Simulation.Simulation.Instance.Breakdown.OnBreakdownStarted.AddListener(r => Change(() => BreakdownStarted = true));
             RebellionManager.Instance.OnRebellionPointReached.AddListener(p => Change(() => ExposureTriggered = true));
             foreach (Region region in WorldMap.Instance.Regions)

@@ -1,5 +1,4 @@
 using Agenda.Operations;
-using UnityEngine;
 
 namespace Agenda.Views
 {
@@ -9,12 +8,8 @@ namespace Agenda.Views
     /// </summary>
     public class OperationCompletedBox : MessageBox
     {
-        [HideInInspector]
-        public Operation Operation;
-
         public void Setup(Operation operation)
         {
-            Operation = operation;
             Image.sprite = operation.SelectedOutcome.IsSuccess ? operation.SuccessImage : operation.FailImage;
             Image.enabled = Image.sprite != null;
 

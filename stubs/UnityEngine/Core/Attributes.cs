@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's script attributes (UnityEngine and UnityEngine.Serialization):
-// inspector hints are inert; SerializeField, RequireComponent and the lifecycle ones are read by the stand-in.
+// inspector and editor hints are inert; SerializeField and RequireComponent are read by the stand-in.
 using System;
 
 namespace UnityEngine

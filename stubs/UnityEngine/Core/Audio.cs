@@ -40,7 +40,7 @@ namespace UnityEngine
         {
             get
             {
-                bool main = m_Start >= 0f && m_Clip != null && Now >= m_Start && (m_Loop || Now - m_Start < m_Clip.length);
+                bool main = m_Start >= 0f && m_Clip != null && (m_Loop || Now - m_Start < m_Clip.length);
                 return main || Now < m_OneShotEnd;
             }
         }
@@ -50,11 +50,10 @@ namespace UnityEngine
             Engine.Out.WriteLine("[sound] " + c.name + " (" + gameObject.name + ", volume " + v.ToString("0.00", CultureInfo.InvariantCulture) + ")");
         }
 
-        public void Play() { PlayDelayed(0f); }
-        public void PlayDelayed(float delay)
+        public void Play()
         {
             if (m_Clip == null) return;
-            m_Start = Now + delay;
+            m_Start = Now;
             Speak(m_Clip, m_Volume);
         }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }

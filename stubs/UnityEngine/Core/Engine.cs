@@ -35,8 +35,6 @@ namespace UnityEngine.StandIn
         public static TextWriter Out { get; set; } = Console.Out;
         /// <summary>Set once Application.Quit has run (OnApplicationQuit, then every object destroyed); Step does nothing after.</summary>
         public static bool QuitRequested { get; private set; }
-        /// <summary>Stand-in parts with static state of their own subscribe here to be cleared by Reset.</summary>
-        internal static event Action OnReset;
 
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         internal static readonly List<Component> s_Scripted = new List<Component>();
@@ -69,7 +67,6 @@ namespace UnityEngine.StandIn
             BuildSettings.Clear();
             Time.Reset(); InputDevice.Reset(); Random.Reset(); Resources.Reset(); Camera.s_All.Clear(); Cursor.Reset();
             PlayerPrefs.Load();
-            OnReset?.Invoke();
         }
 
         /// <summary>Runs one frame (see the class comment for the order).</summary>
@@ -114,8 +111,6 @@ namespace UnityEngine.StandIn
         /// <summary>The frame a yield or Invoke made now belongs to (between frames: the one just run).</summary>
         internal static int FrameStamp { get { return s_InFrame ? Time.frameCount : Time.frameCount - 1; } }
 
-        internal static List<GameObject> LiveObjects() { return s_Objects.FindAll(g => !g.m_Destroyed); }
-
         internal static List<Object> FindAll(Type type, bool firstOnly = false)
         {
             var r = new List<Object>();
@@ -134,13 +129,12 @@ namespace UnityEngine.StandIn
         internal static ScriptInfo GetInfo(Type t)
         {
             if (s_Info.TryGetValue(t, out ScriptInfo i)) return i;
-            Func<ParameterInfo[], bool> none = ps => ps.Length == 0;
             i = new ScriptInfo
             {
-                Awake = FindMethod(t, "Awake", none), OnEnable = FindMethod(t, "OnEnable", none), Start = FindMethod(t, "Start", none),
-                Update = FindMethod(t, "Update", none), LateUpdate = FindMethod(t, "LateUpdate", none), OnDisable = FindMethod(t, "OnDisable", none),
-                OnDestroy = FindMethod(t, "OnDestroy", none), OnApplicationQuit = FindMethod(t, "OnApplicationQuit", none),
-                OnLevelWasLoaded = FindMethod(t, "OnLevelWasLoaded", ps => ps.Length == 1 && ps[0].ParameterType == typeof(int)) ?? FindMethod(t, "OnLevelWasLoaded", none),
+                Awake = FindMethod(t, "Awake"), OnEnable = FindMethod(t, "OnEnable"), Start = FindMethod(t, "Start"),
+                Update = FindMethod(t, "Update"), LateUpdate = FindMethod(t, "LateUpdate"), OnDisable = FindMethod(t, "OnDisable"),
+                OnDestroy = FindMethod(t, "OnDestroy"), OnApplicationQuit = FindMethod(t, "OnApplicationQuit"),
+                OnLevelWasLoaded = FindMethod(t, "OnLevelWasLoaded", ps => ps.Length == 1 && ps[0].ParameterType == typeof(int)) ?? FindMethod(t, "OnLevelWasLoaded"),
             };
             i.PerFrame = i.Start != null || i.Update != null || i.LateUpdate != null;
             return s_Info[t] = i;
@@ -155,11 +149,8 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        /// <summary>A method callable with no argument or with value (as SendMessage and StartCoroutine(string, value) take them).</summary>
-        internal static MethodInfo FindMethod(Type t, string name, object value)
-        {
-            return FindMethod(t, name, ps => ps.Length == 0 || ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)));
-        }
+        /// <summary>The most derived parameterless method of that name (as messages, SendMessage, Invoke and StartCoroutine(string) call them).</summary>
+        internal static MethodInfo FindMethod(Type t, string name) { return FindMethod(t, name, ps => ps.Length == 0); }
 
         /// <summary>Calls m on c; an exception is logged and does not stop the frame; an IEnumerator result becomes a coroutine.</summary>
         internal static void Send(Component c, MethodInfo m, object[] args)
@@ -184,12 +175,12 @@ namespace UnityEngine.StandIn
         internal static void Refresh(GameObject go)
         {
             if (s_Suspend > 0 || go.m_Destroyed) return;
-            foreach (Component c in go.m_Components.ToArray()) RefreshComponent(c, false);
+            foreach (Component c in go.m_Components.ToArray()) RefreshComponent(c);
             if (!go.activeInHierarchy) StopCoroutines(co => co.m_Owner.m_GameObject == go);
             foreach (Transform t in go.transform.m_Children.ToArray()) Refresh(t.m_GameObject);
         }
 
-        internal static void RefreshComponent(Component c, bool added)
+        internal static void RefreshComponent(Component c)
         {
             if (s_Suspend > 0 || c.m_Destroyed || c.m_GameObject == null) return;
             GameObject go = c.m_GameObject;
@@ -349,7 +340,7 @@ namespace UnityEngine.StandIn
                 if (!s_Invokes.Contains(e) || e.Frame >= Time.frameCount || Time.time < e.Time - 1e-4f) continue;
                 s_Invokes.Remove(e);
                 if (e.Owner.m_Destroyed) continue;
-                MethodInfo m = FindMethod(e.Owner.GetType(), e.Method, ps => ps.Length == 0);
+                MethodInfo m = FindMethod(e.Owner.GetType(), e.Method);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");
                 else Send(e.Owner, m, null);
             }

@@ -22,12 +22,10 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)m_Components[0]; } }
-        public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_ActiveSelf && (transform.m_Parent == null || transform.m_Parent.m_GameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
 
         /// <summary>Activation runs Awake/OnEnable (or OnDisable, stopping coroutines) below at once.</summary>
         public void SetActive(bool value)
@@ -47,7 +45,7 @@ namespace UnityEngine
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = AddComponentRaw(componentType);
             Serializer.FillDefaults(c, 0);
-            if (c is not Transform) Engine.RefreshComponent(c, true);
+            if (c is not Transform) Engine.RefreshComponent(c);
             return c;
         }
 
@@ -111,26 +109,17 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls the method with that name (private too) on every MonoBehaviour here.</summary>
+        /// <summary>Calls the parameterless method with that name (private too) on every MonoBehaviour here.</summary>
         public void SendMessage(string methodName, SendMessageOptions options)
         {
-            if (!Deliver(methodName, null) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        bool Deliver(string methodName, object value)
-        {
-            if (!activeInHierarchy) return false;
             bool any = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (c is not MonoBehaviour || c.m_Destroyed) continue;
-                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value);
-                if (m == null) continue;
-                any = true;
-                Engine.Send(c, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-            }
-            return any;
+            if (activeInHierarchy)
+                foreach (Component c in m_Components.ToArray())
+                {
+                    MethodInfo m = c is MonoBehaviour && !c.m_Destroyed ? Engine.FindMethod(c.GetType(), methodName) : null;
+                    if (m != null) { any = true; Engine.Send(c, m, null); }
+                }
+            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

@@ -45,19 +45,17 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        /// <summary>Starts the method (private and overridden ones too) with that name; StopCoroutine(methodName) stops it.</summary>
-        public Coroutine StartCoroutine(string methodName, object value)
+        /// <summary>Starts the parameterless method (private and overridden ones too) with that name; StopCoroutine(methodName) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
+            MethodInfo m = Engine.FindMethod(GetType(), methodName);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
             IEnumerator e;
-            try { e = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new[] { value } : null, null); }
+            try { e = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null); }
             catch (Exception ex) { Debug.LogException(ex, this); return null; }
             Coroutine co = StartCoroutine(e);
             if (co != null) co.m_MethodName = methodName;

@@ -70,16 +70,6 @@ namespace UnityEngine
         /// <summary>True when callbacks (OnEnable, Update...) may run: always for components without an enabled switch.</summary>
         internal virtual bool IsEnabledFlag { get { return true; } }
 
-        /// <summary>
-        /// Clone hook used by Instantiate: copies this component's state from src (same type) after the whole
-        /// clone hierarchy exists; remap turns a reference into the original hierarchy into its copy (others are kept).
-        /// The default copies every serialized field (public or [SerializeField], not [NonSerialized]) of every class
-        /// from the most derived up to Component, deep-copying [Serializable] objects, lists and arrays, as Unity does;
-        /// engine components keep their state in [SerializeField] fields so this default covers them.
-        /// Override (calling base) to copy more, or to leave runtime state out.
-        /// </summary>
-        internal virtual void CopyFrom(Component src, Func<Object, Object> remap) { Serializer.CopyFields(src, this, remap, 0); }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
@@ -99,7 +89,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return m_Enabled; }
-            set { if (m_Enabled == value) return; m_Enabled = value; if (m_GameObject != null) Engine.RefreshComponent(this, false); }
+            set { if (m_Enabled == value) return; m_Enabled = value; if (m_GameObject != null) Engine.RefreshComponent(this); }
         }
 
         internal override bool IsEnabledFlag { get { return m_Enabled; } }

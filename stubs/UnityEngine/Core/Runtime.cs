@@ -12,18 +12,18 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_Unscaled;
+        static double s_Time;
         static int s_Frame;
-        internal static void Reset() { s_Time = s_Unscaled = 0; s_Frame = 0; }
-        internal static void Advance() { s_Time += deltaTime; s_Unscaled += Engine.FrameTime; s_Frame++; }
+        internal static void Reset() { s_Time = 0; s_Frame = 0; }
+        internal static void Advance() { s_Time += Engine.FrameTime; s_Frame++; }
 
         /// <summary>Game time at the start of this frame.</summary>
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
+        public static float unscaledTime { get { return (float)s_Time; } }
         /// <summary>Unscaled time of the simulated frames (the frames run faster than real time here).</summary>
-        public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
+        public static float realtimeSinceStartup { get { return (float)s_Time; } }
         public static int frameCount { get { return s_Frame; } }
     }
 
@@ -33,7 +33,7 @@ namespace UnityEngine
         public static int height { get { return 720; } }
     }
 
-    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+    public enum CursorMode { Auto = 0 }
 
     public static class Cursor
     {
@@ -102,7 +102,7 @@ namespace UnityEngine
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -156,8 +156,8 @@ namespace UnityEngine
             lines.RemoveAll(l => l.Contains(" System.Reflection.") || l.Contains("InvokeStub_"));
             return string.Join("\n", lines);
         }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     /// <summary>Assets by path. Unity reads them from Resources folders; here scene code registers them.</summary>
@@ -182,12 +182,12 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return s_Assets.TryGetValue(path, out Object o) && o != null ? o as T : null; }
     }
 
-    /// <summary>Reads file:// URLs and plain paths at once with System.IO (other URLs fail with an error).</summary>
+    /// <summary>Reads file:// URLs and plain paths at once with System.IO; a missing file or any other URL gives no bytes.</summary>
     public class WWW : IDisposable
     {
         public string url { get; }
         public byte[] bytes { get; }
-        public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
         {

@@ -118,7 +118,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Unity's Instantiate: a new GameObject per object of the original's hierarchy and a new component per component,
-        /// each component's state copied by its CopyFrom hook with references into the hierarchy pointed at the copies;
+        /// each component's serialized fields copied (engine components keep their state in [SerializeField] fields),
+        /// with references into the hierarchy pointed at the copies;
         /// name + "(Clone)", a root (a dormant original, i.e. a prefab, keeps its local pose; a live one its world
         /// pose); then Awake/OnEnable at once when active. Assets are shallow copies (CloneAsset).
         /// </summary>
@@ -135,11 +136,10 @@ namespace UnityEngine
                 root = CloneTree(src, map);
                 Func<Object, Object> remap = o => map.TryGetValue(o, out Object c) ? c : o;
                 foreach (var pair in map)
-                    if (pair.Key is Component sc)
+                    if (pair.Key is Component)
                     {
-                        var dc = (Component)pair.Value;
-                        dc.CopyFrom(sc, remap);
-                        FillDefaults(dc, 0);
+                        CopyFields(pair.Key, pair.Value, remap, 0);
+                        FillDefaults(pair.Value, 0);
                     }
                 root.m_Name = src.m_Name + "(Clone)";
                 Transform t = root.transform, st = src.transform;
@@ -158,7 +158,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.m_Name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            var go = new GameObject(src.m_Name) { tag = src.tag };
             go.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = go;
             foreach (Component c in src.m_Components)

@@ -99,7 +99,7 @@ namespace UnityEngine
             m_Destroyed = true;
         }
 
-        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.LiveObjects().FindAll(g => g.transform.m_Parent == null).IndexOf(m_GameObject); }
+        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.s_Objects.FindAll(g => !g.m_Destroyed && g.transform.m_Parent == null).IndexOf(m_GameObject); }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;

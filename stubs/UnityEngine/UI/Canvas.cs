@@ -66,13 +66,11 @@ namespace UnityEngine
             {
                 return;
             }
-            Vector2 size = new Vector2(Screen.width, Screen.height);
-            Vector3 pos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
-            if (rt.sizeDelta != size) rt.sizeDelta = size;
-            if (rt.pivot != new Vector2(0.5f, 0.5f)) rt.pivot = new Vector2(0.5f, 0.5f);
-            if (rt.localScale != Vector3.one) rt.localScale = Vector3.one;
-            if (rt.rotation != Quaternion.identity) rt.rotation = Quaternion.identity;
-            if (rt.position != pos) rt.position = pos;
+            rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+            rt.pivot = new Vector2(0.5f, 0.5f);
+            rt.localScale = Vector3.one;
+            rt.rotation = Quaternion.identity;
+            rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         }
     }
 

@@ -26,9 +26,7 @@ namespace UnityEngine.StandIn
             string line;
             while ((line = input.ReadLine()) != null)
             {
-                string t = line.Trim();
-                if (t.Length == 0 || t.StartsWith("#")) continue;
-                if (!Execute(t)) return;
+                if (!Execute(line)) return;
             }
         }
 

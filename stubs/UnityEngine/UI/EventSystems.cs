@@ -45,8 +45,6 @@ namespace UnityEngine.EventSystems
         public float index;
         public int depth;
         public int sortingOrder;
-
-        public override string ToString() { return "Name: " + gameObject + ", module: " + module + ", depth: " + depth + ", sortingOrder: " + sortingOrder; }
     }
 
     public abstract class BaseRaycaster : UIBehaviour

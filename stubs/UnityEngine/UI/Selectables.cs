@@ -137,34 +137,32 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        private List<Toggle> m_Toggles = new List<Toggle>();
-
-        private List<Toggle> Toggles { get { return m_Toggles ??= new List<Toggle>(); } }
+        private readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         public void RegisterToggle(Toggle toggle)
         {
-            if (!Toggles.Contains(toggle)) Toggles.Add(toggle);
+            if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle);
         }
 
         public void UnregisterToggle(Toggle toggle)
         {
-            Toggles.Remove(toggle);
+            m_Toggles.Remove(toggle);
         }
 
         /// <summary>Turns every other toggle of the group off (with their callbacks).</summary>
         public void NotifyToggleOn(Toggle toggle)
         {
-            if (!Toggles.Contains(toggle))
+            if (!m_Toggles.Contains(toggle))
             {
                 throw new ArgumentException(string.Format("Toggle {0} is not part of ToggleGroup {1}", toggle, this));
             }
-            foreach (Toggle t in Toggles.ToArray())
+            foreach (Toggle t in m_Toggles.ToArray())
             {
                 if (t != toggle) t.isOn = false;
             }
         }
 
-        public IEnumerable<Toggle> ActiveToggles() { return Toggles.FindAll(t => t.isOn); }
+        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.FindAll(t => t.isOn); }
     }
 
     public class Slider : Selectable

@@ -11,14 +11,11 @@ namespace Advance.Unity.GoTweenExtension
     public class GoTweenSimpleData
     {
         public float Duration = 1f;
-        public float Delay;
-        public GoEaseType EaseType = GoEaseType.Linear;
         /// <summary>
         /// Runs through the duration; -1 repeats until stopped.
         /// </summary>
         public int Iterations = 1;
         public GoLoopType LoopType = GoLoopType.RestartFromBeginning;
-        public GoUpdateType UpdateType = GoUpdateType.Update;
     }
 
     [Serializable]
@@ -55,22 +52,11 @@ namespace Advance.Unity.GoTweenExtension
     /// </summary>
     public abstract class GoTweenSimple : MonoBehaviour
     {
-        /// <summary>
-        /// Starts the tween in Start, without a completion callback.
-        /// </summary>
-        public bool PlayOnStart;
-
         private GoTween _tween;
 
         public bool IsPlaying
         {
             get { return _tween != null && _tween.state == GoTweenState.Running; }
-        }
-
-        protected virtual void Start()
-        {
-            if (PlayOnStart)
-                StartTween();
         }
 
         public abstract void StartTween(Action<AbstractGoTween> onComplete = null);
@@ -92,7 +78,7 @@ namespace Advance.Unity.GoTweenExtension
         {
             StopTween();
             setStart();
-            config.setDelay(data.Delay).setEaseType(data.EaseType).setIterations(data.Iterations, data.LoopType).setUpdateType(data.UpdateType);
+            config.setIterations(data.Iterations, data.LoopType);
             _tween = new GoTween(target, data.Duration, config, onComplete);
             Go.addTween(_tween);
         }

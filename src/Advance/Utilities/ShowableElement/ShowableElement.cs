@@ -19,8 +19,6 @@ namespace Advance.Utilities.ShowableElement
     public abstract class ShowableElement : MonoBehaviour
     {
         public float Duration = 0.5f;
-        public GoEaseType ShowEaseType = GoEaseType.Linear;
-        public GoEaseType HideEaseType = GoEaseType.Linear;
 
         /// <summary>
         /// Raised when a timed hide has ended; HideInstant does not raise it.
@@ -67,13 +65,13 @@ namespace Advance.Utilities.ShowableElement
         {
             Capture();
             SetShown(false);
-            Play(true, ShowEaseType, ShowableElementState.Showing, ShowableElementState.Shown);
+            Play(true, ShowableElementState.Showing, ShowableElementState.Shown);
         }
 
         public void HideTimed()
         {
             Capture();
-            Play(false, HideEaseType, ShowableElementState.Hiding, ShowableElementState.Hidden);
+            Play(false, ShowableElementState.Hiding, ShowableElementState.Hidden);
         }
 
         public void ShowInstant()
@@ -98,11 +96,11 @@ namespace Advance.Utilities.ShowableElement
             State = ShowableElementState.Hidden;
         }
 
-        private void Play(bool shown, GoEaseType easeType, ShowableElementState running, ShowableElementState ended)
+        private void Play(bool shown, ShowableElementState running, ShowableElementState ended)
         {
             StopTween();
             State = running;
-            var config = new GoTweenConfig().setEaseType(easeType);
+            var config = new GoTweenConfig();
             config.onComplete(t =>
             {
                 State = ended;

@@ -30,10 +30,6 @@ namespace Agenda.Simulation.Breakdown
 
         public void DayTick()
         {
-            if (_displays == null)
-            {
-                _displays = new Dictionary<Region, RegionBreakdownDisplay>();
-            }
             foreach (Region region in WorldMap.Instance.Regions)
             {
                 RegionBreakdownDisplay display;

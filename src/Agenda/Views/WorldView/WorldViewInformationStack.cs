@@ -39,7 +39,7 @@ namespace Agenda.Views.WorldView
         public void AddInformation(string text, string key)
         {
             _items.RemoveAll(i => i == null);
-            while (_items.Count >= MaximumItems && _items.Count > 0)
+            while (_items.Count >= MaximumItems)
             {
                 Destroy(_items[0].gameObject);
                 _items.RemoveAt(0);
