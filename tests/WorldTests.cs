@@ -225,6 +225,7 @@ namespace Agenda.Tests
         public void Popup_ClickCollectsItsReward()
         {
             NewGame();
+            Object.FindObjectOfType<SimulationTest>().UseTestInputKeys = true;
             Play("key B\nwait 1");
             ResourcePopupItem popup = Object.FindObjectOfType<ResourcePopupItem>();
             float total = AspectHelper.AspectTypes.Sum(t => Agency.Agency.Instance.GetResource(t));
@@ -262,6 +263,9 @@ namespace Agenda.Tests
         public void Cheats_KeysAndBoxButtons()
         {
             NewGame();
+            Play("key T\nwait 0.1");
+            Assert.False(East.IsInWarfare);
+            Object.FindObjectOfType<SimulationTest>().UseTestInputKeys = true;
             Play("key T\nwait 0.1");
             Assert.True(East.IsInWarfare && Russia.IsInWarfare);
             InputDevice.HoldKey(KeyCode.LeftShift, true);

@@ -577,8 +577,8 @@ namespace Agenda.Scenes
 
         void BuildCheats()
         {
+            // The cheat keys stay off: W also pans the map, and as a cheat it would win the game at once.
             SimulationTest cheats = SceneKit.Add<SimulationTest>("SimulationTest", managers);
-            cheats.UseTestInputKeys = true;
             MessageBox box = MessageBoxPrefab<MessageBox>("SimulationTestCheatBox", new Vector2(700f, 560f));
             SimulationTestCheatBox buttons = box.gameObject.AddComponent<SimulationTestCheatBox>();
             string[] names = { "RestartGame", "GiveResources", "CreatePopup", "AddDays", "StartWarfare", "EndWarfare", "AddInfluence", "TakeInfluence", "AddExposure", "TakeExposure" };
