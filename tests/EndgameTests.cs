@@ -25,9 +25,7 @@ namespace Agenda.Tests
         {
             // The store client runs for the win only: its checks unlock through it; without it nothing is sent.
             Environment.SetEnvironmentVariable("STEAM_STANDIN", won ? "english" : null);
-            BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Normal, AspectType.Economy);
-            Play("click TimePausedButton");
+            StartPausedGame(GameplayDifficulty.Normal, AspectType.Economy);
             Region branch = WorldMap.Instance.Regions.First(r => r.Branch);
             RunOperation("MarketManipulation", branch);
             AgencyWeaponsManager.Instance.ActivateWeapon(AgencyWeaponsManager.Instance.AgencyWeapons[2]);

@@ -70,6 +70,14 @@ namespace Agenda.Tests
             Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
         }
 
+        /// <summary>Boots to the main menu, starts a new game without tips and pauses it.</summary>
+        protected void StartPausedGame(GameplayDifficulty difficulty, AspectType aspect)
+        {
+            BootToMainMenu();
+            StartNewGame(difficulty, aspect);
+            Play("click TimePausedButton");
+        }
+
         /// <summary>
         /// From the main menu, starts a new game as a player does (difficulty, focus, gameplay tips),
         /// waits for the gameplay scene and its intro box; with closeIntro the box is closed and the

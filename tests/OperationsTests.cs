@@ -31,9 +31,7 @@ namespace Agenda.Tests
 
         void NewGame()
         {
-            BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Normal, AspectType.Military);
-            Play("click TimePausedButton");
+            StartPausedGame(GameplayDifficulty.Normal, AspectType.Military);
             East = WorldMap.Instance.GetRegion(RegionName.EasternEurope);
             Russia = WorldMap.Instance.GetRegion(RegionName.Russia);
             Manager.IsOverridingOperationsSuccess = true;

@@ -55,9 +55,7 @@ namespace Agenda.Tests
         public void Save_ThenLoad_RestoresTheGameBeforeTheSetup_AndDaysRunOn(bool cloudLoadedInGame)
         {
             Environment.SetEnvironmentVariable("STEAM_STANDIN", cloudLoadedInGame ? "english" : null);
-            BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Hard, AspectType.Military);
-            Play("click TimePausedButton");
+            StartPausedGame(GameplayDifficulty.Hard, AspectType.Military);
             Operation bribe = PlayAWhile();
 
             Play("click SettingsButton\nwait 1");

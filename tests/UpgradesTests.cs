@@ -31,9 +31,7 @@ namespace Agenda.Tests
 
         void NewGame(GameplayDifficulty difficulty = GameplayDifficulty.Normal)
         {
-            BootToMainMenu();
-            StartNewGame(difficulty, AspectType.Economy);
-            Play("click TimePausedButton");
+            StartPausedGame(difficulty, AspectType.Economy);
             Upgrades = AgencyUpgradeManager.Instance;
             Weapons = AgencyWeaponsManager.Instance;
         }
