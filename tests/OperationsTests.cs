@@ -152,6 +152,10 @@ namespace Agenda.Tests
             Assert.Equal(Locale.Get(row.PlanningTextKey), row.State.text);
             Assert.True(row.Progress.gameObject.activeInHierarchy);
             Assert.Equal("1/3", Interface.Instance.OperationSelectScreenInstance.MaximumOperationsText.text);
+
+            // A look at the running operation leaves it running.
+            Play("click BribeOfficials\nwait 0.2\nclick BackButton\nwait 1");
+            Assert.Same(running, Manager.Operations.Single());
         }
 
         [Fact]
@@ -196,6 +200,7 @@ namespace Agenda.Tests
             Play("click OperationCompletedBox/Panel/OkButton\nwait 1");
             Assert.Same(view, Interface.Instance.CurrentScreen);
             Assert.True(TimeManager.Instance.CanPlayerChangeTimeScale);
+            Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
             Assert.Empty(Manager.Operations);
             Assert.True(running == null);
             Assert.Equal(modifiers + 1, East.AspectModifiers.Count);
@@ -340,7 +345,7 @@ namespace Agenda.Tests
         }
 
         [Fact]
-        public void OutcomeChoice_ByOverride_ByWeightedPowers_WithParameterOutcomes_OrAlone()
+        public void OutcomeChoice_ByOverride_ByTheChanceOfSuccess_WithParameterOutcomes_OrAlone()
         {
             NewGame();
             Agency.Agency.Instance.SetResource(AspectType.Economy, 1000f);
@@ -350,25 +355,19 @@ namespace Agenda.Tests
             Assert.Equal("market_manipulation.fail", Outcome("MarketManipulation", o => { }).Identifier);
             Assert.Equal("market_manipulation.success", Outcome("MarketManipulation", o => o.Outcomes.RemoveAt(1)).Identifier);
 
-            Manager.IsOverridingOperationsSuccess = false;
-            East.GetAspect(AspectType.Economy).Data.SetPower(0.5f);
-            for (int i = 0; i < 5; i++)
-            {
-                Assert.Equal("market_manipulation.fail", Outcome("MarketManipulation", o => o.Outcomes[0].ChanceByEconomyPower = 10f).Identifier);
-            }
-
-            Manager.IsOverridingOperationsSuccess = true;
             Manager.ShouldOperationsSucceed = true;
             Assert.Equal("bribe_officials.generous", Outcome("BribeOfficials", o => { o.Outcomes.RemoveAt(0); o.Parameters[0].SelectedIndex = 1; }).Identifier);
 
+            // The shown chance of success decides, not the outcomes' weights: at 0% the failure comes
+            // even with no weight.
             Manager.IsOverridingOperationsSuccess = false;
-            Manager.IsUsingRiskForOutcomeChances = true;
             OperationOutcome risked = Outcome("MarketManipulation", o =>
             {
                 o.IsChanceOverride = true;
                 o.ChanceOverrideRange = new Advance.Unity.Utilities.RangeFloat(0f, 0f);
+                o.Outcomes[1].Chance = 0f;
             });
-            Assert.False(risked.IsSuccess);
+            Assert.Equal("market_manipulation.fail", risked.Identifier);
         }
 
         [Fact]

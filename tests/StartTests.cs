@@ -88,6 +88,8 @@ namespace Agenda.Tests
             Assert.Equal("Nouvelle partie", Label("NewGameButton"));
             Play("click OptionsButton\nwait 1");
             Assert.False(Find<Toggle>("GameplayTipsToggle").isOn);
+            Play("click OptionsScreen/Panel/BackButton\nwait 1\nclick NewGameButton\nwait 1\nclick NextButton\nwait 1");
+            Assert.False(Find<Toggle>("TutorialToggle").isOn);
         }
 
         [Fact]

@@ -132,7 +132,7 @@ namespace Agenda.Tests
         [Theory]
         [InlineData("TutorialContinueButton", true)]
         [InlineData("TutorialFinishButton", false)]
-        public void NinthFinishedSequence_OpensTheEndMenu_WhoseEitherButtonEndsTheTutorial(string button, bool recorded)
+        public void NinthFinishedSequence_OpensTheEndMenu_WhichKeepsTheTipsComingOrEndsTheTutorial(string button, bool continues)
         {
             NewGameTipsFromOptions();
             Tut.CurrentSequencesFinished = 8;
@@ -142,11 +142,11 @@ namespace Agenda.Tests
 
             Play("click " + button + "\nwait 1");
             Assert.Null(Tut.CurrentlyActiveSequence);
-            Assert.Equal(recorded, Tut.GameplayCompletedStepSequences.Contains(Tut.TutorialEndSequence.SequenceID));
-            Assert.False(Tut.StepSequenceParentObject.activeSelf);
+            Assert.Equal(continues, Tut.GameplayCompletedStepSequences.Contains(Tut.TutorialEndSequence.SequenceID));
+            Assert.Equal(continues, Tut.StepSequenceParentObject.activeSelf);
             Play("click BackButton\nwait 1.5\nclickat CentralAmerica\nwait 1.5");
             Assert.IsType<RegionViewScreen>(Interface.Instance.CurrentScreen);
-            Assert.Null(Tut.CurrentlyActiveSequence);
+            Assert.Equal(continues ? Tut.NoBranchRegionSequence : null, Tut.CurrentlyActiveSequence);
         }
 
         [Fact]

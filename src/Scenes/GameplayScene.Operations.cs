@@ -5,6 +5,7 @@ using Advance.Utilities.ShowableElement;
 using Agenda.Aspects;
 using Agenda.Operations;
 using Agenda.Operations.Conditions;
+using Agenda.Timing;
 using Agenda.Views;
 using Agenda.Views.OperationSelect;
 using Agenda.Views.RegionView;
@@ -27,6 +28,7 @@ namespace Agenda.Scenes
         partial void BuildOperations()
         {
             OperationManager manager = SceneKit.Add<OperationManager>("OperationManager", managers);
+            manager.IsUsingRiskForOutcomeChances = true;
             manager.ResolveAllButton = MenuScreens.Button(hud, "ResolveAllButton", "hud.resolve_all", new Vector2(540f, -320f), new Vector2(180f, 40f));
             manager.ResolveAllButton.interactable = false;
             SceneKit.Wire(manager.ResolveAllButton.onClick, manager.ResolveAllOperations);
@@ -176,6 +178,7 @@ namespace Agenda.Scenes
             RegionViewScreen view = root.gameObject.AddComponent<RegionViewScreen>();
             OperationSelectScreen select = root.gameObject.AddComponent<OperationSelectScreen>();
             view.OperationSelectScreen = select;
+            view.ShowTimeScale = TimeScale.InheritPlayerChoice;
             select.RegionView = view;
             view.ShowableElementsShowTime = view.ShowableElementsHideTime = 0.5f;
             select.ShowableElementsShowTime = select.ShowableElementsHideTime = 0.5f;

@@ -91,7 +91,6 @@ namespace Agenda.Scenes
             screen.AspectNameText = SceneKit.Text(panel, "AspectName", "", new Vector2(0f, 40f), new Vector2(1000f, 40f));
             screen.AspectDescriptionText = SceneKit.Text(panel, "AspectDescription", "", new Vector2(0f, -40f), new Vector2(1000f, 100f));
             screen.TutorialToggle = SceneKit.Toggle(panel, "TutorialToggle", "", new Vector2(0f, -130f), null);
-            screen.TutorialToggle.isOn = true;
             MenuScreens.Localize(screen.TutorialToggle.GetComponentInChildren<Text>(true), "menu.newgame.tutorial");
             // The toggle calls SetTutorialFlag of the GameLogic prefab asset: the flag lives in PlayerPrefs,
             // and out of the gameplay scene the call does nothing else.

@@ -195,7 +195,8 @@ namespace Agenda.Operations
 
         /// <summary>
         /// Identity is name key plus region, the same pair CheckConditions keeps unique among
-        /// running operations. Returns -1 when there is no match.
+        /// running operations; a preview in Setup shares it with a running operation of its
+        /// template, so RemoveOperation looks for the instance itself. Returns -1 when there is no match.
         /// </summary>
         public int IndexOfOperation(Operation operation)
         {
@@ -215,7 +216,7 @@ namespace Agenda.Operations
 
         public void RemoveOperation(Operation operation)
         {
-            var index = IndexOfOperation(operation);
+            var index = Operations.FindIndex(current => ReferenceEquals(current, operation));
             if (index >= 0)
             {
                 // Destroy takes effect at the end of the frame, while the list entry goes at once.

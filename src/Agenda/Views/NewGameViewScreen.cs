@@ -83,6 +83,7 @@ namespace Agenda.Views
             DescriptionText.text = Locale.Get(DescriptionKey);
             BackText.text = Locale.Get(BackKey);
             StartGameText.text = Locale.Get(StartGameKey);
+            TutorialToggle.isOn = GameLogic.Instance.IsShowingTutorial;
 
             // Every child of the group must carry a Toggle and a Text. The child position indexes
             // AspectNameKeys, so there can be at most as many children as keys (5 by default).

@@ -57,8 +57,8 @@ namespace Agenda.Views.Tutorial
 		public int CurrentSequencesFinished = 0;
 		/// <summary>
 		/// FinishSequence compares the finished count with this value. At exactly this value it
-		/// opens TutorialEndSequence. Above it, the tutorial shuts down. With 9, the ninth finish
-		/// opens the end menu and the next finish shuts down.
+		/// opens TutorialEndSequence. Above it, the tips go on. With 9, the ninth finish opens the
+		/// end menu; its continue keeps the tips coming and its finish shuts the tutorial down.
 		/// </summary>
 		public int MaxSequencesToFinish = 9;
 		/// <summary>
@@ -397,7 +397,7 @@ namespace Agenda.Views.Tutorial
 			Instance.CurrentlyActiveSequence = null;
 			CurrentSequencesFinished++;
 
-			if (forceFinishTutorial || CurrentSequencesFinished > MaxSequencesToFinish)
+			if (forceFinishTutorial)
 			{
 				ShutdownTutorial();
 			}
