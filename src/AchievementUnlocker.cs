@@ -329,6 +329,10 @@ public class AchievementUnlocker : MonoBehaviour {
         {
             Unlock(AchievementType.professor);
         }
+        else if (upgrade.AspectType == AspectType.Economy && upgradedForOperation[(int)AspectType.Economy])
+        {
+            Unlock(AchievementType.bigboss);
+        }
         else if (upgrade.AspectType == AspectType.Politics && upgradedForOperation[(int)AspectType.Politics])
         {
             Unlock(AchievementType.president);
@@ -550,7 +554,7 @@ public class AchievementUnlocker : MonoBehaviour {
             }
 
             int drstrangeloveCounter = SteamStatsAndAchievements.Instance.GetStat(StatType.drstrangeloveCounter);
-            drstrangeloveCounter += 1 << (weaponCount & 31);
+            drstrangeloveCounter |= 1 << (weaponCount & 31);
             int setDrstrangeloveCounter = SparseBitCount(drstrangeloveCounter);
             SteamStatsAndAchievements.Instance.SetStat(AchievementType.drstrangelove, StatType.drstrangeloveCounter, drstrangeloveCounter, (uint)setDrstrangeloveCounter);
         }

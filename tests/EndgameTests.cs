@@ -95,12 +95,12 @@ namespace Agenda.Tests
         }
 
         [Fact]
-        public void Subtitles_ShowEachLineFromItsStartUntilItsEnd_ThenHide()
+        public void Subtitles_StartWithTheWelcome_ShowEachLineFromItsStartUntilItsEnd_ThenHide()
         {
             BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Normal, AspectType.Media);
+            Play("click NewGameButton\nwait 1\nclick NextButton\nwait 1\nclick StartGameButton\nwait 1");
             Subtitles subtitles = UnityEngine.Object.FindObjectOfType<Subtitles>();
-            subtitles.Play();
+            Assert.Contains("[sound] vo_welcome", Log.ToString());
             Assert.True(subtitles.TextUI.enabled);
             Assert.Contains("\"Welcome, Director.\"", CommandPlayer.DescribeScreen());
             Play("wait 2");

@@ -196,8 +196,10 @@ namespace Agenda.Tests
             Assert.Equal(Locale.Get("operations.bribe_officials.success.description"), box.Text.text);
             Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
             Assert.False(TimeManager.Instance.CanPlayerChangeTimeScale);
+            Assert.Contains("[sound] vo_operation_successful", Log.ToString());
 
             Play("click OperationCompletedBox/Panel/OkButton\nwait 1");
+            Assert.Contains("[sound] sfx_operation_dismiss_sucess", Log.ToString());
             Assert.Same(view, Interface.Instance.CurrentScreen);
             Assert.True(TimeManager.Instance.CanPlayerChangeTimeScale);
             Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
@@ -249,6 +251,14 @@ namespace Agenda.Tests
             Assert.Equal(Locale.Get("tooltip.resolve_all"), tooltip.UIText.text);
             Play("hover DateText");
             Assert.False(tooltip.gameObject.activeSelf);
+
+            // In front of the screens; an operation's entry plays its mouse-over sound.
+            OpenRegion(East);
+            Play("hover Tab_Politics");
+            string screen = CommandPlayer.DescribeScreen();
+            Assert.True(screen.IndexOf("  Tooltip:") > screen.IndexOf("  RegionView:"));
+            Play("click Tab_Politics\nhover BribeOfficials");
+            Assert.Contains("[sound] sfx_operation_enabled_mouse_over", Log.ToString());
         }
         #endregion
 

@@ -99,6 +99,7 @@ namespace Agenda.Tests
         [Fact]
         public void Buy_ThroughTheView_TakesPointsRaisesFactorsShowsChangesAndReturnsToTheMap()
         {
+            System.Environment.SetEnvironmentVariable("STEAM_STANDIN", "english");
             NewGame();
             GlobalInfluence(0.06f);
             UpgradeTreeNode selected = null;
@@ -119,6 +120,8 @@ namespace Agenda.Tests
             Assert.Equal(1, Upgrade("training").CurrentLevel);
             Assert.Equal(1, Upgrades.RemainingUpgradePoints);
             Assert.Equal(0.9f, Upgrades.OperationDurationPerAspect[AspectType.Military], 4);
+            // It opens a Military operation: the aspect's achievement.
+            Assert.Contains("[store] achievement unlocked: general", Log.ToString());
             UpgradeChangesViewScreen changes = Assert.IsType<UpgradeChangesViewScreen>(Interface.Instance.CurrentScreen);
             Assert.Equal("Military operation duration: 100% -> 90%", changes.ChangesText.text);
             Assert.Equal("Level 1/2", changes.LevelText.text);
@@ -150,6 +153,11 @@ namespace Agenda.Tests
             Assert.Same(crash, Weapons.AgencyWeaponItems.Single().Weapon);
             Assert.True(crash.IsChosen);
             Assert.Same(Weapons.WeaponBarParent, Weapons.AgencyWeaponItems[0].transform.parent);
+            Assert.Contains("[button ActivateWeaponButton]", CommandPlayer.DescribeScreen());
+            // The bar hides with the HUD under the region view.
+            Play("clickat " + WorldMap.Instance.Regions.First(r => r.Branch).name + "\nwait 1");
+            Assert.DoesNotContain("[button ActivateWeaponButton]", CommandPlayer.DescribeScreen());
+            Play("click BackButton\nwait 1");
 
             // Staying above the point opens nothing more.
             TimeManager.Instance.AddDays(2);

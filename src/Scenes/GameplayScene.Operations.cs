@@ -11,6 +11,7 @@ using Agenda.Views.OperationSelect;
 using Agenda.Views.RegionView;
 using Agenda.Views.WorldView;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -51,8 +52,8 @@ namespace Agenda.Scenes
         }
 
         /// <summary>
-        /// One operation per aspect for regions with a branch, and the branch opening for the regions
-        /// without one. Between them they carry each kind of condition, a parameter whose options add
+        /// One operation per aspect for regions with a branch, one more per aspect but Science that an
+        /// upgrade of its aspect opens, and the branch opening for the regions without one. Between them they carry each kind of condition, a parameter whose options add
         /// cost and outcomes, and success and failure outcomes with modifiers, tags, exposure, rewards,
         /// upgrade points and the branch opening. Every template also gets a resource condition.
         /// </summary>
@@ -101,14 +102,11 @@ namespace Agenda.Scenes
             armed.AddingRegionTags.Add("unrest");
             OpOutcome(militia, "arm_militia.fail", false, 1f, 0.05f, 0.08f).Modifiers.Add(Modifier(AspectType.Military, AspectDataType.PowerTrend, 3, 0.01f, 0.02f));
 
-            Operation research = OpTemplate(manager, parent, "StealResearch", "steal_research", new ResourceCost { Technology = 10 }, 1, 2, AspectType.Science);
-            OperationUpgradeCondition upgraded = research.gameObject.AddComponent<OperationUpgradeCondition>();
-            upgraded.Identifier = "research";
-            upgraded.MinLevel = 1;
-            OperationOutcome stolen = OpOutcome(research, "steal_research.success", true, 2f, 0.01f, 0.02f);
-            stolen.UpgradePointsGained = 2;
-            stolen.Modifiers.Add(Modifier(AspectType.Science, AspectDataType.Influence, 4, 0.08f, 0.12f));
-            OpOutcome(research, "steal_research.fail", false, 1f, 0.04f, 0.06f).AddingRegionTags.Add("investigation");
+            UpgradedOpTemplate(manager, parent, "StealResearch", "steal_research", new ResourceCost { Technology = 10 }, AspectType.Science, "research").Outcomes[0].UpgradePointsGained = 2;
+            UpgradedOpTemplate(manager, parent, "HostileTakeover", "hostile_takeover", new ResourceCost { Money = 20 }, AspectType.Economy, "funding");
+            UpgradedOpTemplate(manager, parent, "RigElection", "rig_election", new ResourceCost { Connections = 15 }, AspectType.Politics, "lobbying");
+            UpgradedOpTemplate(manager, parent, "CovertStrike", "covert_strike", new ResourceCost { Force = 15 }, AspectType.Military, "training");
+            UpgradedOpTemplate(manager, parent, "PlantStory", "plant_story", new ResourceCost { Information = 15 }, AspectType.Media, "spin");
 
             Operation smear = OpTemplate(manager, parent, "SmearCampaign", "smear_campaign", new ResourceCost { Information = 10 }, 1, 2, AspectType.Media);
             smear.gameObject.AddComponent<OperationInfluenceCondition>().MediaInfluence = 0.05f;
@@ -148,6 +146,21 @@ namespace Agenda.Scenes
             operation.NeedsBranch = true;
             operation.IsAutoresolving = false;
             manager.OperationTemplates.Add(operation);
+            return operation;
+        }
+
+        /// <summary>
+        /// An operation of one aspect that the upgrade of that aspect opens: influence on success, an
+        /// investigation on failure.
+        /// </summary>
+        Operation UpgradedOpTemplate(OperationManager manager, Transform parent, string name, string key, ResourceCost cost, AspectType aspect, string upgrade)
+        {
+            Operation operation = OpTemplate(manager, parent, name, key, cost, 1, 2, aspect);
+            OperationUpgradeCondition upgraded = operation.gameObject.AddComponent<OperationUpgradeCondition>();
+            upgraded.Identifier = upgrade;
+            upgraded.MinLevel = 1;
+            OpOutcome(operation, key + ".success", true, 2f, 0.01f, 0.02f).Modifiers.Add(Modifier(aspect, AspectDataType.Influence, 4, 0.08f, 0.12f));
+            OpOutcome(operation, key + ".fail", false, 1f, 0.04f, 0.06f).AddingRegionTags.Add("investigation");
             return operation;
         }
 
@@ -337,6 +350,7 @@ namespace Agenda.Scenes
             Image root = SceneKit.Image(prefabs, "OperationItem", Vector2.zero, new Vector2(360f, 80f), new Color(0.2f, 0.2f, 0.25f));
             root.gameObject.AddComponent<ListEntryPlacement>().Step = new Vector2(0f, -85f);
             OperationSelectItem item = root.gameObject.AddComponent<OperationSelectItem>();
+            root.gameObject.AddComponent<OperationItemPointerEnter>();
             RegionViewOperationItemShort running = root.gameObject.AddComponent<RegionViewOperationItemShort>();
             item.Background = root;
             item.SelectButton = root.gameObject.AddComponent<Button>();
@@ -439,6 +453,18 @@ namespace Agenda.Scenes
                 {
                     name = IndexPrefix + index;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The list entry's pointer-enter hook, where Unity's inspector hangs OperationSelectItem.PointerEnter
+        /// (its mouse-over sound).
+        /// </summary>
+        sealed class OperationItemPointerEnter : MonoBehaviour, IPointerEnterHandler
+        {
+            public void OnPointerEnter(PointerEventData eventData)
+            {
+                GetComponent<OperationSelectItem>().PointerEnter();
             }
         }
     }

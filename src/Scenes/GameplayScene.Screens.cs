@@ -199,6 +199,14 @@ namespace Agenda.Scenes
             subtitles.TextUI.enabled = false;
             subtitles.SubtitleDataList.Add(new SubtitleData("subtitles.welcome.0", 0f, 1.5f));
             subtitles.SubtitleDataList.Add(new SubtitleData("subtitles.welcome.1", 1.5f, 3f));
+            // They start with the welcome voice-over, which a new game queues as it pushes the intro box.
+            ui.OnPush.AddListener(screen =>
+            {
+                if (screen.name == ui.IntroBoxPrefab.name)
+                {
+                    subtitles.Play();
+                }
+            });
         }
     }
 }

@@ -1,6 +1,7 @@
 using Advance.Unity.GoTweenExtension;
 using System.Collections.Generic;
 using Advance.Unity.Utilities;
+using Advance.Utilities.ShowableElement;
 using Agenda.Agency;
 using Agenda.Agency.Upgrades;
 using Agenda.AgencyWeapons;
@@ -177,6 +178,7 @@ namespace Agenda.Scenes
             strip.raycastTarget = false;
             manager.InfluencePointParent = strip.rectTransform;
             manager.WeaponBarParent = SceneKit.Ui("WeaponBar", hud, new Vector2(0f, -320f), new Vector2(400f, 70f));
+            manager.WeaponBarParent.gameObject.AddComponent<AgencyWeaponsBar>();
 
             RectTransform point = SceneKit.Ui("WeaponPoint", prefabs, Vector2.zero, new Vector2(400f, 12f));
             Slider slider = point.gameObject.AddComponent<Slider>();
@@ -190,6 +192,9 @@ namespace Agenda.Scenes
 
             RectTransform item = SceneKit.Ui("AgencyWeaponItem", prefabs, Vector2.zero, new Vector2(64f, 64f));
             AgencyWeaponItem weaponItem = item.gameObject.AddComponent<AgencyWeaponItem>();
+            // The bar slides its items away with the rest of the HUD.
+            weaponItem.ShowablePosition = item.gameObject.AddComponent<ShowableElementPositionUI>();
+            weaponItem.ShowablePosition.HiddenOffset = new Vector2(0f, -200f);
             item.gameObject.AddComponent<TooltipData>();
             weaponItem.ButtonImageBackground = SceneKit.Image(item, "Background", Vector2.zero, new Vector2(64f, 64f), new Color(0.3f, 0.3f, 0.3f));
             weaponItem.ButtonImageBackground.raycastTarget = false;

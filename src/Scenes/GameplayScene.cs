@@ -77,12 +77,12 @@ namespace Agenda.Scenes
                 new Color(0.3f, 0.85f, 0.5f), new Color(0.7f, 0.4f, 0.9f), new Color(0.2f, 0.9f, 0.3f), new Color(0.95f, 0.25f, 0.25f)
             };
 
-            // The interface: the screen stack with its own click block, and the tooltip in front of the screens.
+            // The interface: the screen stack with its own click block, and the tooltip on a canvas in front of the screens.
             Canvas interfaceCanvas = SceneKit.OverlayCanvas("Canvas_Interface", 10);
             ui = interfaceCanvas.gameObject.AddComponent<Interface>();
             ui.UncanvasedPrefabsParent = (RectTransform)ui.transform;
             ui.ScreenBlock = SceneKit.Image(interfaceCanvas.transform, "InterfaceBlock", Vector2.zero, new Vector2(1280f, 720f), new Color(0f, 0f, 0f, 0f)).gameObject;
-            Tooltip tooltip = SceneKit.Ui("Tooltip", interfaceCanvas.transform, Vector2.zero, new Vector2(240f, 40f)).gameObject.AddComponent<Tooltip>();
+            Tooltip tooltip = SceneKit.Ui("Tooltip", SceneKit.OverlayCanvas("Canvas_Tooltip", 30).transform, Vector2.zero, new Vector2(240f, 40f)).gameObject.AddComponent<Tooltip>();
             tooltip.gameObject.AddComponent<Image>().raycastTarget = false;
             tooltip.UIText = SceneKit.Text(tooltip.transform, "Text", "", Vector2.zero, new Vector2(230f, 36f));
             tooltip.PositionShiftRelative = new Vector2(1f, -1f);

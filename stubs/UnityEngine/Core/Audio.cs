@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's audio (UnityEngine and UnityEngine.Audio): clips, sources, listener and
 // mixers hold their values; the stand-in's speaker writes one line to Engine.Out for each clip a source starts:
-// "[sound] <clip name> (<source's object name>, volume <v:0.00>)".
+// "[sound] <clip name> (<source's object name>, volume <v:0.00>)", and one when a playing source fades in from
+// volume 0 or out to it: "[sound] <clip name> fades in|out (<source's object name>)".
 using System.Globalization;
 using UnityEngine.StandIn;
 
@@ -29,7 +30,19 @@ namespace UnityEngine
         float m_Start = -1f, m_OneShotEnd = -1f;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+        public float volume
+        {
+            get { return m_Volume; }
+            set
+            {
+                bool wasSilent = m_Volume == 0f;
+                m_Volume = Mathf.Clamp01(value);
+                if (m_Clip != null && isPlaying && wasSilent != (m_Volume == 0f))
+                {
+                    Engine.Out.WriteLine("[sound] " + m_Clip.name + (wasSilent ? " fades in" : " fades out") + " (" + gameObject.name + ")");
+                }
+            }
+        }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 

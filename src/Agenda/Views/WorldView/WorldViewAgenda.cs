@@ -9,7 +9,8 @@ namespace Agenda.Views.WorldView
 {
     /// <summary>
     /// The world view's HUD: the agency's resources (as counted by Agency's dummy values),
-    /// influence, exposure and the date. Screens that cover the map hide it and show it again.
+    /// influence, exposure and the date. Screens that cover the map hide it, with the agency
+    /// weapons bar, and show it again.
     /// </summary>
     public class WorldViewAgenda : MonoBehaviour
     {
@@ -48,6 +49,7 @@ namespace Agenda.Views.WorldView
             {
                 element.ShowTimed();
             }
+            AgencyWeaponsBar.Instance.Show();
         }
 
         public void Hide()
@@ -56,6 +58,7 @@ namespace Agenda.Views.WorldView
             {
                 element.HideTimed();
             }
+            AgencyWeaponsBar.Instance.Hide();
         }
     }
 }
