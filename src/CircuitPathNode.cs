@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// A point of a generated circuit path.
@@ -7,5 +6,4 @@ using UnityEngine;
 [Serializable]
 public class CircuitPathNode
 {
-    public Vector2 Position;
 }

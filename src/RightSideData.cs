@@ -1,18 +1,14 @@
 using System;
 
 /// <summary>
-/// One entry of a production: a drawing command, or a call of the rule named NonTerminatingSign.
+/// One entry of a production: a call of the rule named NonTerminatingSign.
 /// </summary>
 [Serializable]
 public class RightSideData
 {
     public enum RightSideCommand
     {
-        NonTerminatingCall,
-        Line,
-        TurnLeft,
-        TurnRight,
-        Circle
+        NonTerminatingCall
     }
 
     public RightSideCommand Command;
@@ -33,6 +29,6 @@ public class RightSideData
 
     public override string ToString()
     {
-        return Command == RightSideCommand.NonTerminatingCall ? Command + " " + NonTerminatingSign : Command.ToString();
+        return Command + " " + NonTerminatingSign;
     }
 }

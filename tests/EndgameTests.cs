@@ -77,21 +77,19 @@ namespace Agenda.Tests
         }
 
         [Fact]
-        public void StatWithProgress_UnlocksAtItsMaximum_NothingWithoutTheStore()
+        public void Drstrangelove_CountsEachChosenWeaponOnce_UnlocksWithTheFourth()
         {
-            Boot();
-            SteamStatsAndAchievements stats = SteamStatsAndAchievements.Instance;
-            stats.SetStat(AchievementType.drstrangelove, StatType.drstrangeloveCounter, 14, 3);
-            Assert.Equal(0, stats.GetStat(StatType.drstrangeloveCounter));
-            Assert.DoesNotContain("[store]", Log.ToString());
-
             Environment.SetEnvironmentVariable("STEAM_STANDIN", "english");
-            stats.SetStat(AchievementType.drstrangelove, StatType.drstrangeloveCounter, 14, 3);
-            Assert.Equal(14, stats.GetStat(StatType.drstrangeloveCounter));
+            StartPausedGame(GameplayDifficulty.Normal, AspectType.Economy);
+            AgencyWeaponsManager weapons = AgencyWeaponsManager.Instance;
+            foreach (int chosen in new[] { 0, 0, 2, 3 })
+            {
+                weapons.ActivateWeapon(weapons.AgencyWeapons[chosen]);
+            }
             Assert.Contains("[store] achievement progress: drstrangelove 3/4", Log.ToString());
-            Assert.False(stats.IsAchievementUnlocked(AchievementType.drstrangelove));
-            stats.SetStat(AchievementType.drstrangelove, StatType.drstrangeloveCounter, 30, 4);
-            Assert.True(stats.IsAchievementUnlocked(AchievementType.drstrangelove));
+            Assert.False(SteamStatsAndAchievements.Instance.IsAchievementUnlocked(AchievementType.drstrangelove));
+            weapons.ActivateWeapon(weapons.AgencyWeapons[1]);
+            Assert.True(SteamStatsAndAchievements.Instance.IsAchievementUnlocked(AchievementType.drstrangelove));
         }
 
         [Fact]

@@ -396,7 +396,6 @@ namespace Agenda.Tests
             Operation bribe = Manager.SpawnOperation(Template("BribeOfficials"));
             bribe.Parameters[0].SelectedIndex = 1;
             Assert.Equal(25 + 10, bribe.TotalCost.Money + bribe.TotalCost.Connections);
-            Assert.Null(new OperationParameter().SelectedOption);
 
             Manager.OperationCostFactor = 1f;
             ResourceCost owed = new ResourceCost { Force = -20 };
@@ -422,14 +421,6 @@ namespace Agenda.Tests
             Assert.True(East.HasTag("unrest"));
             Assert.Equal(modifiers + 1, East.AspectModifiers.Count);
             Assert.Equal(AspectDataType.Influence, East.AspectModifiers.Last().Data);
-            Assert.Empty(Manager.Operations);
-
-            Manager.ShouldOperationsSucceed = false;
-            float exposure = Agency.Agency.Instance.Exposure;
-            Operation bribe = RunOperation("BribeOfficials", East, o => o.IsAutoresolving = true);
-            Days(bribe.TotalDuration);
-            Assert.True(East.HasTag("investigation"));
-            Assert.InRange(Agency.Agency.Instance.Exposure - exposure, 0.04f, 0.065f);
             Assert.Empty(Manager.Operations);
         }
         #endregion

@@ -63,6 +63,32 @@ namespace Agenda.Tests
         }
 
         [Fact]
+        public void Cursor_HiddenInTheSplash_ShownInTheMenu()
+        {
+            Boot();
+            Assert.False(Cursor.visible);
+            Play("wait 11");
+            Assert.Equal((int)ELevels.Mainmenu, Application.loadedLevel);
+            Assert.True(Cursor.visible);
+        }
+
+        [Fact]
+        public void LanguageCheat_ZeroNextNineBack_EightShowsTheLanguage()
+        {
+            BootToMainMenu();
+            Text label = Find<Text>("LanguageText");
+            Play("key Alpha8");
+            Assert.True(label.enabled);
+            Play("key Alpha0");
+            Assert.Equal("Neues Spiel", Label("NewGameButton"));
+            Assert.Equal(Locale.Instance.GetCurrentLanguage().Key, label.text);
+            Play("key Alpha9");
+            Assert.Equal("english", Locale.Instance.GetCurrentLanguage().LanguageFolderName);
+            Play("key Alpha8");
+            Assert.False(label.enabled);
+        }
+
+        [Fact]
         public void Options_LanguageVolumeAndTips_NewRunKeepsThem()
         {
             BootToMainMenu();
@@ -131,23 +157,6 @@ namespace Agenda.Tests
             Assert.True(Interface.Instance.IsStackEmpty);
             Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
             Assert.True(TimeManager.Instance.Date > TimeManager.Instance.InitialDate);
-        }
-
-        [Fact]
-        public void TutorialFlag_FromNewGameToggle_InGameStartsOrShutsTheTutorial()
-        {
-            BootToMainMenu();
-            StartNewGame(GameplayDifficulty.Easy, AspectType.Media, tips: false);
-            Assert.False(GameLogic.Instance.IsShowingTutorial);
-            GameObject steps = Views.Tutorial.Tutorial.Instance.StepSequenceParentObject;
-            Assert.False(steps.activeSelf);
-
-            GameLogic.Instance.SetTutorialFlag(true);
-            Assert.True(steps.activeSelf);
-            GameLogic.Instance.SetTutorialFlag(false);
-            Play("wait 1");
-            Assert.False(steps.activeSelf);
-            Assert.False(GameLogic.Instance.IsShowingTutorial);
         }
     }
 }

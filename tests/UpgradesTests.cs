@@ -229,7 +229,7 @@ namespace Agenda.Tests
         }
 
         [Fact]
-        public void Factors_AddUpOverUpgrades_RecomputeFromNeutral_AndScaleWithAgencyModifiers()
+        public void Factors_AddUpOverUpgrades_RecomputeFromNeutral_AndScaleWithTheWeaponsModifiers()
         {
             NewGame();
             Upgrades.IncreaseLevel(Upgrade("research"), false);
@@ -245,11 +245,13 @@ namespace Agenda.Tests
             Assert.Equal(0.9f, Upgrades.ExposureGain, 4);
             Assert.Equal(0.9f, Upgrades.OperationCostPerAspect[AspectType.Economy], 4);
 
-            Agency.Agency.Instance.AddAgencyModifier(new AgencyModifier { Type = AgencyModifierType.UpgradeEffectReduction, Duration = 5, TotalChangeRange = new Advance.Unity.Utilities.RangeFloat(0.5f, 0.5f) });
-            Agency.Agency.Instance.AddAgencyModifier(new AgencyModifier { Type = AgencyModifierType.UpgradeEffectIncrease, Duration = 5, TotalChangeRange = new Advance.Unity.Utilities.RangeFloat(-1f, -1f) });
+            // Media Blitz and Think Tank make the upgrades' effects half as strong again.
+            Weapons.ActivateWeapon(Weapons.AgencyWeapons[0]);
+            Weapons.ActivateWeapon(Weapons.AgencyWeapons[3]);
+            Weapons.AgencyWeaponItems.ForEach(item => item.Apply());
             Assert.Equal(0.85f, Upgrades.GetExposureGain(), 4);
             Assert.Equal(0.85f, Upgrades.GetOperationCostPerAspect(AspectType.Politics), 4);
-            Assert.Equal(1f, Upgrades.GetInfluenceGainPerAspect(AspectType.Media), 4);
+            Assert.Equal(1.3f, Upgrades.GetInfluenceGainPerAspect(AspectType.Media), 4);
         }
 
         [Fact]

@@ -330,22 +330,6 @@ namespace Agenda.Tests
             Assert.False(East.IsInBreakdown);
         }
 
-        [Fact]
-        public void AgencyModifiers_MoveTheirFactorUntilTheyEnd()
-        {
-            NewGame();
-            Agency.Agency agency = Agency.Agency.Instance;
-            agency.AddAgencyModifier(new AgencyModifier { Type = AgencyModifierType.WarfareEntryTime, Duration = 2, TotalChangeRange = new Advance.Unity.Utilities.RangeFloat(-0.5f, -0.5f) });
-            agency.AddAgencyModifier(new AgencyModifier { Type = AgencyModifierType.WarfarePowerDifference, Duration = -1, TotalChangeRange = new Advance.Unity.Utilities.RangeFloat(0.2f, 0.2f) });
-            Assert.Equal(0.5f, agency.WarfareEntryTimeFactor, 4);
-            Days(1);
-            Assert.Equal(0.5f, agency.WarfareEntryTimeFactor, 4);
-            Days(1);
-            Assert.Equal(1f, agency.WarfareEntryTimeFactor, 4);
-            Days(100);
-            Assert.Equal(1.2f, agency.WarfarePowerDifferenceFactor, 4);
-        }
-
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

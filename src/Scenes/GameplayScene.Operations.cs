@@ -255,7 +255,6 @@ namespace Agenda.Scenes
             ScrollRect scroll = SceneKit.Ui("OperationsScroll", list.transform, Vector2.zero, new Vector2(380f, 560f)).gameObject.AddComponent<ScrollRect>();
             scroll.verticalScrollbar = SceneKit.Ui("Scrollbar", scroll.transform, new Vector2(185f, 0f), new Vector2(10f, 560f)).gameObject.AddComponent<Scrollbar>();
             select.OperationsList = SceneKit.Ui("OperationsList", scroll.transform, new Vector2(0f, 240f), new Vector2(360f, 0f)).gameObject.AddComponent<VerticalLayoutGroup>();
-            scroll.content = (RectTransform)select.OperationsList.transform;
             select.OperationsScroll = scroll;
             select.ListItemPrefab = OpListItemPrefab();
             view.ResolveRegionOperationsButton = MenuScreens.Button(list.transform, "ResolveRegionOperationsButton", "region_view.resolve_all", new Vector2(0f, -295f), new Vector2(300f, 40f));

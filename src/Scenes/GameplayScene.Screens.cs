@@ -58,7 +58,6 @@ namespace Agenda.Scenes
             save.ShowTimeScale = TimeScale.Paused;
             MenuScreens.Localize(SceneKit.Text(panel, "Title", "", new Vector2(0f, 220f), new Vector2(600f, 40f)), "save.title");
             save.ParentForSaves = SceneKit.Ui("Saves", panel, new Vector2(0f, 30f), new Vector2(600f, 320f));
-            save.ParentForSaves.gameObject.AddComponent<VerticalLayoutGroup>();
             Button slot = SceneKit.Button(prefabs, "SaveButton", "", Vector2.zero, new Vector2(400f, 40f));
             slot.gameObject.AddComponent<PlaySoundEffectOnButtonClick>().Clip = clickClip;
             save.SaveButtonPrefab = slot.gameObject;

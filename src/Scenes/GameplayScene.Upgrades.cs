@@ -202,8 +202,6 @@ namespace Agenda.Scenes
             Image highlight = SceneKit.Image(item, "Highlight", Vector2.zero, new Vector2(76f, 76f), Color.white);
             highlight.raycastTarget = false;
             weaponItem.ButtonImageForeground = SceneKit.Image(item, "ActivateWeaponButton", Vector2.zero, new Vector2(64f, 64f), Color.white);
-            weaponItem.ButtonImageForeground.type = Image.Type.Filled;
-            weaponItem.ButtonImageForeground.fillMethod = Image.FillMethod.Radial360;
             weaponItem.ActivationButton = weaponItem.ButtonImageForeground.gameObject.AddComponent<Button>();
             weaponItem.ActivationButton.targetGraphic = weaponItem.ButtonImageForeground;
             weaponItem.TweenGraphic = highlight.gameObject.AddComponent<GoTweenSimpleColorGraphic>();

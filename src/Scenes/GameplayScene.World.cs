@@ -102,7 +102,6 @@ namespace Agenda.Scenes
             go.transform.position = new Vector3(0f, 0f, -20f);
             Camera camera = go.AddComponent<Camera>();
             camera.fieldOfView = 60f;
-            go.AddComponent<AudioListener>();
             worldCamera = go.AddComponent<WorldCamera>();
             worldCamera.UseZoomAsPosition = true;
             worldCamera.ControlEnabled = true;
@@ -323,7 +322,6 @@ namespace Agenda.Scenes
             line.EndX = SceneKit.Add<SpriteRenderer>("EndX", line.transform);
             line.StartX.sprite = line.EndX.sprite = SceneKit.Sprite("WarfareX");
             line.TweenColor = line.gameObject.AddComponent<GoTweenSimpleColorProperty>();
-            line.TweenColor.MyRenderer = line.LineRenderer;
             line.TweenColor.ColorData = new ColorData { Duration = 1f, From = new Color(0.85f, 0.1f, 0.1f, 0f), To = new Color(0.85f, 0.1f, 0.1f, 1f) };
             return line;
         }
@@ -385,8 +383,6 @@ namespace Agenda.Scenes
             operation.TweenGraphic = pulse;
             operation.OperationIconImage = (Image)pulse.MyGraphic;
             operation.FillImage = SceneKit.Image(scale.transform, "Fill", Vector2.zero, new Vector2(56f, 56f), Color.white);
-            operation.FillImage.type = Image.Type.Filled;
-            operation.FillImage.fillMethod = Image.FillMethod.Radial360;
             operation.FillImage.raycastTarget = false;
             operation.NewOperationResolveButton = SceneKit.Button(scale.transform, "OperationResolveButton", "", Vector2.zero, new Vector2(40f, 40f));
         }
@@ -556,7 +552,6 @@ namespace Agenda.Scenes
         void BuildFeedAndMusic()
         {
             WorldViewInformationStack feed = SceneKit.Ui("InformationFeed", hud, new Vector2(-500f, 150f), new Vector2(260f, 200f)).gameObject.AddComponent<WorldViewInformationStack>();
-            feed.gameObject.AddComponent<VerticalLayoutGroup>();
             feed.ItemParent = feed.transform;
             feed.ItemPrefab = SceneKit.Ui("InformationItem", prefabs, Vector2.zero, new Vector2(260f, 28f)).gameObject.AddComponent<InformationStackItem>();
             feed.ItemPrefab.Text = SceneKit.Text(feed.ItemPrefab.transform, "Text", "", Vector2.zero, new Vector2(260f, 28f));

@@ -91,7 +91,6 @@ namespace Agenda.Scenes
             RectTransform panel = Panel(prefabs, "OptionsScreen", new Vector2(640f, 520f), out OptionsScreen options);
             options.TitleText = SceneKit.Text(panel, "Title", "", new Vector2(0f, 220f), new Vector2(600f, 40f));
             options.LanguageButtonParent = SceneKit.Ui("LanguageButtons", panel, new Vector2(0f, 140f), new Vector2(600f, 50f));
-            options.LanguageButtonParent.gameObject.AddComponent<HorizontalLayoutGroup>();
             options.LanguageButtonPrefab = ButtonPrefab(prefabs, "LanguageButton", new Vector2(0f, 140f));
             Localize(SceneKit.Text(panel, "MusicLabel", "", new Vector2(-170f, 50f), new Vector2(200f, 30f)), "options.music");
             options.SliderVolumeMusic = SceneKit.Slider(panel, "MusicSlider", new Vector2(80f, 50f));
@@ -109,7 +108,6 @@ namespace Agenda.Scenes
             RectTransform panel = Panel(prefabs, "LanguageOptionsScreen", new Vector2(640f, 360f), out LanguageOptionsScreen languages);
             languages.TitleText = SceneKit.Text(panel, "Title", "", new Vector2(0f, 140f), new Vector2(600f, 40f));
             languages.LanguageButtonParent = SceneKit.Ui("LanguageButtons", panel, new Vector2(0f, 40f), new Vector2(600f, 50f));
-            languages.LanguageButtonParent.gameObject.AddComponent<HorizontalLayoutGroup>();
             languages.LanguageButtonPrefab = ButtonPrefab(prefabs, "LanguageChoiceButton", new Vector2(0f, 40f));
             languages.BackButton = SceneKit.Button(panel, "BackButton", "", new Vector2(0f, -130f), new Vector2(180f, 40f));
             languages.BackText = languages.BackButton.GetComponentInChildren<Text>(true);
@@ -122,7 +120,6 @@ namespace Agenda.Scenes
             RectTransform panel = Panel(prefabs, "InGameLoadScreen", new Vector2(640f, 480f), out InGameLoadScreen load);
             Localize(SceneKit.Text(panel, "Title", "", new Vector2(0f, 200f), new Vector2(600f, 40f)), "load.title");
             load.ParentForLoads = SceneKit.Ui("Loads", panel, new Vector2(0f, 40f), new Vector2(600f, 260f));
-            load.ParentForLoads.gameObject.AddComponent<VerticalLayoutGroup>();
             load.LoadButtonPrefab = SceneKit.Button(prefabs, "LoadButton", "", Vector2.zero, new Vector2(400f, 40f)).gameObject;
             load.BackButton = Button(panel, "BackButton", "language_options.back", new Vector2(0f, -190f), new Vector2(180f, 40f));
             load.ClickBlockerObject = SceneKit.Image(load.transform, "ClickBlocker", Vector2.zero, new Vector2(1280f, 720f), new Color(0f, 0f, 0f, 0f)).gameObject;

@@ -3,20 +3,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GoEaseType
-{
-    Linear,
-    SineIn, SineOut, SineInOut,
-    QuadIn, QuadOut, QuadInOut,
-    CubicIn, CubicOut, CubicInOut,
-    QuartIn, QuartOut, QuartInOut,
-    QuintIn, QuintOut, QuintInOut,
-    ExpoIn, ExpoOut, ExpoInOut,
-    CircIn, CircOut, CircInOut,
-    BackIn, BackOut, BackInOut,
-    ElasticIn, ElasticOut, ElasticInOut,
-    BounceIn, BounceOut, BounceInOut
-}
+/// <summary>The ease the game names: Linear, progress as it is.</summary>
+public enum GoEaseType { Linear }
 
 /// <summary>Update uses Time.deltaTime, TimeScaleIndependentUpdate the unscaled frame time.</summary>
 public enum GoUpdateType { Update, TimeScaleIndependentUpdate }
@@ -99,45 +87,5 @@ public class Go : MonoBehaviour
                 Debug.LogException(e);
             }
         }
-    }
-
-    /// <summary>Maps linear progress 0..1 through the ease curve.</summary>
-    public static float Ease(GoEaseType type, float t)
-    {
-        if (type == GoEaseType.Linear)
-            return t;
-        int family = ((int)type - 1) / 3, mode = ((int)type - 1) % 3;
-        Func<float, float> easeIn = x => EaseIn(family, x);
-        if (mode == 0)
-            return easeIn(t);
-        if (mode == 1)
-            return 1f - easeIn(1f - t);
-        return t < 0.5f ? easeIn(2f * t) / 2f : 1f - easeIn(2f - 2f * t) / 2f;
-    }
-
-    private static float EaseIn(int family, float t)
-    {
-        switch (family)
-        {
-            case 0: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-            case 1: return t * t;
-            case 2: return t * t * t;
-            case 3: return t * t * t * t;
-            case 4: return t * t * t * t * t;
-            case 5: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-            case 6: return 1f - Mathf.Sqrt(Mathf.Max(0f, 1f - t * t));
-            case 7: return t * t * (2.70158f * t - 1.70158f);
-            case 8: return t <= 0f || t >= 1f ? t : -Mathf.Pow(2f, 10f * (t - 1f)) * Mathf.Sin((t - 1.075f) * 2f * Mathf.PI / 0.3f);
-            default: return 1f - BounceOut(1f - t);
-        }
-    }
-
-    private static float BounceOut(float t)
-    {
-        if (t < 1f / 2.75f) return 7.5625f * t * t;
-        if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-        if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-        t -= 2.625f / 2.75f;
-        return 7.5625f * t * t + 0.984375f;
     }
 }

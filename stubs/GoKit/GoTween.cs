@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>Timing shared by tweens: delay, duration, iterations, loop type and ease.</summary>
+/// <summary>Timing shared by tweens: delay, duration, iterations and loop type (the ease is always linear).</summary>
 public abstract class AbstractGoTween
 {
     /// <summary>Multiplies the frame time fed to this tween.</summary>
@@ -15,7 +15,6 @@ public abstract class AbstractGoTween
     public float delay { get; protected set; }
     public int iterations { get; protected set; }
     public GoLoopType loopType { get; protected set; }
-    public GoEaseType easeType { get; protected set; }
 
     protected Action<AbstractGoTween> _onComplete;
     private float _elapsed;
@@ -60,7 +59,7 @@ public abstract class AbstractGoTween
         float progress = (t - run * duration) / duration;
         if (loopType == GoLoopType.PingPong && run % 2 == 1)
             progress = 1f - progress;
-        Apply(Go.Ease(easeType, progress));
+        Apply(progress);
         return false;
     }
 
@@ -98,7 +97,6 @@ public class GoTween : AbstractGoTween
         delay = config.delay;
         iterations = config.iterations;
         loopType = config.loopType;
-        easeType = config.easeType;
         updateType = config.updateType;
         _properties = new List<GoTweenConfig.Property>(config.properties);
         _isFrom = config.isFrom;

@@ -17,7 +17,6 @@ public class GoTweenConfig
     internal float delay;
     internal int iterations = 1;
     internal GoLoopType loopType;
-    internal GoEaseType easeType = GoEaseType.Linear;
     internal GoUpdateType updateType = GoUpdateType.Update;
     internal bool isFrom;
     internal Action<AbstractGoTween> onCompleteHandler;
@@ -42,7 +41,8 @@ public class GoTweenConfig
 
     public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
 
-    public GoTweenConfig setEaseType(GoEaseType type) { easeType = type; return this; }
+    /// <summary>Linear, the only ease the game names, is the tween's own progress.</summary>
+    public GoTweenConfig setEaseType(GoEaseType type) { return this; }
 
     /// <summary>Number of runs through the duration; -1 (any negative) repeats forever.</summary>
     public GoTweenConfig setIterations(int count, GoLoopType type = GoLoopType.RestartFromBeginning)

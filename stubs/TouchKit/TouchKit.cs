@@ -68,19 +68,18 @@ public abstract class TKAbstractGestureRecognizer
 }
 
 /// <summary>
-/// Recognizes numberOfTapsRequired taps of numberOfTouchesRequired fingers: each tap begins and
+/// Recognizes a tap of numberOfTouchesRequired fingers (the game asks for one tap): it begins and
 /// ends within MaxDuration seconds of unscaled time and moves less than MaxMovement pixels.
 /// </summary>
 public class TKTapRecognizer : TKAbstractGestureRecognizer
 {
-    public const float MaxDuration = 0.5f, MaxMovement = 20f, MaxTimeBetweenTaps = 0.5f;
+    public const float MaxDuration = 0.5f, MaxMovement = 20f;
     public int numberOfTapsRequired = 1;
     public int numberOfTouchesRequired = 1;
     public event Action<TKTapRecognizer> gestureRecognizedEvent;
 
     private bool _tracking;
-    private float _elapsed, _sinceLastTap;
-    private int _taps;
+    private float _elapsed;
     private Vector2 _start, _location;
 
     public Vector2 touchLocation()
@@ -91,7 +90,6 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
     internal override void Process(Touch[] touches)
     {
         _elapsed += Time.unscaledDeltaTime;
-        _sinceLastTap += Time.unscaledDeltaTime;
         if (!_tracking)
         {
             if (touches.Length == numberOfTouchesRequired && Array.Exists(touches, t => t.phase == TouchPhase.Began))
@@ -106,17 +104,11 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
             || (Centroid(touches) - _start).magnitude > MaxMovement || Array.Exists(touches, t => t.phase == TouchPhase.Canceled))
         {
             _tracking = false;
-            _taps = 0;
             return;
         }
         if (!Array.TrueForAll(touches, t => t.phase == TouchPhase.Ended))
             return;
         _tracking = false;
-        _taps = _sinceLastTap > MaxTimeBetweenTaps ? 1 : _taps + 1;
-        _sinceLastTap = 0f;
-        if (_taps < numberOfTapsRequired)
-            return;
-        _taps = 0;
         _location = Centroid(touches);
         Raise(gestureRecognizedEvent, this);
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's audio (UnityEngine and UnityEngine.Audio): clips, sources, listener and
+// Stand-in for the Unity engine's audio (UnityEngine and UnityEngine.Audio): clips, sources and
 // mixers hold their values; the stand-in's speaker writes one line to Engine.Out for each clip a source starts:
 // "[sound] <clip name> (<source's object name>, volume <v:0.00>)", and one when a playing source fades in from
 // volume 0 or out to it: "[sound] <clip name> fades in|out (<source's object name>)".
@@ -81,9 +81,6 @@ namespace UnityEngine
         void OnEnable() { if (m_PlayOnAwake) Play(); }
         void OnDisable() { Stop(); }
     }
-
-    /// <summary>The scene's ears: the speaker lines stand for what it hears.</summary>
-    public sealed class AudioListener : Behaviour { }
 }
 
 namespace UnityEngine.Audio

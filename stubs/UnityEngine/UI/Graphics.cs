@@ -28,14 +28,9 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
         [SerializeField] private float m_FillAmount = 1f;
 
         [field: SerializeField] public Sprite sprite { get; set; }
-        [field: SerializeField] public Type type { get; set; }
-        [field: SerializeField] public FillMethod fillMethod { get; set; }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 }

@@ -223,7 +223,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_VerticalPosition = 1f;
         [SerializeField] private Scrollbar m_VerticalScrollbar;
 
-        [field: SerializeField] public RectTransform content { get; set; }
         public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { Wire(false); m_VerticalScrollbar = value; Wire(true); } }
 
         public float verticalNormalizedPosition

@@ -4,26 +4,14 @@ using UnityEngine;
 namespace Advance.Unity.GoTweenExtension
 {
     /// <summary>
-    /// Tweens RendererColor between ColorData.From and ColorData.To; each value is also given to
-    /// the material of MyRenderer when one is set. Callers may sample RendererColor while it runs.
+    /// Tweens RendererColor between ColorData.From and ColorData.To. Callers sample RendererColor
+    /// while it runs and apply it themselves.
     /// </summary>
     public class GoTweenSimpleColorProperty : GoTweenSimple
     {
         public ColorData ColorData = new ColorData();
-        public Renderer MyRenderer;
 
-        private Color _rendererColor;
-
-        public Color RendererColor
-        {
-            get { return _rendererColor; }
-            set
-            {
-                _rendererColor = value;
-                if (MyRenderer != null)
-                    MyRenderer.material.color = value;
-            }
-        }
+        public Color RendererColor { get; set; }
 
         public override void StartTween(Action<AbstractGoTween> onComplete = null)
         {
