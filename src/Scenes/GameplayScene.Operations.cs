@@ -53,9 +53,10 @@ namespace Agenda.Scenes
 
         /// <summary>
         /// One operation per aspect for regions with a branch, one more per aspect but Science that an
-        /// upgrade of its aspect opens, and the branch opening for the regions without one. Between them they carry each kind of condition, a parameter whose options add
-        /// cost and outcomes, and success and failure outcomes with modifiers, tags, exposure, rewards,
-        /// upgrade points and the branch opening. Every template also gets a resource condition.
+        /// upgrade of its aspect opens, and the branch opening for the regions without one. Between
+        /// them they carry each kind of condition, a parameter whose options add cost and outcomes,
+        /// and success and failure outcomes with modifiers, tags, exposure, rewards, upgrade points
+        /// and the branch opening. Every template also gets a resource condition.
         /// </summary>
         void BuildOperationTemplates(OperationManager manager)
         {
@@ -456,8 +457,8 @@ namespace Agenda.Scenes
         }
 
         /// <summary>
-        /// The list entry's pointer-enter hook, where Unity's inspector hangs OperationSelectItem.PointerEnter
-        /// (its mouse-over sound).
+        /// The list entry's pointer-enter hook, where Unity's inspector hangs
+        /// OperationSelectItem.PointerEnter (its mouse-over sound).
         /// </summary>
         sealed class OperationItemPointerEnter : MonoBehaviour, IPointerEnterHandler
         {
