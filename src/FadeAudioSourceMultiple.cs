@@ -63,6 +63,11 @@ public class FadeAudioSourceMultiple : MonoBehaviour
             // new one at 25% of music volume.
             float volume = t / FadeoutTime;
 
+            // A source dropped from the pair by a change during this fade fades out along with it.
+            for(int i = 0; i < this.Sources.Length; i++)
+            {
+                this.Sources[i].volume = Mathf.Min(this.Sources[i].volume, SoundManager.Instance.MusicVolume * (1 - volume));
+            }
             this.Sources[this.LastSourceIndex].volume = SoundManager.Instance.MusicVolume * (1 - volume);
             this.Sources[this.CurrentSourceIndex].volume = SoundManager.Instance.MusicVolume * volume;
 
@@ -77,7 +82,9 @@ public class FadeAudioSourceMultiple : MonoBehaviour
 
         yield return null;
 
-        // Cleared one frame after the final volumes are set.
+        // Cleared one frame after the final volumes are set, which are set once more for every
+        // source: a source dropped from the pair ends silent, and a change in that frame is heard.
+        this.UpdateSourcesVolumeByMusicVolume();
         this.IsFading = false;
     }
 
@@ -99,7 +106,7 @@ public class FadeAudioSourceMultiple : MonoBehaviour
 
             for(int i = 0; i < this.Sources.Length; i++)
             {
-                this.Sources[i].volume = 1 - volume;
+                this.Sources[i].volume = Mathf.Min(this.Sources[i].volume, SoundManager.Instance.MusicVolume * (1 - volume));
             }
             
             t += Time.deltaTime;

@@ -290,6 +290,13 @@ namespace Agenda.Tests
             Assert.Equal(2, music.CurrentSourceIndex);
             Assert.Equal(Sound.SoundManager.Instance.MusicVolume, music.Sources[2].volume);
             Assert.Equal(0f, music.Sources[0].volume);
+
+            // A second change while the fade runs: the source it drops from the pair fades out too.
+            Agency.Agency.Instance.Exposure = 0.4f;
+            Play("wait 0.3");
+            Agency.Agency.Instance.Exposure = 0.1f;
+            Play("wait 2");
+            Assert.Equal(new[] { Sound.SoundManager.Instance.MusicVolume, 0f, 0f, 0f }, music.Sources.Select(s => s.volume));
         }
         #endregion
 
