@@ -59,6 +59,8 @@ public class FadeMusicByExposure : MonoBehaviour
     void OnDestroy ()
     {
         SoundManager.Instance.OnMusicVolumeChanged.RemoveListener(this.OnMusicVolumeChanged);
+        Agenda.Agency.Agency.Instance.OnExposureChanged.RemoveListener(this.OnExposureChanged);
+        Interface.Instance.OnPush.RemoveListener(this.OnPush);
     }
 
     void Update ()
