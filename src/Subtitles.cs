@@ -176,8 +176,8 @@ public class Subtitles : MonoBehaviour
         while (CurrentSubtitleIndex < SubtitleDataList.Count)
         {
             int state = SubtitleDataList[CurrentSubtitleIndex].GetStateForTime(CurrentTime);
-            //different state
-            if (state != lastState)
+            //different state, or the next entry too is already over
+            if (state != lastState || state == 1)
             {
                 //state 0 - set new text
                 if (state == 0)

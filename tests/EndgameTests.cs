@@ -105,6 +105,13 @@ namespace Agenda.Tests
             Assert.Equal("The world must never learn that we exist.", subtitles.TextUI.text);
             Play("wait 1.5");
             Assert.False(subtitles.TextUI.enabled || subtitles.TextBackgroundImage.enabled);
+
+            // A line over within one frame is passed over, and the line after it still shows.
+            subtitles.SubtitleDataList = new System.Collections.Generic.List<SubtitleData> { new SubtitleData("subtitles.welcome.0", 0f, 0.5f), new SubtitleData("subtitles.welcome.0", 0.5f, 0.51f), new SubtitleData("subtitles.welcome.1", 0.51f, 2f) };
+            subtitles.Play();
+            Play("wait 1");
+            Assert.True(subtitles.TextUI.enabled);
+            Assert.Equal("The world must never learn that we exist.", subtitles.TextUI.text);
         }
 
         [Fact]
