@@ -34,7 +34,8 @@ public class LSystemCircuitGenerator : MonoBehaviour
 
         /// <summary>
         /// Rebuilt from GrammarRules on every parse. Rules sharing a LeftSideValue are merged:
-        /// later right sides are appended to the RightSides list of the first such rule.
+        /// the dictionary holds a new rule whose RightSides list is a copy of the first such rule's,
+        /// with the later right sides appended, so the serialized rules are left as they are.
         /// </summary>
         private void CheckInitializeRulesDictionary()
         {
@@ -50,7 +51,7 @@ public class LSystemCircuitGenerator : MonoBehaviour
                     }
                     else
                     {
-                        _grammarRulesDict.Add(key, GrammarRules[i]);
+                        _grammarRulesDict.Add(key, new GrammarRule { LeftSideValue = key, RightSides = new List<GrammarRightSide>(GrammarRules[i].RightSides) });
                     }
                 }
             }
