@@ -28,9 +28,9 @@ public static class ColorUtilities
             return;
         }
         // For example, (1, 0.5, 0) has red as the maximum and delta 1, which gives 0.5 × 60 = 30
-        // degrees.
+        // degrees. A grey (delta 0) gets hue 0.
         if (r == max)
-            h = (g - b) / delta;        // between yellow & magenta
+            h = delta == 0 ? 0 : (g - b) / delta;        // between yellow & magenta
         else if (g == max)
             h = 2 + (b - r) / delta;    // between cyan & yellow
         else
