@@ -288,12 +288,13 @@ public class AchievementUnlocker : MonoBehaviour {
     /// <summary>
     /// Per aspect, this records whether the upgrades required by operation templates are at level 1
     /// or higher. The first unupgraded match sets the flag to false and stops scanning for that
-    /// template, and a later template can set it again.
+    /// template, and no later template can set it again.
     /// </summary>
     private void UnlocksOpertaionCheck(AgencyUpgrade upgrade)
     {
         AspectType[] values = Enum.GetValues(typeof(AspectType)) as AspectType[];
         bool[] upgradedForOperation = new bool[values.Length];
+        bool[] notUpgradedForOperation = new bool[values.Length];
         
         for (int i = 0; i < OperationManager.Instance.OperationTemplates.Count; i++)
         {
@@ -305,11 +306,12 @@ public class AchievementUnlocker : MonoBehaviour {
                 {
                     if (condition.Identifier == upgradeElement.Identifier && upgradeElement.CurrentLevel >= 1)
                     {
-                        upgradedForOperation[(int)upgradeElement.AspectType] = true;
+                        upgradedForOperation[(int)upgradeElement.AspectType] = !notUpgradedForOperation[(int)upgradeElement.AspectType];
                     }
                     else if (condition.Identifier == upgradeElement.Identifier)
                     {
                         upgradedForOperation[(int)upgradeElement.AspectType] = false;
+                        notUpgradedForOperation[(int)upgradeElement.AspectType] = true;
                         break;
                     }
                 }

@@ -136,6 +136,13 @@ namespace Agenda.Tests
             Assert.True(Interface.Instance.IsStackEmpty);
             Assert.Equal(CameraWindowType.Map, WorldCamera.Instance.CurrentWindow.Type);
             Assert.False(Interface.Instance.AgencyUpgradeCanvas.activeSelf);
+
+            // Media's two upgrades each open an operation: its achievement waits for the second.
+            Upgrades.RemainingUpgradePoints = 10;
+            Upgrades.IncreaseLevel(Upgrade("spin"));
+            Assert.DoesNotContain("achievement unlocked: mediamogul", Log.ToString());
+            Upgrades.IncreaseLevel(Upgrade("propaganda"));
+            Assert.Contains("[store] achievement unlocked: mediamogul", Log.ToString());
         }
 
         [Fact]

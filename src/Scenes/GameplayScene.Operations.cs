@@ -53,7 +53,7 @@ namespace Agenda.Scenes
 
         /// <summary>
         /// One operation per aspect for regions with a branch, one more per aspect but Science that an
-        /// upgrade of its aspect opens, and the branch opening for the regions without one. Between
+        /// upgrade of its aspect opens (two for Media, one per upgrade), and the branch opening for the regions without one. Between
         /// them they carry each kind of condition, a parameter whose options add cost and outcomes,
         /// and success and failure outcomes with modifiers, tags, exposure, rewards, upgrade points
         /// and the branch opening. Every template also gets a resource condition.
@@ -107,6 +107,7 @@ namespace Agenda.Scenes
             UpgradedOpTemplate(manager, parent, "HostileTakeover", "hostile_takeover", new ResourceCost { Money = 20 }, AspectType.Economy, "funding");
             UpgradedOpTemplate(manager, parent, "RigElection", "rig_election", new ResourceCost { Connections = 15 }, AspectType.Politics, "lobbying");
             UpgradedOpTemplate(manager, parent, "CovertStrike", "covert_strike", new ResourceCost { Force = 15 }, AspectType.Military, "training");
+            UpgradedOpTemplate(manager, parent, "Broadcast", "broadcast", new ResourceCost { Information = 20 }, AspectType.Media, "propaganda");
             UpgradedOpTemplate(manager, parent, "PlantStory", "plant_story", new ResourceCost { Information = 15 }, AspectType.Media, "spin");
 
             Operation smear = OpTemplate(manager, parent, "SmearCampaign", "smear_campaign", new ResourceCost { Information = 10 }, 1, 2, AspectType.Media);
