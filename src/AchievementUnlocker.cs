@@ -512,7 +512,7 @@ public class AchievementUnlocker : MonoBehaviour {
             }
         }
 
-        if (allOperationsUpgraded == false)
+        if (playerWon && allOperationsUpgraded == false)
         {
             Unlock(AchievementType.tactitcian);
         }

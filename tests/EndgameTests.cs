@@ -64,6 +64,7 @@ namespace Agenda.Tests
             if (won)
             {
                 Assert.Contains("[store] achievement unlocked: peacekeeper", Log.ToString());
+                Assert.Contains("[store] achievement unlocked: tactitcian", Log.ToString());
                 Assert.Contains("peacekeeper", File.ReadAllLines(Path.Combine(DataPath, "steam_standin", "achievements.txt")));
             }
             else
@@ -74,6 +75,17 @@ namespace Agenda.Tests
             Play("click EndgameOkButton\nwait 3");
             Assert.Equal((int)ELevels.Mainmenu, Application.loadedLevel);
             Assert.DoesNotContain("Exception", Log.ToString());
+        }
+
+        [Fact]
+        public void Tactician_NotOnALostGame()
+        {
+            Environment.SetEnvironmentVariable("STEAM_STANDIN", "english");
+            StartPausedGame(GameplayDifficulty.Normal, AspectType.Economy);
+            Agency.Agency.Instance.Exposure = 1f;
+            Play("wait 3");
+            Assert.IsType<EndgameScreenView>(Interface.Instance.CurrentScreen);
+            Assert.DoesNotContain("tactitcian", Log.ToString());
         }
 
         [Fact]
