@@ -92,7 +92,7 @@ namespace Advance.Utilities
             _fadingInTween = new GoTween(this, foundDuration, fadeConfig, onCompleted);
             Go.addTween(_fadingInTween);
 
-            ScreenBlock.Instance.BlockScreenDelayed(FadeOutDelay, false);
+            ScreenBlock.Instance.BlockScreenDelayed(FadeInDelay, false);
         }
 
         public void FadeOut(Action<AbstractGoTween> onCompleted = null)
