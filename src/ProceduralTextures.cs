@@ -58,7 +58,7 @@ public class ProceduralTextures : MonoBehaviour
     {
         if(GUI.Button(new Rect(Screen.width-100,0,100,25), "Procedural Tex"))
         {
-            GenerateTexture(Vertical, SaveToResources, TextureName);
+            DestroyImmediate(GenerateTexture(Vertical, SaveToResources, TextureName));
         }
     }
 }

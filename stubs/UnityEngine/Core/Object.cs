@@ -40,6 +40,7 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the frame (or t seconds of game time later).</summary>
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.s_PendingDestroy.Add((obj, Time.time + t)); }
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
