@@ -364,6 +364,10 @@ namespace Agenda.Tests
             Manager.ShouldOperationsSucceed = false;
             Assert.Equal("market_manipulation.fail", Outcome("MarketManipulation", o => { }).Identifier);
             Assert.Equal("market_manipulation.success", Outcome("MarketManipulation", o => o.Outcomes.RemoveAt(1)).Identifier);
+            // The generous amount's failure shares the identifier of the failure: one outcome, both exposures.
+            OperationOutcome caught = Outcome("BribeOfficials", o => o.Parameters[0].SelectedIndex = 1);
+            Assert.Equal("bribe_officials.fail", caught.Identifier);
+            Assert.Equal(0.09f, caught.ExposureAmount.Max, 3);
 
             Manager.ShouldOperationsSucceed = true;
             Assert.Equal("bribe_officials.generous", Outcome("BribeOfficials", o => { o.Outcomes.RemoveAt(0); o.Parameters[0].SelectedIndex = 1; }).Identifier);
@@ -378,6 +382,14 @@ namespace Agenda.Tests
                 o.Outcomes[1].Chance = 0f;
             });
             Assert.Equal("market_manipulation.fail", risked.Identifier);
+            // With no failure among the outcomes, a failed roll takes a success.
+            Assert.Equal("market_manipulation.success", Outcome("MarketManipulation", o =>
+            {
+                o.IsChanceOverride = true;
+                o.ChanceOverrideRange = new Advance.Unity.Utilities.RangeFloat(0f, 0f);
+                o.Outcomes[1].IsSuccess = true;
+                o.Outcomes[1].Chance = 0f;
+            }).Identifier);
         }
 
         [Fact]

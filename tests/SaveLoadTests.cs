@@ -28,7 +28,7 @@ namespace Agenda.Tests
 
         /// <summary>
         /// A game in progress, paused: Eastern Europe an ally (with its tag and modifiers), an upgrade bought,
-        /// a bribe with the generous amount running there, some exposure.
+        /// a bribe with the generous amount in its execution there, some exposure.
         /// </summary>
         static Operation PlayAWhile()
         {
@@ -43,7 +43,8 @@ namespace Agenda.Tests
             WorldMap.Instance.SelectedRegion = east;
             Operation bribe = RunOperation("BribeOfficials", east, o => o.Parameters[0].SelectedIndex = 1);
             Agency.Agency.Instance.Exposure = 0.2f;
-            Days(2);
+            Days(4);
+            Assert.Equal(OperationState.Execution, bribe.State);
             Assert.True(east.IsAlly);
             Assert.NotEmpty(east.Tags);
             return bribe;
@@ -67,6 +68,7 @@ namespace Agenda.Tests
             Assert.True(Interface.Instance.IsStackEmpty);
             Assert.False(SaveManager.Instance.IsSaveEmpty(cloudLoadedInGame ? SaveManager.GetCloudIndex(0) : 0));
             string saved = Snapshot();
+            int stateDays = bribe.CurrentStateDuration;
             DateTime date = TimeManager.Instance.Date;
             int modifiers = bribe.Region.AspectModifiers.Count;
             Assert.NotEqual(0, modifiers);
@@ -95,6 +97,7 @@ namespace Agenda.Tests
             Assert.Equal(GameplayDifficulty.Hard, GameLogic.Instance.StartingDifficulty);
             Assert.Equal(DifficultySetupInvoker.Instance.CurrentDifficultyData.MaximumActiveOperationsPerRegion, Agency.Agency.Instance.MaximumActiveOperationsPerRegion);
             Assert.Equal(saved, Snapshot());
+            Assert.Equal(stateDays, OperationManager.Instance.Operations.Single().CurrentStateDuration);
             Assert.Equal(TimeScale.Normal, TimeManager.Instance.TimeScale);
             Assert.False(SoundManager.Instance.AudioSourceMusic.isPlaying);
 

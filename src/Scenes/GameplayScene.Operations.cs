@@ -92,6 +92,8 @@ namespace Agenda.Scenes
             OperationOutcome bought = OpOutcome(null, "bribe_officials.generous", true, 2f, 0.01f, 0.02f);
             bought.Modifiers.Add(Modifier(AspectType.Politics, AspectDataType.Influence, 5, 0.1f, 0.15f));
             generous.Outcomes.Add(bought);
+            // Shares the failure's identifier, so a caught generous bribe adds this exposure to it.
+            generous.Outcomes.Add(OpOutcome(null, "bribe_officials.fail", false, 0f, 0.02f, 0.03f));
             amount.Options.Add(generous);
             bribe.Parameters.Add(amount);
 

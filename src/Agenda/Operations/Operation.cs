@@ -214,12 +214,13 @@ namespace Agenda.Operations
 	    }
 
 	    /// <summary>
-	    /// Restores the saved counters and durations as they are. Nothing is recomputed from
-	    /// current upgrades and no cost is charged again.
+	    /// Restores the saved counters and durations as they are; in execution the per-state counter
+	    /// leaves out the planning days (at least one, as DayTick counts them). Nothing is recomputed
+	    /// from current upgrades and no cost is charged again. State must be set first.
 	    /// </summary>
 	    public void OverrideInitialize(int expired, int planning, int execution)
 	    {
-	        CurrentStateDuration = expired;
+	        CurrentStateDuration = State == OperationState.Execution ? expired - Mathf.Max(planning, 1) : expired;
 	        _currentDuration = expired;
 
 	        _planningDurationActive = planning;
@@ -358,7 +359,10 @@ namespace Agenda.Operations
 				if (indexPerIdentifier.ContainsKey(outcome.Identifier))
 					allOutcomes[indexPerIdentifier[outcome.Identifier]] += outcome; //Append the outcome to the existing one.
 				else
+				{
+					indexPerIdentifier.Add(outcome.Identifier, allOutcomes.Count);
 					allOutcomes.Add(outcome);
+				}
 			}
 
 			for (var parameterLoop = 0; parameterLoop < Parameters.Count; parameterLoop++)
@@ -371,7 +375,10 @@ namespace Agenda.Operations
 					if (indexPerIdentifier.ContainsKey(outcome.Identifier))
 						allOutcomes[indexPerIdentifier[outcome.Identifier]] += outcome; //Append the outcome to the existing one.
 					else
+					{
+						indexPerIdentifier.Add(outcome.Identifier, allOutcomes.Count);
 						allOutcomes.Add(outcome);
+					}
 				}
 			}
 
@@ -398,9 +405,11 @@ namespace Agenda.Operations
 		        // Two rolls. The first decides success or failure against the chance fixed when
 		        // the operation started or was loaded. The second picks among outcomes of that
 		        // state by Chance. Example: weights 1 and 3 sum to 4, and a roll of 2.5 picks the
-		        // second.
+		        // second. When no outcome has the rolled state, the other state is taken.
 		        var rollForSuccess = Random.Range(0f, 1f);
                 var foundSuccess = rollForSuccess < _chanceByRisk;
+                if (!allOutcomes.Exists(outcome => outcome.IsSuccess == foundSuccess))
+                    foundSuccess = !foundSuccess;
 
 		        //Get all outcomes that have matching success state.
                 var sumWeight = 0f;
