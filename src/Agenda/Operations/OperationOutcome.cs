@@ -116,7 +116,7 @@ namespace Agenda.Operations
             for (var loop = 0; loop < combinedRemovingTags.Count; loop++)
             {
                 var tag = combinedRemovingTags[loop];
-                if (tagsToBeRemoved.Contains(tag))
+                if (tagsToBeAdded.Contains(tag))
                 {
                     if (tagsToBeAdded.Contains(tag))
                     {

@@ -55,7 +55,8 @@ namespace Agenda.Operations.Conditions
                 if (r.GetAspect(AspectType.Media).Data.Influence < MediaInfluence)
                     return Locale.Get(MessageKey, AspectHelper.GetAspect(AspectType.Media), Mathf.RoundToInt(100f * MediaInfluence));
             }
-            return string.Empty;
+            // No neighbour has a branch: the first aspect's threshold is reported.
+            return Locale.Get(MessageKey, AspectHelper.GetAspect(AspectType.Economy), Mathf.RoundToInt(100f * EconomyInfluence));
         }
 
         public override bool Check(Region region)
