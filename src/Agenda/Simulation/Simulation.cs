@@ -199,8 +199,8 @@ namespace Agenda.Simulation
                     foreach(AspectType type in AspectHelper.AspectTypes)
                     {
                         float gainAmount = this.monthlyResourceGain[type];
-                        // Totals at or below 1 are paid out as 1.
-                        if(gainAmount <= 1)
+                        // Totals at or below 1 are paid out as 1, save a month with none.
+                        if(gainAmount != 0f && gainAmount <= 1)
                         {
                             gainAmount = 1;
                         }

@@ -181,7 +181,7 @@ namespace Agenda.Agency.Upgrades
                     {
                         IsUnlocked = true;
 
-                        Debug.Log("Upgrade unlocked " + upgrade.Name);
+                        Debug.Log("Upgrade unlocked " + Name);
 
                         OnUpgradeUnlocked.Invoke(this);
                     }
