@@ -111,5 +111,23 @@ namespace Agenda.Tests
             Assert.NotEqual(OperationState.Planning, running.State);
             Assert.Equal(1, AgencyUpgradeManager.Instance.Upgrades.Single(u => u.Identifier == "training").CurrentLevel);
         }
+
+        [Fact]
+        public void Save_ThenLoad_AFinishedOperationWithAMergedOutcome_Resolves()
+        {
+            StartPausedGame(GameplayDifficulty.Normal, AspectType.Military);
+            OperationManager.Instance.IsOverridingOperationsSuccess = true;
+            OperationManager.Instance.ShouldOperationsSucceed = false;
+            Operation bribe = RunOperation("BribeOfficials", WorldMap.Instance.GetRegion(RegionName.EasternEurope), o => o.Parameters[0].SelectedIndex = 1);
+            Days(10);
+            Assert.Equal(OperationState.Finished, bribe.State);
+            Play("click SettingsButton\nwait 1\nclick SaveGameButton\nwait 1\nclick Empty Save Slot #1\nwait 1");
+            Play("click SettingsButton\nwait 1\nclick LoadGameButton\nwait 1\nclick LoadButton(Clone)\nwait 0.2");
+            float exposure = Agency.Agency.Instance.Exposure;
+
+            Play("click ResolveAllButton\nwait 0.5");
+            Assert.Empty(OperationManager.Instance.Operations);
+            Assert.True(Agency.Agency.Instance.Exposure > exposure);
+        }
     }
 }

@@ -591,6 +591,10 @@ namespace Agenda.Operations
 	            OnExecutionStart.Invoke(this);
             else if (State == OperationState.Finished)
 	        {
+	            // An outcome of a parameter option, or one merged from several, is not in Outcomes and
+	            // is saved as none: it is chosen again.
+	            if (SelectedOutcome == null)
+	                SelectedOutcome = SelectOutcome();
 	            OnExecutionStart.Invoke(this);
                 OnExecutionEnd.Invoke(this);
 	        }
