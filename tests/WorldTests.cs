@@ -361,6 +361,13 @@ namespace Agenda.Tests
             Assert.Equal(conditionsHold, East.IsAlly);
             Assert.Equal(conditionsHold ? 1 : 0, continued);
             Assert.Equal(conditionsHold ? 0 : 1, Object.FindObjectsOfType<AllyStartDisplay>().Count(d => d.Cross.gameObject.activeSelf));
+            if (conditionsHold)
+            {
+                // A continued ally gets its modifiers again and is rechecked after another term.
+                Assert.Contains(East.AspectModifiers, m => m.Type == AspectType.Politics && m.Data == AspectDataType.Influence);
+                Days(AllyManager.Instance.AllyDurationInDays);
+                Assert.Equal(2, continued);
+            }
         }
 
         [Fact]

@@ -126,8 +126,8 @@ namespace Agenda.Ally
         }
 
         /// <summary>
-        /// When the conditions still hold, only the continue event is raised. This method sets no
-        /// further alarm.
+        /// When the conditions still hold, the ally modifiers are added again for another term, the
+        /// next recheck alarm is set and the continue event is raised.
         /// </summary>
         private void RecheckRegion(Region region)
         {
@@ -136,6 +136,13 @@ namespace Agenda.Ally
 
             if (isAlly)
             {
+                for (int i = 0; i < AllyModifiers.Count; i++)
+                {
+                    region.AddAspectModifier(AllyModifiers[i].Clone());
+                }
+                TimeManager.Instance.AddAlarm(
+                    TimeManager.Instance.DateTime.AddDays(AllyDurationInDays),
+                    () => RecheckRegion(region));
                 OnRegionAllyContinue.Invoke(region);
             }
             // no longer ally :/
