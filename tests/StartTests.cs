@@ -4,6 +4,7 @@ using Agenda.Gameplay;
 using Agenda.Localization;
 using Agenda.Map;
 using Agenda.Regions;
+using Agenda.Scenes;
 using Agenda.Sound;
 using Agenda.Timing;
 using Agenda.Views;
@@ -60,6 +61,19 @@ namespace Agenda.Tests
             Assert.IsType<MainMenuViewScreen>(Interface.Instance.CurrentScreen);
             Assert.Equal("german", Locale.Instance.GetCurrentLanguage().LanguageFolderName);
             Assert.Equal("Neues Spiel", Label("NewGameButton"));
+        }
+
+        [Fact]
+        public void Locale_FoundByAnotherScriptBeforeItWakes_StillLoadsItsPhrases()
+        {
+            BuildSettings.Clear();
+            BuildSettings.AddScene("splash", () =>
+            {
+                SceneKit.Add<Locale>("Locale");
+                Assert.NotNull(Locale.Instance);
+            });
+            Boot();
+            Assert.Equal("Secret Agency", Locale.Get("menu.title"));
         }
 
         [Fact]

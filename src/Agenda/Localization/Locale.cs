@@ -134,14 +134,15 @@ namespace Agenda.Localization {
 
         /// <summary>
         /// A second Locale destroys its own GameObject, so each scene may carry one. The dictionary
-        /// must be filled before LoadLanguagePreferences, which calls SetLanguage.
+        /// must be filled before LoadLanguagePreferences, which calls SetLanguage. The first Locale
+        /// loads its phrases here even when a scene search already made it the instance.
         /// </summary>
         private void Awake() {
             if (_instance != null && _instance != this) {
                 Debug.LogError("Destroying Locale " + gameObject.GetInstanceID());
                 Destroy(gameObject);
             } else {
-                if (_instance == null) {
+                if (Values.Count == 0) {
                     _instance = this;
 
                     DontDestroyOnLoad(gameObject);
@@ -273,14 +274,16 @@ namespace Agenda.Localization {
                 // dictionary and later indices stay aligned.
                 Values.Add(new Dictionary<string, string>());
 
-                if (!Directory.Exists(folderPath)) {
+                // On Android the folders sit inside the archive, so the file list read above is
+                // used instead of a directory search.
+                if (Application.platform != RuntimePlatform.Android && !Directory.Exists(folderPath)) {
                     Debug.LogError("Folder does not exist: " + folderPath);
                     continue;
                 }
 
                 // GetFiles returns full paths. The Path.Combine below therefore returns file
-                // unchanged, since a rooted second argument wins.
-                files = new List<string>(Directory.GetFiles(folderPath, "*.txt", SearchOption.AllDirectories));
+                // unchanged, since a rooted second argument wins; the list's names are joined on.
+                if (Application.platform != RuntimePlatform.Android) files = new List<string>(Directory.GetFiles(folderPath, "*.txt", SearchOption.AllDirectories));
                 //remove all meta files
                 for (int j = files.Count - 1; j >= 0; j--) {
                     // The "*.txt" search pattern can also match longer extensions, so only names
@@ -301,7 +304,7 @@ namespace Agenda.Localization {
                         yield return www;
                         lines = www.text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                     } else if (File.Exists(filePath)) {
-                        lines = File.ReadAllLines(filePath, Encoding.Default);
+                        lines = File.ReadAllLines(filePath, Encoding.UTF8);
                     } else {
                         Debug.LogError("File does not exist: " + filePath);
                     }
