@@ -185,6 +185,9 @@ namespace Agenda.Tests
             Play("hold D 0.5\nscroll 1\nwait 1");
             Assert.InRange(WorldCamera.Instance.Position.x, 3f, 7f);
             Assert.InRange(WorldCamera.Instance.Zoom, -17.5f, -16f);
+            float x = WorldCamera.Instance.desiredPosition.x;
+            WorldCamera.Instance.OffsetScreen(new Vector2(0.1f, 0f));
+            Assert.True(WorldCamera.Instance.desiredPosition.x > x + 1f);
 
             Play("clickat Oceania\nwait 0.5");
             Assert.Null(WorldMap.Instance.SelectedRegion);
@@ -217,6 +220,15 @@ namespace Agenda.Tests
             }
             Play("wait 1");
             Assert.True(WorldCamera.Instance.Zoom > zoom + 0.2f);
+
+            // A tap selects the region under the finger (the mouse rests off the HUD).
+            Vector3 russia = Camera.main.WorldToScreenPoint(Russia.RegionCentralPoint.position);
+            InputDevice.SetMousePosition(russia);
+            InputDevice.SetTouches(new Touch { position = russia, phase = TouchPhase.Began });
+            Engine.Step();
+            InputDevice.SetTouches(new Touch { position = russia, phase = TouchPhase.Ended });
+            Play("wait 1");
+            Assert.Equal(Russia, WorldMap.Instance.SelectedRegion);
         }
 
         [Fact]

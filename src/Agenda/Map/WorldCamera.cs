@@ -253,7 +253,9 @@ namespace Agenda.Map
             {
                 if (ControlEnabled || PopupClickOverrideEnabled)
                 {
-                    Vector3 worldPos = _myCamera.ScreenToWorldPoint(p.touchLocation());
+                    // The tap's ray meets the z = 0 plane, as the mouse's does in Update.
+                    Ray tapRay = _myCamera.ScreenPointToRay(p.touchLocation());
+                    Vector3 worldPos = _myCameraTransform.position + tapRay.direction * (-_myCameraTransform.position.z / tapRay.direction.z);
                     Click(p.touchLocation(), worldPos);
                 }
             };
@@ -596,7 +598,7 @@ namespace Agenda.Map
         {
             // screenOffset is a fraction of the rect size at the target zoom. For example, x =
             // 0.25 shifts by a quarter of the rect width.
-            Rect viewRect = GetWorldRectAt(desiredPosition, desiredZoom);
+            Rect viewRect = GetWorldRectAt(desiredPosition, -desiredZoom);
             Vector2 offset = Vector2.zero;
             offset.x = viewRect.width * screenOffset.x;
             offset.y = viewRect.height * screenOffset.y;
