@@ -167,11 +167,27 @@ namespace Agenda.Tests
         public void Overlays_CycleWithTheButton()
         {
             NewGame();
+            // Scaled to the range of values that every region shares: the min colour, not NaN.
+            Object.FindObjectOfType<MapOverlayRegionInfluence>().IsScalingInInfluenceRange = true;
+            Object.FindObjectOfType<MapOverlayRegionPower>().IsScalingInPowerRange = true;
+            foreach (Region region in WorldMap.Instance.Regions)
+            {
+                region.Aspects.ForEach(a => a.Data.SetPower(0.5f));
+            }
             Play("click MapOverlayButton\nwait 1");
             Assert.Equal("Influence", Find<Text>("MapOverlayName").text);
             Assert.True(WorldMap.Instance.IsRegionColoringCustom);
-            Play("click MapOverlayButton\nwait 1");
+            Assert.Equal(Object.FindObjectOfType<MapOverlayRegionInfluence>().InfluenceMinRegionColor, East.Color);
+
+            // A refresh hides the influence overlay and goes back to the first.
+            MapOverlayManager.Instance.RefreshOverlay();
+            Play("wait 1");
+            Assert.Equal("Branches", Find<Text>("MapOverlayName").text);
+            Assert.False(WorldMap.Instance.IsRegionColoringCustom);
+            Assert.Equal(WorldMap.Instance.BranchRegionColor.FillColor, East.Color);
+            Play("click MapOverlayButton\nwait 1\nclick MapOverlayButton\nwait 1");
             Assert.Equal("Power", Find<Text>("MapOverlayName").text);
+            Assert.Equal(Object.FindObjectOfType<MapOverlayRegionPower>().PowerMinRegionColor, East.Color);
             Play("click MapOverlayButton\nwait 1");
             Assert.Equal("Branches", Find<Text>("MapOverlayName").text);
             Assert.False(WorldMap.Instance.IsRegionColoringCustom);

@@ -52,9 +52,10 @@ namespace Agenda.MapOverlay {
         }
 
         /// <summary>
-        /// Jumps back to the first overlay and shows it.
+        /// Hides the current overlay, jumps back to the first and shows it.
         /// </summary>
         public void RefreshOverlay() {
+            StartCoroutine(MapOverlays[currentMapOverlayIndex].Hide());
             currentMapOverlayIndex = 0;
             StartCoroutine(MapOverlays[currentMapOverlayIndex].Show());
 

@@ -77,8 +77,8 @@ namespace Agenda.MapOverlay {
                 }
 
                 for (int i = 0; i < regions.Count; i++) {
-                    // If every region has the same value, the divisor is 0 and t becomes NaN.
-                    float currentValue = (currentValues[i] - minValue) / (maxValue - minValue);
+                    // If every region has the same value, InverseLerp gives 0, the min colour.
+                    float currentValue = Mathf.InverseLerp(minValue, maxValue, currentValues[i]);
                     Color colorValue = Color.Lerp(InfluenceMinRegionColor, InfluenceMaxRegionColor, currentValue);
                     regions[i].SetColor(colorValue, RegionBorderColor);
                 }

@@ -63,7 +63,7 @@ namespace Agenda.MapOverlay {
                 }
             } else {
                 // Stretches the observed range to 0..1: powers 0.1, 0.4 and 0.7 map to 0, 0.5 and
-                // 1. Equal powers make the divisor 0 and t NaN.
+                // 1. Equal powers give 0, the min colour.
                 float minValue = 1f, maxValue = 0f;
                 List<float> currentValues = new List<float>();
                 for (int i = 0; i < WorldMap.Instance.Regions.Count; i++) {
@@ -75,7 +75,7 @@ namespace Agenda.MapOverlay {
                 }
 
                 for (int i = 0; i < WorldMap.Instance.Regions.Count; i++) {
-                    float currentValue = (currentValues[i] - minValue) / (maxValue - minValue);
+                    float currentValue = Mathf.InverseLerp(minValue, maxValue, currentValues[i]);
                     Color colorValue = Color.Lerp(PowerMinRegionColor, PowerMaxRegionColor, currentValue);
                     WorldMap.Instance.Regions[i].SetColor(colorValue, RegionBorderColor);
                 }
