@@ -28,9 +28,9 @@ namespace Agenda.Tests
     {
         Region East, Russia;
 
-        void NewGame()
+        void NewGame(GameplayDifficulty difficulty = GameplayDifficulty.Normal)
         {
-            StartPausedGame(GameplayDifficulty.Normal, AspectType.Military);
+            StartPausedGame(difficulty, AspectType.Military);
             East = WorldMap.Instance.GetRegion(RegionName.EasternEurope);
             Russia = WorldMap.Instance.GetRegion(RegionName.Russia);
         }
@@ -411,6 +411,15 @@ namespace Agenda.Tests
             Days(1);
             Assert.Empty(WarfareManager.Instance.PotentialWarfares);
             RegionTagManager.Instance.AddTagToRegion("rebellion", Russia);
+            Days(1);
+            Assert.Single(WarfareManager.Instance.PotentialWarfares);
+        }
+
+        [Fact]
+        public void Warfare_HardLowersTheGapOfBothSides()
+        {
+            NewGame(GameplayDifficulty.Hard);
+            AllyAgainstRussia(0.56f);
             Days(1);
             Assert.Single(WarfareManager.Instance.PotentialWarfares);
         }

@@ -186,7 +186,7 @@ public class WarfareManager : MonoBehaviour
 					if( region.HasTag(RebellionManager.Instance.RebellionTagId)
 						|| neighbor.HasTag( RebellionManager.Instance.RebellionTagId ) )
 					{
-						if( diff < Agency.Agency.Instance.WarfarePowerDifferenceFactor * WarfareEnterPowerDifferenceMultiplierInRebellion * condition.PowerDifference )
+						if( diff < Agency.Agency.Instance.WarfarePowerDifferenceFactor * WarfareEnterPowerDifferenceMultiplierInRebellion * condition.PowerDifference * WarfareEntryPowerDifferenceFactor )
 						{
 							satisfied = false;
 							break;
@@ -194,7 +194,7 @@ public class WarfareManager : MonoBehaviour
 					}
 					else
 					{
-						if( diff < Agency.Agency.Instance.WarfarePowerDifferenceFactor * condition.PowerDifference )
+						if( diff < Agency.Agency.Instance.WarfarePowerDifferenceFactor * condition.PowerDifference * WarfareEntryPowerDifferenceFactor )
 						{
 							satisfied = false;
 							break;
