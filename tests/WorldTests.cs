@@ -1,4 +1,5 @@
 using System.Linq;
+using Advance.Utilities.ShowableElement;
 using Agenda.Agency;
 using Agenda.Ally;
 using Agenda.Aspects;
@@ -157,6 +158,12 @@ namespace Agenda.Tests
             Assert.True(GameplayStatistics.Instance.BreakdownStarted);
             Play("wait 1");
             Assert.Contains("\"Breakdown\"", CommandPlayer.DescribeScreen());
+            // The marker hides under the region view and comes back after it.
+            ShowableElementScale marker = Object.FindObjectOfType<RegionBreakdownDisplay>().ScaleElement;
+            Play("clickat EasternEurope\nwait 1");
+            Assert.Equal(ShowableElementState.Hidden, marker.State);
+            Play("click BackButton\nwait 1");
+            Assert.Equal(ShowableElementState.Shown, marker.State);
 
             Data(East, AspectType.Science).SetPower(0.5f);
             Days(1);

@@ -66,7 +66,9 @@ namespace Agenda.WorldActivity
 
         void OnDestroy()
         {
-            // WorldCamera.Instance must still exist when this object is destroyed.
+            // Interface.Instance and WorldCamera.Instance must still exist when this is destroyed.
+            Interface.Instance.OnPush.RemoveListener(OnPush);
+            Interface.Instance.OnPop.RemoveListener(OnPop);
             WorldCamera.Instance.OnDesiredZoomChanged.RemoveListener(OnDesiredZoomChanged);
 
             // Raised after unsubscribing, so listeners can drop their reference to a display that
@@ -128,8 +130,10 @@ namespace Agenda.WorldActivity
             AspectTypesInBackground.Add(aspectType);
             if (false == _isInitialized)
             {
-                // Subscribed only on the first add, so later adds never add a second zoom
-                // listener.
+                // Subscribed only on the first add, so later adds never add a second menu or
+                // zoom listener.
+                Interface.Instance.OnPush.AddListener(OnPush);
+                Interface.Instance.OnPop.AddListener(OnPop);
                 WorldCamera.Instance.OnDesiredZoomChanged.AddListener(OnDesiredZoomChanged);
                 _isInitialized = true;
                 
