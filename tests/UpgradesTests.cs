@@ -213,6 +213,19 @@ namespace Agenda.Tests
 
         #region Rules
         [Fact]
+        public void WeaponPoints_TwoPassedInOneDay_OpenTheirBoxesOneAfterTheOther()
+        {
+            NewGame();
+            ReachWeaponPoint(1);
+            Assert.False(Weapons.AgencyWeaponPoints[1].IsReached);
+            Play("click AgencyWeaponsBox/Panel/OkButton\nwait 1");
+            TimeManager.Instance.AddDays(1);
+            Play("wait 1");
+            Assert.True(Weapons.AgencyWeaponPoints[1].IsReached);
+            Assert.IsType<AgencyWeaponsMessageBox>(Interface.Instance.CurrentScreen);
+        }
+
+        [Fact]
         public void CanIncreaseLevel_NeedsAConditionAboveZero_RoomToRise_AndThePrice()
         {
             NewGame();

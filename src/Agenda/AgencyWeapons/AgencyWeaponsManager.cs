@@ -144,7 +144,8 @@ namespace Agenda.AgencyWeapons
                 AgencyWeaponPoint newlyReachedPoint = null;
                 // At most one point is reached per tick: the first unreached point, in list order,
                 // lying between the previous and current influence, with both ends inclusive. For
-                // example, a rise from 0.24 to 0.26 reaches a point at 0.25.
+                // example, a rise from 0.24 to 0.26 reaches a point at 0.25. The baseline then
+                // stops at that point, so a higher one passed in the same rise is reached next tick.
                 for (int i = 0; i < AgencyWeaponPoints.Count; i++)
                 {
                     if (AgencyWeaponPoints[i].Influence >= LastAgencyInfluence
@@ -163,6 +164,7 @@ namespace Agenda.AgencyWeapons
                     Interface.Instance.AgencyWeaponsMessageBox(MessageBoxHeader, MessageBoxDescription, MessageBoxImage);
 
                     OnAgencyWeaponPointReached.Invoke(newlyReachedPoint);
+                    AgencyInfluence = newlyReachedPoint.Influence;
                 }
             }
 
