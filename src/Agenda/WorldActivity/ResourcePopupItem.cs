@@ -258,8 +258,9 @@ namespace Agenda.WorldActivity
 
         void OnDestroy()
         {
-            // TimeManager.Instance must still exist when this is destroyed.
+            // TimeManager.Instance and WorldCamera.Instance must still exist when this is destroyed.
             TimeManager.Instance.OnDayTick.RemoveListener(OnDayTick);
+            WorldCamera.Instance.OnDesiredZoomChanged.RemoveListener(OnZoomChanged);
         }
     }
 }

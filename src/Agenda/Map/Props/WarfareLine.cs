@@ -96,5 +96,10 @@ namespace Agenda.Map.Props
 			EndX.color = color;
 			LineRenderer.SetColors( color, color );
 		}
+
+		void OnDestroy()
+		{
+			WarfareManager.Instance.OnWarfareEnded.RemoveListener( this.OnWarfareEnded );
+		}
 	}
 }
