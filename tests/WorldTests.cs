@@ -60,7 +60,7 @@ namespace Agenda.Tests
 
         #region Jobs
         [Fact]
-        public void Time_ButtonsSetSpeed_BoxGivesThePlayersSpeedBack()
+        public void Time_ButtonsSetSpeed_BoxAndInfoGiveThePlayersSpeedBack()
         {
             NewGame();
             System.DateTime start = TimeManager.Instance.Date;
@@ -75,6 +75,11 @@ namespace Agenda.Tests
             Play("wait 1");
             Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
             Play("click RebellionBox/Panel/OkButton\nwait 1");
+            Assert.Equal(TimeScale.Fast, TimeManager.Instance.TimeScale);
+
+            Play("click InfoButton\nwait 1.5");
+            Assert.Equal(TimeScale.Paused, TimeManager.Instance.TimeScale);
+            Play("click InfoBackButton\nwait 1.5");
             Assert.Equal(TimeScale.Fast, TimeManager.Instance.TimeScale);
         }
 

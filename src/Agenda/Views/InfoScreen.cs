@@ -154,7 +154,7 @@ namespace Agenda.Views
         public override IEnumerator Open()
         {
             // Camera control and game time are stopped while the screen is open; Close gives
-            // camera control back.
+            // both back.
             WorldCamera.Instance.ControlEnabled = false;
             TimeManager.Instance.SetTimeScale(TimeScale.Paused);
             OnOpen.Invoke(this);
@@ -174,6 +174,7 @@ namespace Agenda.Views
             HideElementsTimed();
             WorldViewAgenda.Instance.Show();
             WorldCamera.Instance.ControlEnabled = true;
+            TimeManager.Instance.SetSafePlayerChoice();
             // A later open starts with no topic chosen unless SetupSelectedTopic is called again.
             ShouldDeselectTopics = true;
             // OnClose comes after the hide time; the interface then clears its lock and destroys
