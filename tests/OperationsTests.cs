@@ -62,7 +62,7 @@ namespace Agenda.Tests
 
         #region Jobs
         [Fact]
-        public void RegionView_ShowsTheRegion_CyclesOpensInfoAndCloses()
+        public void RegionView_ShowsTheRegion_CyclesOpensInfoAndCloses_ClearsOnce()
         {
             NewGame();
             RegionViewScreen view = OpenRegion(East);
@@ -88,6 +88,20 @@ namespace Agenda.Tests
             Play("click InfoBackButton\nwait 1\nclick BackButton\nwait 1");
             Assert.True(Interface.Instance.IsStackEmpty);
             Assert.Null(WorldMap.Instance.SelectedRegion);
+
+            // Clearing the stack closes the info screen and the region view under it, once.
+            int cleared = 0;
+            Interface.Instance.OnStackCleared.AddListener(() => cleared++);
+            OpenRegion(East);
+            Play("click InfluenceInfoButton\nwait 1");
+            Interface.Instance.ClearStack();
+            Play("wait 3");
+            Assert.True(Interface.Instance.IsStackEmpty);
+            Assert.False(Interface.Instance.IsScreenBlockActive);
+            Assert.Equal(1, cleared);
+            OpenRegion(East);
+            Play("click BackButton\nwait 1");
+            Assert.Equal(1, cleared);
         }
 
         [Fact]

@@ -530,6 +530,11 @@ namespace Agenda.Views
             IsTweeningScreen = false;
         }
 
+        private void OnCloseStopTweeningScreen(InterfaceScreen screen)
+        {
+            IsTweeningScreen = false;
+        }
+
         public void Pop()
         {
             // Pops made during a transition are ignored, not queued.
@@ -570,10 +575,10 @@ namespace Agenda.Views
                 });
             } else
             {
-                screen.OnClose.AddListener(delegate (InterfaceScreen s)
-                {
-                    IsTweeningScreen = false;
-                });
+                // Kept screens are popped many times; the check keeps the listener from being
+                // added more than once.
+                if(!screen.OnClose.HasListener(OnCloseStopTweeningScreen))
+                    screen.OnClose.AddListener(OnCloseStopTweeningScreen);
             }
             # endregion
 
@@ -615,11 +620,17 @@ namespace Agenda.Views
                         SetScreenBlock(true);
                     }
                     InterfaceScreen peek = Stack.Peek();
-                    peek.OnClose.AddListener(
-                        delegate (InterfaceScreen s)
+                    System.Action<InterfaceScreen> clearNext = null;
+                    clearNext = delegate (InterfaceScreen s)
                         {
+                            // Runs once, so a kept screen closed later does not clear the stack
+                            // again. It runs before Pop's own listener, so it releases the lock
+                            // itself or the next Pop is ignored.
+                            s.OnClose.RemoveListener(clearNext);
+                            IsTweeningScreen = false;
                             ClearStack();
-                        });
+                        };
+                    peek.OnClose.AddListener(clearNext);
                     Pop();
                 }
                 else
