@@ -148,6 +148,12 @@ namespace Agenda.Tests
             Play("click Option_1");
             Assert.Equal(1, chosen.Parameters[0].SelectedIndex);
             Assert.Equal("25", setup.Costs[(int)AspectType.Economy].Value.text);
+
+            // Another region drops the choice, and its setup with it.
+            Play("click NextRegionButton\nwait 0.5");
+            Assert.Empty(Manager.Operations);
+            Assert.False(setup.Panel.activeSelf);
+            Assert.False(setup.StartOperationButton.interactable);
         }
 
         [Fact]

@@ -252,9 +252,9 @@ namespace Agenda.Views.OperationSelect
 
         void ClearOperationInstance()
         {
-            // The setup display is cleared only when there is no instance or the instance has left
+            // The setup display is cleared when there is no instance or the instance is still in
             // Setup. After that the held instance is always removed.
-            if (selectedOperationInstance == null || selectedOperationInstance.State != OperationState.Setup)
+            if (selectedOperationInstance == null || selectedOperationInstance.State == OperationState.Setup)
             {
                 OperationSetupScreen.ClearOperationDisplay();
             }

@@ -95,8 +95,8 @@ namespace Agenda.Views.RegionView
         }
 
         /// <summary>
-        /// Both OnDisable and OnDestroy call this, so a disabled entry stops receiving operation
-        /// events until the listeners are added again.
+        /// OnDisable, OnDestroy and Setup call this, so a disabled entry stops receiving operation
+        /// events until Setup adds the listeners again.
         /// </summary>
         void Unsubscribe()
         {
@@ -144,14 +144,17 @@ namespace Agenda.Views.RegionView
 
         public void Setup(Operation operation)
         {
+            // The previous operation's listeners go first, so only the operation shown here can
+            // change this entry, and repeated calls do not stack listeners.
+            Unsubscribe();
             _myOperation = operation;
+            operation.OnResolveEnd.AddListener(OnOperationResolveEnd);
 
-            // The button handler and resolve-end listener are added only on the first Setup, so
-            // repeated calls do not stack button handlers.
+            // The button handler is added only on the first Setup, so repeated calls do not stack
+            // button handlers.
             if (!didSetup)
             {
                 ResolveButton.onClick.AddListener(ResolveOperation);
-                operation.OnResolveEnd.AddListener(OnOperationResolveEnd);
             }
 
             didSetup = true;
