@@ -74,12 +74,22 @@ namespace Agenda.Tests
             Play("wait 0.1");
             Assert.NotNull(CommandPlayer.Find("TagList/unrest"));
 
+            // The next region has no power condition for an ally: its marker drops, and comes back with Eastern Europe.
             var regions = WorldMap.Instance.GetRegionsWithBranchesAndNeighbours();
+            Region next = regions[(regions.IndexOf(East) + 1) % regions.Count];
+            next.AllyConditions.RemoveAll(c => c.IsPower);
+            UnityEngine.UI.Slider allyMarker = Find<UnityEngine.UI.Slider>("Power_Politics/AllyBar");
+            Assert.Equal(0.15f, allyMarker.value, 3);
             Play("click NextRegionButton\nwait 0.5");
-            Assert.Equal(regions[(regions.IndexOf(East) + 1) % regions.Count], WorldMap.Instance.SelectedRegion);
-            Assert.Equal(WorldMap.Instance.SelectedRegion.FriendlyName, view.RegionNameText.text);
+            Assert.Equal(next, WorldMap.Instance.SelectedRegion);
+            Assert.Equal(next.FriendlyName, view.RegionNameText.text);
+            Assert.Equal(0f, allyMarker.value);
+            RegionTagManager.Instance.AddTagToRegion("investigation", next);
+            Play("wait 0.1");
+            Assert.NotNull(CommandPlayer.Find("TagList/investigation"));
             Play("click PreviousRegionButton\nwait 0.5");
             Assert.Equal(East, WorldMap.Instance.SelectedRegion);
+            Assert.Equal(0.15f, allyMarker.value, 3);
 
             Play("click InfluenceInfoButton\nwait 1");
             InfoScreen info = Assert.IsType<InfoScreen>(Interface.Instance.CurrentScreen);

@@ -108,11 +108,13 @@ namespace Agenda.Views.RegionView
 
                 // Coroutines started by name must be stopped by the same name. Restarting means
                 // only the latest flip is applied. Unity cannot start a coroutine on an inactive
-                // object, hence the check below.
+                // object, so there the arrow is set at once.
                 StopCoroutine("DelayedUpdateValues");
 
                 if (gameObject.activeInHierarchy)
                     StartCoroutine("DelayedUpdateValues");
+                else
+                    UpdateValues(isPositive);
             }
         }
 

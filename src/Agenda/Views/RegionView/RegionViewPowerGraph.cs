@@ -134,9 +134,10 @@ namespace Agenda.Views.RegionView
 
             if (!hasAllyCondition)
             {
-                // Snaps the marker to zero without easing. The eased ally values are left
-                // unchanged.
+                // Snaps the marker to zero without easing, and the eased ally values with it, so
+                // a condition that comes back eases the marker in again.
                 BarAllyCondition.normalizedValue = 0f;
+                allyPower = allyDesiredPower = 0f;
             }
 
             desiredPower = region.GetAspect(Aspect).Data.Power;
@@ -148,11 +149,13 @@ namespace Agenda.Views.RegionView
                 lastValueSign = isPositive;
 
                 // Stop and start use the same name, so only the latest flip is applied. Coroutines
-                // cannot start on an inactive object.
+                // cannot start on an inactive object, so there the arrow is set at once.
                 StopCoroutine("DelayedUpdateValues");
 
                 if (gameObject.activeInHierarchy)
                     StartCoroutine("DelayedUpdateValues");
+                else
+                    UpdateValues(isPositive);
             }
         }
 

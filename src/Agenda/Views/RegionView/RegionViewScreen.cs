@@ -272,6 +272,7 @@ namespace Agenda.Views.RegionView
 			ScreenBlock.Instance.BlockScreen(true);
 			HideElementsTimed();
 			
+			OperationManager.Instance.OnOperationCompleted.RemoveListener(OnOperationCompleted);
 			OperationManager.Instance.OnOperationResolved.RemoveListener(OnOperationResolved);
 			WorldMap.Instance.SelectedRegion = null;
 			WorldCamera.Instance.Move(cameraPosition);

@@ -25,8 +25,8 @@ namespace Agenda.Views.RegionView
 
 		private void Awake()
 		{
-            // The region is captured once, in Awake. OnEnable and OnDisable subscribe to this
-            // region, not to regions selected later.
+            // The region selected at Awake; Setup moves the subscription to each region it shows,
+            // and OnEnable and OnDisable subscribe to the region shown last.
             region = WorldMap.Instance.SelectedRegion;
 		}
 
@@ -59,6 +59,9 @@ namespace Agenda.Views.RegionView
                 Debug.LogError("RegionViewTags.Setup() while WorldMap.SelectedRegion==null");
                 return;
             }
+			region.OnTagsChanged.RemoveListener(OnTagsChanged);
+			region = WorldMap.Instance.SelectedRegion;
+			region.OnTagsChanged.AddListener(OnTagsChanged);
 			//Create new tags
 			for (int i = 0; i < WorldMap.Instance.SelectedRegion.Tags.Count; i++)
 			{
