@@ -1,6 +1,8 @@
 using Agenda.Aspects;
 using Agenda.Gameplay;
+using Agenda.Map;
 using Agenda.Operations;
+using Agenda.Regions;
 using Agenda.Timing;
 using Agenda.Views;
 using Agenda.Views.RegionView;
@@ -150,7 +152,7 @@ namespace Agenda.Tests
         }
 
         [Fact]
-        public void ThresholdTip_StartsOnTheUpwardCrossing_Once()
+        public void ThresholdTip_StartsOnTheUpwardCrossing_Once_AllyTipOnTheFirstAlly()
         {
             NewGameTipsFromOptions();
             float threshold = Tut.ExposureThresholdForSequence;
@@ -165,6 +167,15 @@ namespace Agenda.Tests
             Agency.Agency.Instance.Exposure = 0f;
             Agency.Agency.Instance.Exposure = threshold;
             Assert.Null(Tut.CurrentlyActiveSequence);
+
+            Region region = WorldMap.Instance.GetRegion(RegionName.NorthAmerica);
+            region.GetAspect(region.Profiles[0]).Data.SetInfluence(0.3f);
+            region.GetAspect(AspectType.Politics).Data.SetPower(0.5f);
+            Days(1);
+            Assert.True(region.IsAlly);
+            Assert.Same(Tut.FirstAllySequence, Tut.CurrentlyActiveSequence);
+            Play("wait 1");
+            Assert.Contains("\"A region has become our ally.", CommandPlayer.DescribeScreen());
         }
 
         [Fact]

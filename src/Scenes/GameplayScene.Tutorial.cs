@@ -60,8 +60,9 @@ namespace Agenda.Scenes
             Step<TutorialUpgradePurchase>(s, "UpgradePurchase", TimeScale.NotSet, false, false, new Rect(440f, -160f, 180f, 44f));
             Step<TutorialInstantShow>(s, "Done", TimeScale.Paused, true, true).ContinueTimeAfterClose = true;
 
-            // The one-off tips (the first ally's is never triggered and stays unassigned).
+            // The one-off tips.
             tutorial.FirstOperationResolveSequence = Tip(2, "FirstOperationResolve");
+            tutorial.FirstAllySequence = Tip(16, "FirstAlly");
             tutorial.InfluenceThresholdSequence = Tip(3, "InfluenceThreshold");
             tutorial.ExposureThresholdSequence = Tip(4, "ExposureThreshold");
             tutorial.RegionViewSequence = Tip(5, "RegionView");

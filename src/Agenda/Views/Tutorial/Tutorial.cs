@@ -444,6 +444,11 @@ namespace Agenda.Views.Tutorial
 				OperationManager.Instance.OnOperationResolved.AddListener(OnOperationResolved);
 			}
 
+			if (FirstAllySequence != null && !GameplayCompletedStepSequences.Contains(FirstAllySequence.SequenceID))
+			{
+				AllyManager.Instance.OnRegionAllyStart.AddListener(OnAllyRegionStart);
+			}
+
 			if (ExposureThresholdSequence != null && !GameplayCompletedStepSequences.Contains(ExposureThresholdSequence.SequenceID))
 			{
 				Agenda.Agency.Agency.Instance.OnExposureChanged.AddListener(OnExposureChanged);

@@ -120,7 +120,9 @@ namespace Agenda.Views.Tutorial
 
 		void TurnOnHighlights()
 		{
-			HighlightsParent.SetActive(true);
+			// A step hidden before the delay has passed keeps its highlights off.
+			if (BackgroundsParent.activeSelf)
+				HighlightsParent.SetActive(true);
 		}
 
 		public virtual void Hide()
