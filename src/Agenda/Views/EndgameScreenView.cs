@@ -47,14 +47,14 @@ namespace Agenda.Views
 				UIText.text = (CurrentValue * TargetValue).ToString(Format) + Suffix;
 			}
 			else {
-				// Absolute mode: moves ValueUnitsPerSecond units each second and stops at the
-				// target when counting up.
+				// Absolute mode: moves ValueUnitsPerSecond units each second toward the target
+				// and stops at it.
 				bool increasesValue = TargetValue > CurrentValue;
 				if (increasesValue) {
 					CurrentValue = Mathf.Min(CurrentValue + delta, TargetValue);
 				}
 				else {
-					CurrentValue = Mathf.Max(CurrentValue + delta, TargetValue);
+					CurrentValue = Mathf.Max(CurrentValue - delta, TargetValue);
 				}
 				UIText.text = CurrentValue.ToString(Format) + Suffix;
 			}
