@@ -67,5 +67,6 @@ namespace UnityEngine
 
         /// <summary>Calls the method (private too) with that name after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) { Engine.s_Invokes.Add(new Engine.InvokeEntry { Owner = this, Method = methodName, Time = Time.time + time, Frame = Engine.FrameStamp }); }
+        public void CancelInvoke(string methodName) { Engine.s_Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName); }
     }
 }

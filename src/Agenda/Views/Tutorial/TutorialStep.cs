@@ -120,13 +120,13 @@ namespace Agenda.Views.Tutorial
 
 		void TurnOnHighlights()
 		{
-			// A step hidden before the delay has passed keeps its highlights off.
-			if (BackgroundsParent.activeSelf)
-				HighlightsParent.SetActive(true);
+			HighlightsParent.SetActive(true);
 		}
 
 		public virtual void Hide()
 		{
+			// A step hidden before the delay has passed keeps its highlights off.
+			CancelInvoke("TurnOnHighlights");
 			BackgroundsParent.SetActive(false);
 			HighlightsParent.SetActive(false);
 			ScriptsEnable(false);
