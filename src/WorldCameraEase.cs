@@ -38,8 +38,7 @@ public class WorldCameraEase : MonoBehaviour
     {
         // This reads ZoomValue, not Zoom. In Z mode the Zoom setter leaves ZoomValue untouched, so
         // this script does not follow it.
-        float val = WorldCamera.ZoomValue;
-        DesiredValue = val;
+        DesiredValue = WorldCamera.ZoomValue;
 
         // The transform is rewritten only while FinalValue is still easing. Once it settles, other
         // code can move this object without being overridden.
@@ -47,12 +46,12 @@ public class WorldCameraEase : MonoBehaviour
         {
             FinalValue = Mathf.Lerp(FinalValue, DesiredValue, ValueSmoothing * Time.deltaTime);
 
-            float _max = WorldCamera.CurrentWindow.ZoomRange.Max;
-            float _min = WorldCamera.CurrentWindow.ZoomRange.Min;
+            float max = WorldCamera.CurrentWindow.ZoomRange.Max;
+            float min = WorldCamera.CurrentWindow.ZoomRange.Min;
 
             // InverseLerp clamps to 0..1, so zoom outside the range pins the pose to an end of the
             // arc.
-            float t = Mathf.InverseLerp(_min, _max, FinalValue);
+            float t = Mathf.InverseLerp(min, max, FinalValue);
             float posAngle = Mathf.Lerp(PositionMinAngle, PositionMaxAngle, t) * Mathf.Deg2Rad;
             // With the defaults, t = 0 gives 270°, which places this at CenterPosition + (0, 0,
             // −12.5) = (0, 0, 0). t = 1 gives 360°, which places it at (0, 12.5, 12.5).
