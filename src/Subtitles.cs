@@ -139,8 +139,7 @@ public class Subtitles : MonoBehaviour
         int seconds = int.Parse(splitTime[0]);
         int frame = int.Parse(splitTime[1]);
 
-        float secondsEnd = seconds + (frame/framesPerSecond);
-        return secondsEnd;
+        return seconds + (frame/framesPerSecond);
     }
 
     [ContextMenu("Play")]
