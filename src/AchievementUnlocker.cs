@@ -545,18 +545,18 @@ public class AchievementUnlocker : MonoBehaviour {
     {
         if (SteamACAdapter.SteamInitialized && SteamManager.Initialized && SteamStatsAndAchievements.Instance)
         {
-            int weaponCount = 0;
+            int weaponBit = 0;
             for (int i = 0; i < AgencyWeaponsManager.Instance.AgencyWeapons.Count; i++)
             {
                 if (AgencyWeaponsManager.Instance.AgencyWeapons[i].Equals(weapon))
                 {
-                    weaponCount = i + 1;
+                    weaponBit = i + 1;
                     break;
                 }
             }
 
             int drstrangeloveCounter = SteamStatsAndAchievements.Instance.GetStat(StatType.drstrangeloveCounter);
-            drstrangeloveCounter |= 1 << (weaponCount & 31);
+            drstrangeloveCounter |= 1 << (weaponBit & 31);
             int setDrstrangeloveCounter = SparseBitCount(drstrangeloveCounter);
             SteamStatsAndAchievements.Instance.SetStat(AchievementType.drstrangelove, StatType.drstrangeloveCounter, drstrangeloveCounter, (uint)setDrstrangeloveCounter);
         }
