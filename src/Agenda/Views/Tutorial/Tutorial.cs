@@ -213,7 +213,7 @@ namespace Agenda.Views.Tutorial
 				{
 					// Only childless highlight objects get ants, so running this again skips
 					// highlights that already hold ants.
-					GameObject marchingAnts = (GameObject)Instantiate(MarchingAntsPrefab, Vector3.zero, Quaternion.identity);
+					GameObject marchingAnts = Instantiate(MarchingAntsPrefab, Vector3.zero, Quaternion.identity);
 					RectTransform marchingRect = marchingAnts.GetComponent<RectTransform>();
 					// SetParent keeps the world position by default, so the local position,
 					// anchored position, size delta and scale are reset after parenting.
