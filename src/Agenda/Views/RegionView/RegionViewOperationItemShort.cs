@@ -136,7 +136,7 @@ namespace Agenda.Views.RegionView
             OperationSelectItem.Description.enabled = true;
         }
 
-        void OnOperationResolveEnd(Operation o, bool b)
+        void OnOperationResolveEnd(Operation o, bool isSuccess)
         {
             OnDisableRunning();
             _myOperation.OnResolveEnd.RemoveListener(OnOperationResolveEnd);

@@ -588,7 +588,7 @@ namespace Agenda.Views.Tutorial
 			}
 		}
 
-		private void OnOperationResolved(Operation o, bool b)
+		private void OnOperationResolved(Operation o, bool isSuccess)
 		{
 			if (CurrentlyActiveSequence == null)
 			{
@@ -698,7 +698,7 @@ namespace Agenda.Views.Tutorial
 			}
 		}
 
-		private void OnOperationResolvedInfluence(Operation o, bool b)
+		private void OnOperationResolvedInfluence(Operation o, bool isSuccess)
 		{
 			if (CurrentlyActiveSequence == null)
 			{

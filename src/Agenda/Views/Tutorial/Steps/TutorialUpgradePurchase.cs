@@ -32,7 +32,7 @@ namespace Agenda.Views.Tutorial.Steps
 
 		}
 
-		private void OnIncreaseLevelHandler(int a, int b)
+		private void OnIncreaseLevelHandler(int oldValue, int newValue)
 		{
 			Tutorial.Instance.NextStep();	
 		}

@@ -65,7 +65,7 @@ namespace Agenda.Views.Tutorial.Steps
 			base.Hide();
 		}
 
-		private void OnDesiredZoomChangedHandler(float f1, float f2)
+		private void OnDesiredZoomChangedHandler(float oldZoom, float newZoom)
 		{
 			// Each change in the desired zoom counts once, whatever its values.
 			currentZooms++;
