@@ -72,7 +72,7 @@ namespace Agenda.AgencyWeapons
         /// <summary>
         /// 
         /// </summary>
-        public int TotalCooldownModified { get { return Mathf.RoundToInt((float)TotalCooldown * AgencyWeaponsManager.Instance.WeaponCooldownFactor); } }
+        public int TotalCooldownModified { get { return Mathf.RoundToInt(TotalCooldown * AgencyWeaponsManager.Instance.WeaponCooldownFactor); } }
 
         /// <summary>
         /// 

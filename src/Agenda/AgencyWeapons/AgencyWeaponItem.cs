@@ -84,7 +84,7 @@ namespace Agenda.AgencyWeapons
             ActivationButton.interactable = CurrentCooldown == 0;
             // The fill shows the elapsed fraction of the cooldown. For example, a total of 10 with
             // 4 remaining gives 0.6. This requires a modified cooldown above zero.
-            ButtonImageForeground.fillAmount = (float)(Weapon.TotalCooldownModified - CurrentCooldown) / (float)Weapon.TotalCooldownModified;
+            ButtonImageForeground.fillAmount = (float)(Weapon.TotalCooldownModified - CurrentCooldown) / Weapon.TotalCooldownModified;
 
             // Start tweening when cooldown has expired
             if (CurrentCooldown == 0)
@@ -149,7 +149,7 @@ namespace Agenda.AgencyWeapons
             {
                 CurrentCooldown--;
 
-                ButtonImageForeground.fillAmount = (float)(Weapon.TotalCooldownModified - CurrentCooldown) / (float)Weapon.TotalCooldownModified;
+                ButtonImageForeground.fillAmount = (float)(Weapon.TotalCooldownModified - CurrentCooldown) / Weapon.TotalCooldownModified;
                 if (CurrentCooldown == 0)
                 {
                     ActivationButton.interactable = true;
