@@ -75,7 +75,7 @@ namespace Agenda.Operations
 	    {
 	        // This is float division, so a TotalDuration of 0 gives NaN or infinity instead of
 	        // throwing.
-	        get { return (float)CurrentDuration / (float)TotalDuration; }
+	        get { return (float)CurrentDuration / TotalDuration; }
 	    }
 
 	    [HideInInspector]

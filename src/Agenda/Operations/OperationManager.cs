@@ -158,7 +158,7 @@ namespace Agenda.Operations
             {
                 if (OperationTemplates[loop].NameKey == operationNameKey)
                 {
-                    var operation = (Operation)Instantiate(OperationTemplates[loop]);
+                    var operation = Instantiate(OperationTemplates[loop]);
                     operation.gameObject.transform.SetParent(_myTransform);
                     operation.OnResolveEnd.AddListener((operationResult, isSuccess) =>
                     {
