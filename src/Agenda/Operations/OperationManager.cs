@@ -105,7 +105,7 @@ namespace Agenda.Operations
             // The Resolve All button follows the count of finished operations after each
             // completion and resolution.
             OnOperationCompleted.AddListener(OnOperationCompletedResolvedUpdateInteractable);
-            OnOperationResolved.AddListener((a, b) => OnOperationCompletedResolvedUpdateInteractable(a));
+            OnOperationResolved.AddListener((operation, isSuccess) => OnOperationCompletedResolvedUpdateInteractable(operation));
             _myTransform = transform;
         }
 
@@ -136,10 +136,10 @@ namespace Agenda.Operations
         /// </summary>
         public Operation SpawnOperation(Operation operationPrefab)
         {
-            var parent = Instantiate(operationPrefab.gameObject);
-            parent.transform.SetParent(_myTransform);
-            var operationInstance = parent.GetComponent<Operation>();
-            operationInstance.OnResolveEnd.AddListener((t, isSuccess) =>
+            var operationObject = Instantiate(operationPrefab.gameObject);
+            operationObject.transform.SetParent(_myTransform);
+            var operationInstance = operationObject.GetComponent<Operation>();
+            operationInstance.OnResolveEnd.AddListener((resolvedOperation, isSuccess) =>
             {
                 // Removal comes before OnOperationResolved, so handlers see the list without this
                 // operation.
@@ -160,7 +160,7 @@ namespace Agenda.Operations
                 {
                     var operation = Instantiate(OperationTemplates[loop]);
                     operation.gameObject.transform.SetParent(_myTransform);
-                    operation.OnResolveEnd.AddListener((operationResult, isSuccess) =>
+                    operation.OnResolveEnd.AddListener((resolvedOperation, isSuccess) =>
                     {
                         RemoveOperation(operation);
                         OnOperationResolved.Invoke(operation, isSuccess);
@@ -200,8 +200,6 @@ namespace Agenda.Operations
         /// </summary>
         public int IndexOfOperation(Operation operation)
         {
-            var result = -1;
-
             for (var loop = 0; loop < Operations.Count; loop++)
             {
                 var current = Operations[loop];
@@ -211,7 +209,7 @@ namespace Agenda.Operations
                 }
             }
 
-            return result;
+            return -1;
         }
 
         public void RemoveOperation(Operation operation)
