@@ -157,30 +157,30 @@ namespace Agenda.Aspects
             // or any tag in RemovedByRegionTagsPresent is present.
             if (RemovedByRegionTags.Count > 0 || RemovedByRegionTagsPresent.Count > 0)
             {
-                bool hasMissingRegionTag = false;
+                bool isRuledOutByRegionTags = false;
 
                 for (int i = 0; i < RemovedByRegionTags.Count; i++)
                 {
                     if (!Region.HasTag(RemovedByRegionTags[i]))
                     {
-                        hasMissingRegionTag = true;
+                        isRuledOutByRegionTags = true;
                         break;
                     }
                 }
 
-                if (!hasMissingRegionTag)
+                if (!isRuledOutByRegionTags)
                 {
                     for (int i = 0; i < RemovedByRegionTagsPresent.Count; i++)
                     {
                         if (Region.HasTag(RemovedByRegionTagsPresent[i]))
                         {
-                            hasMissingRegionTag = true;
+                            isRuledOutByRegionTags = true;
                             break;
                         }
                     }
                 }
 
-                if (hasMissingRegionTag)
+                if (isRuledOutByRegionTags)
                 {
                     Debug.Log("Modifier removed due to region tags");
                     Remove();
