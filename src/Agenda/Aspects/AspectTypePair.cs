@@ -7,10 +7,10 @@ namespace Agenda.Aspects
     /// </summary>
     public class AspectTypePair : Pair<AspectType, AspectType>
     {
-        public AspectTypePair(AspectType t, AspectType u)
+        public AspectTypePair(AspectType first, AspectType second)
         {
-            First = t;
-            Second = u;
+            First = first;
+            Second = second;
         }
     }
 }
