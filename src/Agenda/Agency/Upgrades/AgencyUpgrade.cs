@@ -163,7 +163,7 @@ namespace Agenda.Agency.Upgrades
                 // conditions.
                 if (Conditions.Contains(upgrade))
                 {
-                    bool can = true;
+                    bool canUnlock = true;
                     // Unlocking requires every condition to be unlocked, not to have a level above
                     // zero.
                     for (int i = 0; i < Conditions.Count; i++)
@@ -171,13 +171,13 @@ namespace Agenda.Agency.Upgrades
                         if (!Conditions[i].IsUnlocked)
                         {
                             // Do not conintue this loop, if one condition does not meet the requirements
-                            can = false;
+                            canUnlock = false;
                             break;
                         }
                     }
 
                     // Unlock, if all conditions are complied
-                    if (can)
+                    if (canUnlock)
                     {
                         IsUnlocked = true;
 
