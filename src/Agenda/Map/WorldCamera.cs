@@ -551,7 +551,7 @@ namespace Agenda.Map
 		
 		public void Move(Region region, Vector2 screenOffset, float zoomOffset)
 		{
-			float sr = (float)Screen.width / (float)Screen.height;
+			float sr = (float)Screen.width / Screen.height;
 			// This is the aspect ratio's distance from 16:9. A 2560×1080 screen gives 2.370 −
 			// 1.778 ≈ 0.593, which shifts the camera by 0.593 × AspectRatioBasedOffset to the
 			// right. Narrower screens shift it to the left.

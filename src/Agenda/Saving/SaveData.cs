@@ -264,7 +264,7 @@ namespace Agenda.Saving
 		/// </summary>
 		public static SaveData CreateFromSerializedXML(string allData)
 		{
-			return (SaveData)Serializer.DeserializeObjectXML<SaveData>(allData);
+			return Serializer.DeserializeObjectXML<SaveData>(allData);
 		}
 
 		public string GetSerializedXML()

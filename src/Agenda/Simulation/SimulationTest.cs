@@ -217,7 +217,7 @@ namespace Agenda.Simulation
 
         public void OpenSimulationTestCheatBox ()
         {
-            var instance = (GameObject)GameObject.Instantiate(this.SimulationTestCheatBox);
+            var instance = GameObject.Instantiate(this.SimulationTestCheatBox);
             // Resets the name so Unity's "(Clone)" suffix is not added.
             instance.name = this.SimulationTestCheatBox.name;
             // Passing false keeps the prefab's local layout under the interface instead of its

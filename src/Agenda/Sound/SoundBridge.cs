@@ -304,11 +304,11 @@ namespace Agenda.Sound
             // Guards the division. With no matching modifiers the change stays 0.
             if (powOcurrences != 0)
             {
-                powerChange /= (float)powOcurrences;
+                powerChange /= powOcurrences;
             }
             if (infOcurrences != 0)
             {
-                infChange /= (float)infOcurrences;
+                infChange /= infOcurrences;
             }
 
             if (infChange > 0f)

@@ -505,7 +505,7 @@ public class WarfareManager : MonoBehaviour
 	public void AddWarfareDisplay( WarfareState state )
 	{
 		// The line spawns at Region1's centre and is re-parented keeping its world position.
-		WarfareLine warfareDisplay = (WarfareLine)Instantiate( WarfareLinePrefab, state.Region1.RegionCentralPoint.position, Quaternion.identity );
+		WarfareLine warfareDisplay = Instantiate( WarfareLinePrefab, state.Region1.RegionCentralPoint.position, Quaternion.identity );
 		warfareDisplay.Setup( state );
 		warfareDisplay.transform.SetParent( WarfareDisplayParent, true );
 	}

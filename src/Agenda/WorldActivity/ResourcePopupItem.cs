@@ -235,13 +235,13 @@ namespace Agenda.WorldActivity
             
             if (isPickedUp)
             {
-                var floatingText = (WorldSpaceFloatingText) Instantiate(ResourcePopupManager.Instance.WorldSpaceFloatingTextPrefab, _myTransform.position + Vector3.up * FloatingTextYOffset, Quaternion.identity);
+                var floatingText = Instantiate(ResourcePopupManager.Instance.WorldSpaceFloatingTextPrefab, _myTransform.position + Vector3.up * FloatingTextYOffset, Quaternion.identity);
                 
                 floatingText.transform.SetParent(WorldActivityDisplayManager.Instance.transform, true);
                 // Shows the amount with the same ResourceGain modifier that Apply used.
                 floatingText.Setup(_aspectType, Reward.ModifiedCost(_aspectType, AgencyUpgradeModifierType.ResourceGain));
 
-                var collectEffect = (GameObject) Instantiate(_pickupPrefabEffect, _myTransform.position + Vector3.up * FloatingTextYOffset,
+                var collectEffect = Instantiate(_pickupPrefabEffect, _myTransform.position + Vector3.up * FloatingTextYOffset,
                     Quaternion.identity);
 
                 //set popup manager as parent for gameObject to save its position

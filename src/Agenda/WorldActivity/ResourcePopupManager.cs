@@ -150,7 +150,7 @@ namespace Agenda.WorldActivity
             randomPosition = Quaternion.Euler(-90,0,0)*randomPosition;
             
             //spawn
-            var popupItem = (ResourcePopupItem) Instantiate(ResourcePopupItemPrefab, randomPosition, Quaternion.identity);
+            var popupItem = Instantiate(ResourcePopupItemPrefab, randomPosition, Quaternion.identity);
             popupItem.Setup(randomAspect, reward, MinMaxPopupDaysDuration.GetRandom());
 
             var popupItemTransform =popupItem.transform;

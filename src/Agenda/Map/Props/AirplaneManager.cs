@@ -115,7 +115,7 @@ namespace Agenda.Map.Props
 
 
 			Instantiate( WorldResourcePickups[aspect], position, Quaternion.identity );
-			var go = Instantiate( WorldSpaceFloatingTextPrefab, position, Quaternion.identity ) as WorldSpaceFloatingText;
+			var go = Instantiate( WorldSpaceFloatingTextPrefab, position, Quaternion.identity );
 			go.Setup( type, amount );
 			// The resource is granted here at once; the pickup and text are only visuals.
 			Agency.Agency.Instance.AddResource( type, amount );

@@ -64,7 +64,7 @@ namespace Agenda.Map.Props
 			endingPoint += offsetZ;
 
 			// Satellite
-			GameObject satelliteGO = Instantiate( SatellitePrefab, startingPoint, Quaternion.identity ) as GameObject;
+			GameObject satelliteGO = Instantiate( SatellitePrefab, startingPoint, Quaternion.identity );
 			satelliteGO.name = SatellitePrefab.name;
 			satelliteGO.transform.parent = transform;
 
@@ -73,7 +73,7 @@ namespace Agenda.Map.Props
 			satellite.StartingPoint = startingPoint;
 			satellite.EndingPoint = endingPoint;
 
-			GameObject trail = Instantiate( SatelliteTrailPrefab, startingPoint, Quaternion.identity ) as GameObject;
+			GameObject trail = Instantiate( SatelliteTrailPrefab, startingPoint, Quaternion.identity );
 			trail.name = SatelliteTrailPrefab.name;
 			trail.transform.SetParent( _myTransform, true );
 			SatelliteTrail satelliteTrail = trail.GetComponent<SatelliteTrail>();
