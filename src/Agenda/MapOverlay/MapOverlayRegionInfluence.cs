@@ -50,14 +50,14 @@ namespace Agenda.MapOverlay {
         private void UpdateColors() {
             // Holds the number of AspectType values, so a total becomes a per-aspect mean: total 2
             // over 4 aspects gives 0.5.
-            float min = Enum.GetValues(typeof(AspectType)).Length;
+            float aspectCount = Enum.GetValues(typeof(AspectType)).Length;
             List<Region> regions = WorldMap.Instance.Regions;
 
             if (!IsScalingInInfluenceRange) {
                 for (int i = 0; i < regions.Count; i++) {
                     Region region = regions[i];
 
-                    float influence = IsInfluenceAverage ? region.AverageInfluence : region.TotalInfluence / min;
+                    float influence = IsInfluenceAverage ? region.AverageInfluence : region.TotalInfluence / aspectCount;
                     // Color.Lerp clamps t to 0..1, so influence above 1 shows the max colour.
                     Color colorValue = Color.Lerp(InfluenceMinRegionColor, InfluenceMaxRegionColor, influence);
                     region.SetColor(colorValue, RegionBorderColor);
@@ -70,7 +70,7 @@ namespace Agenda.MapOverlay {
                 for (int i = 0; i < regions.Count; i++) {
                     Region region = regions[i];
 
-                    float influence = IsInfluenceAverage ? region.AverageInfluence : region.TotalInfluence / min;
+                    float influence = IsInfluenceAverage ? region.AverageInfluence : region.TotalInfluence / aspectCount;
                     minValue = Mathf.Min(influence, minValue);
                     maxValue = Mathf.Max(influence, maxValue);
                     currentValues.Add(influence);

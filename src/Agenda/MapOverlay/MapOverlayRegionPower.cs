@@ -57,8 +57,8 @@ namespace Agenda.MapOverlay {
 
                     // Power is used directly as t. Color.Lerp clamps it, so 1 or more shows the
                     // max colour.
-                    float influence = region.Power;
-                    Color colorValue = Color.Lerp(PowerMinRegionColor, PowerMaxRegionColor, influence);
+                    float power = region.Power;
+                    Color colorValue = Color.Lerp(PowerMinRegionColor, PowerMaxRegionColor, power);
                     region.SetColor(colorValue, RegionBorderColor);
                 }
             } else {
@@ -68,10 +68,10 @@ namespace Agenda.MapOverlay {
                 List<float> currentValues = new List<float>();
                 for (int i = 0; i < WorldMap.Instance.Regions.Count; i++) {
 
-                    float influence = WorldMap.Instance.Regions[i].Power;
-                    minValue = Mathf.Min(influence, minValue);
-                    maxValue = Mathf.Max(influence, maxValue);
-                    currentValues.Add(influence);
+                    float power = WorldMap.Instance.Regions[i].Power;
+                    minValue = Mathf.Min(power, minValue);
+                    maxValue = Mathf.Max(power, maxValue);
+                    currentValues.Add(power);
                 }
 
                 for (int i = 0; i < WorldMap.Instance.Regions.Count; i++) {
