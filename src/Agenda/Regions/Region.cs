@@ -261,16 +261,16 @@ namespace Agenda.Regions
 
             // Reading Mesh.material gives this renderer its own material instance, so only this
             // region is recoloured.
-            Color difference = Mesh.material.color;
+            Color currentColor = Mesh.material.color;
             // This is the sum of absolute RGBA differences. Below the threshold no write happens,
             // so the colour can settle up to that far from the target.
-            float distance = (Mathf.Abs(difference.r - targetColor.r) + Mathf.Abs(difference.g - targetColor.g) + Mathf.Abs(difference.b - targetColor.b) + Mathf.Abs(difference.a - targetColor.a));
+            float distance = (Mathf.Abs(currentColor.r - targetColor.r) + Mathf.Abs(currentColor.g - targetColor.g) + Mathf.Abs(currentColor.b - targetColor.b) + Mathf.Abs(currentColor.a - targetColor.a));
             if (distance > AgendaConstants.ColorDifferenceComparisonThreshold)
             {
                 // The factor is ColorSmoothing * deltaTime. With 5 and 0.02 it closes 10% of the
                 // gap per frame. At the default of 0 the colour never moves unless SetColor is
                 // called with instant.
-                Mesh.material.color = Color.Lerp(difference, targetColor, ColorSmoothing * Time.deltaTime);
+                Mesh.material.color = Color.Lerp(currentColor, targetColor, ColorSmoothing * Time.deltaTime);
             }
 		}
 
@@ -318,32 +318,32 @@ namespace Agenda.Regions
 		/// </summary>
 		private float GetPower()
 		{
-			float temp = 0;
+			float sum = 0;
             for (int i = 0; i < Aspects.Count; ++i)
             {
-                temp += Aspects[i].Data.Power;
+                sum += Aspects[i].Data.Power;
             }
-            return (temp / Aspects.Count);
+            return (sum / Aspects.Count);
 		}
 
 		private float GetTotalInfluence()
 		{
-            float temp = 0.0f;
+            float sum = 0.0f;
             for (int i = 0; i < Aspects.Count; ++i)
             {
-                temp += Aspects[i].Data.Influence;
+                sum += Aspects[i].Data.Influence;
             }
-            return temp;
+            return sum;
 		}
 
 		private float GetAverageInfluence()
 		{
-			float temp = 0;
+			float sum = 0;
             for (int i = 0; i < Aspects.Count; ++i)
             {
-                temp += Aspects[i].Data.Influence;
+                sum += Aspects[i].Data.Influence;
             }
-            return temp / Aspects.Count;
+            return sum / Aspects.Count;
 		}
 
         #region Calculations

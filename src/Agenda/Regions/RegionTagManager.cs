@@ -19,16 +19,16 @@ namespace Agenda.Regions
 
         public RegionTag GetTagByID(string id)
         {
-            var temp = RegionTags.Find(t => t.ID == id);
+            var tag = RegionTags.Find(t => t.ID == id);
 
-            if(temp == null)
+            if(tag == null)
             {
                 Debug.LogWarning("RegionTag \"" + id + "\" not found!");
                 // The fallback has a null ID and Duration 0, so once added it ends at the first
                 // day tick.
-                temp = new RegionTag();
+                tag = new RegionTag();
             }
-            return temp;
+            return tag;
         }
 
         public void AddTagToRegion(string tagID, Region region)
