@@ -51,10 +51,10 @@ namespace Agenda.Map
         private void SetupZCamera()
         {
             UseZoomAsPosition = true;
-            Behaviour[] bd = GetComponents<Behaviour>();
-            for (int i = 0; i < bd.Length; i++)
+            Behaviour[] behaviours = GetComponents<Behaviour>();
+            for (int i = 0; i < behaviours.Length; i++)
             {
-                bd[i].enabled = true;
+                behaviours[i].enabled = true;
             }
             CameraEaseParent.SetActive(false);
             gameObject.tag = "MainCamera";
@@ -70,12 +70,12 @@ namespace Agenda.Map
         private void SetupEaseCamera()
         {
             UseZoomAsPosition = false;
-            Behaviour[] bd = GetComponents<Behaviour>();
-            for (int i = 0; i < bd.Length; i++)
+            Behaviour[] behaviours = GetComponents<Behaviour>();
+            for (int i = 0; i < behaviours.Length; i++)
             {
-                if (bd[i] != this)
+                if (behaviours[i] != this)
                 {
-                    bd[i].enabled = false;
+                    behaviours[i].enabled = false;
                 }
             }
             CameraEaseParent.SetActive(true);
@@ -378,12 +378,12 @@ namespace Agenda.Map
         {
             for (int i = 0; i < Windows.Count; i++)
             {
-                CameraWindow _cw = Windows[i];
+                CameraWindow window = Windows[i];
                 Gizmos.color = Color.white;
-                Gizmos.DrawWireCube(_cw.WorldBounds.center, _cw.WorldBounds.size);
+                Gizmos.DrawWireCube(window.WorldBounds.center, window.WorldBounds.size);
 
                 Gizmos.color = Color.yellow;
-                Gizmos.DrawSphere(_cw.WorldStartingPosition, 0.5f);
+                Gizmos.DrawSphere(window.WorldStartingPosition, 0.5f);
             }
         }
 

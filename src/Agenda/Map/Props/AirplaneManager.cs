@@ -115,8 +115,8 @@ namespace Agenda.Map.Props
 
 
 			Instantiate( WorldResourcePickups[aspect], position, Quaternion.identity );
-			var go = Instantiate( WorldSpaceFloatingTextPrefab, position, Quaternion.identity );
-			go.Setup( type, amount );
+			var floatingText = Instantiate( WorldSpaceFloatingTextPrefab, position, Quaternion.identity );
+			floatingText.Setup( type, amount );
 			// The resource is granted here at once; the pickup and text are only visuals.
 			Agency.Agency.Instance.AddResource( type, amount );
 		}
