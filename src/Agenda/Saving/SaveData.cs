@@ -584,8 +584,8 @@ namespace Agenda.Saving
 
 		private void AgencyModifiersLoad()
 		{
-			// i holds the saved count and j is the index, so the loop runs Count times.
-			for (int i = AgencyModifiersDatas.Count, j = 0; j < i; j++)
+			// count holds the saved count and j is the index, so the loop runs Count times.
+			for (int count = AgencyModifiersDatas.Count, j = 0; j < count; j++)
 			{
 				AgencyModifierType type = AgencyModifiersDatas.Data[j].Type;
 				int duration = AgencyModifiersDatas.Data[j].Duration;

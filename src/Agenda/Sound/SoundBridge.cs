@@ -173,10 +173,11 @@ namespace Agenda.Sound
                 PlayInfThreshold();
             });
 
-            // Plays only when y is greater than x. An equal or lower y plays nothing.
-            Agenda.Agency.Upgrades.AgencyUpgradeManager.Instance.OnUpgradePointsChanged.AddListener(delegate (int x, int y)
+            // Plays only when newPoints is greater than oldPoints. An equal or lower newPoints
+            // plays nothing.
+            Agenda.Agency.Upgrades.AgencyUpgradeManager.Instance.OnUpgradePointsChanged.AddListener(delegate (int oldPoints, int newPoints)
             {
-                if (y > x)
+                if (newPoints > oldPoints)
                 {
                     PlayUpgradePointReceived();
                 }
