@@ -650,24 +650,21 @@ namespace Agenda.Saving
 			var potential = new List<WarfareState>();
 			for (int i = 0; i < potCount; i++)
 			{
-				var item = WarfareStateLoad(PotentialWarfaresData.Data[i]);
-				potential.Add(item);
+				potential.Add(WarfareStateLoad(PotentialWarfaresData.Data[i]));
 			}
 
 			var activeCount = ActiveWarfaresData.Count;
 			var active = new List<WarfareState>();
 			for (int i = 0; i < activeCount; i++)
 			{
-				var item = WarfareStateLoad(ActiveWarfaresData.Data[i]);
-				active.Add(item);
+				active.Add(WarfareStateLoad(ActiveWarfaresData.Data[i]));
 			}
 
 			var cooldownCount = CooldowneWarfaresData.Count;
 			var cooldown = new List<WarfareState>();
 			for (int i = 0; i < cooldownCount; i++)
 			{
-				var item = WarfareStateLoad(CooldowneWarfaresData.Data[i]);
-				cooldown.Add(item);
+				cooldown.Add(WarfareStateLoad(CooldowneWarfaresData.Data[i]));
 			}
 
 			WarfareManager.Instance.LoadWarfareStates(potential, active, cooldown);

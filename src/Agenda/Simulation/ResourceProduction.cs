@@ -25,9 +25,7 @@ namespace Agenda.Simulation
         /// </summary>
         public float Calculate (Aspect aspect)
         {
-            float result = Mathf.Pow(aspect.Data.Influence * aspect.Data.Power, this.GetResourceExponent(aspect.Type)) * this.DifficultyResourceProductionScaleFactor * this.GetResourceScale(aspect.Type);
-
-            return result;
+            return Mathf.Pow(aspect.Data.Influence * aspect.Data.Power, this.GetResourceExponent(aspect.Type)) * this.DifficultyResourceProductionScaleFactor * this.GetResourceScale(aspect.Type);
         }
 
         private float GetResourceScale (AspectType type)

@@ -153,8 +153,7 @@ namespace Agenda.WorldActivity
             var popupItem = Instantiate(ResourcePopupItemPrefab, randomPosition, Quaternion.identity);
             popupItem.Setup(randomAspect, reward, MinMaxPopupDaysDuration.GetRandom());
 
-            var popupItemTransform =popupItem.transform;
-            ParentItem(popupItemTransform);
+            ParentItem(popupItem.transform);
         }
 
         /// <summary>
