@@ -308,9 +308,7 @@ namespace Agenda.Views
                 }
 
                 
-                var rw = go.GetComponent<RegionViewScreen>();
-
-                RegionViewScreenInstance = rw;
+                RegionViewScreenInstance = go.GetComponent<RegionViewScreen>();
                 // The operation select screen lives inside the region view, so it is only looked
                 // up when the region view is created.
                 OperationSelectScreenInstance = go.GetComponentInChildren<OperationSelectScreen>();
@@ -480,11 +478,11 @@ namespace Agenda.Views
             go.name = EndgameScreenPrefab.name;
             go.transform.SetParent(_myTransform, false);
 
-            EndgameScreenView frw = go.GetComponent<EndgameScreenView>();
-            frw.Setup(didPlayerWin);
+            EndgameScreenView endgameScreen = go.GetComponent<EndgameScreenView>();
+            endgameScreen.Setup(didPlayerWin);
 
-            Push(frw);
-            return frw;
+            Push(endgameScreen);
+            return endgameScreen;
         }
 
         #endregion
