@@ -39,11 +39,10 @@ namespace Agenda.Views
 			BackButton.onClick.AddListener(Interface.Instance.Pop);
 			for (int i = 0; i < Saving.SaveManager.Instance.SaveSlotCount; i++)
 			{
-				int tmp = i;
-				if (!Saving.SaveManager.Instance.IsSaveEmpty(tmp))
+				if (!Saving.SaveManager.Instance.IsSaveEmpty(i))
 				{
 					// Labels count from 1, while slot indices count from 0.
-					CreateLoadButtonObject("Save #" + (i + 1) + "(" + Saving.SaveManager.Instance.GetSaveDateAsString(tmp) + ")", tmp);
+					CreateLoadButtonObject("Save #" + (i + 1) + "(" + Saving.SaveManager.Instance.GetSaveDateAsString(i) + ")", i);
 				}
 			}
 			if (Saving.SaveManager.UseSteamCloud())

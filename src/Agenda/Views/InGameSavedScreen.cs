@@ -37,14 +37,13 @@ namespace Agenda.Views
 			BackButton.onClick.AddListener(Interface.Instance.Pop);
 			for (int i = 0; i < Saving.SaveManager.Instance.SaveSlotCount; i++)
 			{
-				int tmp = i;
-				if (Saving.SaveManager.Instance.IsSaveEmpty(tmp))
+				if (Saving.SaveManager.Instance.IsSaveEmpty(i))
 				{
-					CreateSaveButtonObject("Empty Save Slot #" + (i + 1), tmp);
+					CreateSaveButtonObject("Empty Save Slot #" + (i + 1), i);
 				}
 				else
 				{
-					CreateSaveButtonObject("Save #" + (i + 1) + " (" + Saving.SaveManager.Instance.GetSaveDateAsString(tmp) + ")", tmp);
+					CreateSaveButtonObject("Save #" + (i + 1) + " (" + Saving.SaveManager.Instance.GetSaveDateAsString(i) + ")", i);
 				}
 			}
 			if (Agenda.Saving.SaveManager.UseSteamCloud())
