@@ -70,10 +70,9 @@ namespace Agenda.Views
 						agencyWeaponToggle.Toggle.isOn = false;
 					}
 
-					AgencyWeapon weaponCurrent = agencyWeapon;
 					// Each listener captures this iteration's weapon. It reacts only to a toggle
 					// being switched on.
-					agencyWeaponToggle.Toggle.onValueChanged.AddListener( set => { if (set) { SetSelectedWeapon(weaponCurrent); } } );
+					agencyWeaponToggle.Toggle.onValueChanged.AddListener( set => { if (set) { SetSelectedWeapon(agencyWeapon); } } );
 					agencyWeaponToggle.Toggle.group = WeaponToggleGroup;
 					WeaponToggleGroup.RegisterToggle(agencyWeaponToggle.Toggle);
 				}
