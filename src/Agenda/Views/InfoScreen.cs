@@ -125,10 +125,7 @@ namespace Agenda.Views
             for (int i = 0; i < InfoParts.Count; i++)
             {
                 InfoParts[i].TopicInfoParent.SetActive(false);
-                Button button = InfoParts[i].Button;
-                ColorBlock colorBlock = InfoButtonDefaultColorBlock;
-                InfoParts[i].Button.colors= colorBlock;
-                button.colors = colorBlock;
+                InfoParts[i].Button.colors = InfoButtonDefaultColorBlock;
             }
             DefaultDetailTitleText.enabled = true;
             TopicDetailTitleText.enabled = false;
