@@ -526,7 +526,7 @@ namespace Agenda.Views.OperationSelect
                     if (currentOperation.NeedsBranch && !WorldMap.Instance.SelectedRegion.Branch) { continue; }
                     if (!currentOperation.NeedsBranch && WorldMap.Instance.SelectedRegion.Branch) { continue; }
 
-                    bool hasMetConditions = false;
+                    bool isHidden = false;
                     bool canBeBuilt = true;
 
                     for (int j = 0; j < currentOperation.Conditions.Count; j++)
@@ -544,12 +544,12 @@ namespace Agenda.Views.OperationSelect
                         // conditions leave it listed.
                         if (!canBeDone && cond.IsHiding)
                         {
-                            hasMetConditions = true;
+                            isHidden = true;
                             break;
                         }
                     }
 
-                    if (hasMetConditions) { continue; }
+                    if (isHidden) { continue; }
 
                     if (canBeBuilt)
                     {
