@@ -99,9 +99,9 @@ namespace Agenda.Views
             var newGameObject = Instantiate(DifficultyViewScreenPrefab);
             newGameObject.name = DifficultyViewScreenPrefab.name;
             newGameObject.transform.SetParent(Interface.Instance.transform, false);
-            var newGameViewScreen = newGameObject.GetComponent<DifficultyChoiceScreen>();
-            Interface.Instance.Push(newGameViewScreen);
-            return newGameViewScreen;
+            var difficultyChoiceScreen = newGameObject.GetComponent<DifficultyChoiceScreen>();
+            Interface.Instance.Push(difficultyChoiceScreen);
+            return difficultyChoiceScreen;
         }
 
         private void NewGameSetup()
